@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using NationalInstruments.InstrumentFramework.Dmm.Resources;
 using System.Xml.Serialization;
-using NationalInstruments.Controls.Graphs;
 
 namespace NationalInstruments.InstrumentFramework.Dmm
 {

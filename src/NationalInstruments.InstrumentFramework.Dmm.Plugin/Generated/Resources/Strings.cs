@@ -365,6 +365,15 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Measurement Complete.
+        /// </summary>
+        public static string EventType_MeasurementComplete {
+            get {
+                return ResourceManager.GetString("EventType_MeasurementComplete", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to 50 Hertz.
         /// </summary>
         public static string FiftyHertz {
@@ -572,6 +581,15 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Resources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to None.
+        /// </summary>
+        public static string None {
+            get {
+                return ResourceManager.GetString("None", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Normal.
         /// </summary>
         public static string Normal {
@@ -667,6 +685,24 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Resources {
         public static string OneMOhm {
             get {
                 return ResourceManager.GetString("OneMOhm", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Open.
+        /// </summary>
+        public static string Open {
+            get {
+                return ResourceManager.GetString("Open", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Open and Short.
+        /// </summary>
+        public static string OpenAndShort {
+            get {
+                return ResourceManager.GetString("OpenAndShort", resourceCulture);
             }
         }
 
@@ -820,6 +856,15 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Resources {
         public static string Seconds {
             get {
                 return ResourceManager.GetString("Seconds", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Short.
+        /// </summary>
+        public static string Short {
+            get {
+                return ResourceManager.GetString("Short", resourceCulture);
             }
         }
 
