@@ -21,7 +21,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         public override string MeasurementName => Strings.Diode;
         public override BitmapImage MeasurementIcon => Images.diode_16x16;
         public override string BaseMeasurementType => Strings.LabelForVoltage;
-        public override IEnumerable<MetricPrefix> SupportedMetricPrefixes => new List<MetricPrefix> { MetricPrefix.PrefixNone };
+        public override IEnumerable<MetricPrefix> SupportedMetricPrefixes => new List<MetricPrefix> { MetricPrefix.None };
         public override MeasurementType MeasurementType => MeasurementType.Diode;
         public override bool SupportsDigitsOfResolution => true;
         protected override bool SupportsAutoZero => true;

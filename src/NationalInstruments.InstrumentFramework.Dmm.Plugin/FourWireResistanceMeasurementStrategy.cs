@@ -26,7 +26,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         public override string MeasurementName => Strings.FourWireResistance;
         public override BitmapImage MeasurementIcon => Images.fourwireresistance_16x16;
         public override string BaseMeasurementType => Strings.LabelForResistance;
-        public override IEnumerable<MetricPrefix> SupportedMetricPrefixes => new List<MetricPrefix> { MetricPrefix.PrefixMicro, MetricPrefix.PrefixMilli, MetricPrefix.PrefixNone, MetricPrefix.PrefixKilo, MetricPrefix.PrefixMega };
+        public override IEnumerable<MetricPrefix> SupportedMetricPrefixes => new List<MetricPrefix> { MetricPrefix.Micro, MetricPrefix.Milli, MetricPrefix.None, MetricPrefix.Kilo, MetricPrefix.Mega };
         public override MeasurementType MeasurementType => FourWireResistance;
         public override bool SupportsDigitsOfResolution => true;
         protected override bool SupportsAutoZero => true;

@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using NationalInstruments.Core;
 using NationalInstruments.InstrumentFramework.Converters;
 using NationalInstruments.InstrumentFramework.Dmm.Resources;
-using NationalInstruments.InstrumentFramework.RangeLists;
 using static NationalInstruments.InstrumentFramework.Dmm.Internal.ConfigurationLexicon;
 using static NationalInstruments.InstrumentFramework.Dmm.MeasurementType;
 
@@ -13,7 +12,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 {
     internal sealed class FrequencyMeasurementStrategy : BaseMeasurementStrategy, IFrequencyVoltageRangeProvider
     {
-        private MetricPrefix _metricPrefixBasedOnValue = MetricPrefix.PrefixNone;
+        private MetricPrefix _metricPrefixBasedOnValue = MetricPrefix.None;
         private int _numberOfDigitsBeforeDecimal = 3;
         private int _numberOfDigitsAfterDecimal = 4;
 
@@ -53,7 +52,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         public override BitmapImage MeasurementIcon => Images.frequency_16x16;
         public override MeasurementType MeasurementType => Frequency;
         public override string BaseMeasurementType => Strings.LabelForFrequency;
-        public override IEnumerable<MetricPrefix> SupportedMetricPrefixes => new List<MetricPrefix> { MetricPrefix.PrefixMicro, MetricPrefix.PrefixMilli, MetricPrefix.PrefixNone, MetricPrefix.PrefixKilo };
+        public override IEnumerable<MetricPrefix> SupportedMetricPrefixes => new List<MetricPrefix> { MetricPrefix.Micro, MetricPrefix.Milli, MetricPrefix.None, MetricPrefix.Kilo };
         public override bool SupportsDigitsOfResolution => false;
         public override IEnumAttribute<double> ElectronicRangeAttribute => this.ActualFrequencyVoltageRange;
         public IEnumAttribute<double> RequestedFrequencyVoltageRange { get; }

@@ -23,7 +23,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         public override bool SupportsDigitsOfResolution => false;
         public override BitmapImage MeasurementIcon => Images.idle_16x16;
         public override string BaseMeasurementType => string.Empty;
-        public override IEnumerable<MetricPrefix> SupportedMetricPrefixes => new List<MetricPrefix> { MetricPrefix.PrefixNone };
+        public override IEnumerable<MetricPrefix> SupportedMetricPrefixes => new List<MetricPrefix> { MetricPrefix.None };
         public override MeasurementType MeasurementType => MeasurementType.Idle;
 
         protected override bool SupportsAutoZero => false;
@@ -57,7 +57,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         public override void GetMeasurementDisplayFormat(out MetricPrefix metricPrefix, out int numberOfDigitsBeforeDecimal, out int numberOfDigitsAfterDecimal)
         {
-            metricPrefix = MetricPrefix.PrefixNone;
+            metricPrefix = MetricPrefix.None;
             numberOfDigitsBeforeDecimal = 0;
             numberOfDigitsAfterDecimal = 0;
         }

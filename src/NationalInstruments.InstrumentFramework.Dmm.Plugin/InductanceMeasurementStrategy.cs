@@ -24,11 +24,11 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         public override IEnumerable<MetricPrefix> SupportedMetricPrefixes =>
             new List<MetricPrefix>
             {
-                MetricPrefix.PrefixPico,
-                MetricPrefix.PrefixNano,
-                MetricPrefix.PrefixMicro,
-                MetricPrefix.PrefixMilli,
-                MetricPrefix.PrefixNone
+                MetricPrefix.Pico,
+                MetricPrefix.Nano,
+                MetricPrefix.Micro,
+                MetricPrefix.Milli,
+                MetricPrefix.None
             };
         public override MeasurementType MeasurementType => Inductance;
 

@@ -13,7 +13,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
     /// </summary>
     internal sealed class ChartViewModel : BaseChartViewModel
     {
-        private readonly IList<ChannelViewModel> _activeChannels = new List<ChannelViewModel>();
+        private readonly List<ChannelViewModel> _activeChannels = new List<ChannelViewModel>();
 
         /// <summary>
         /// Gets a collection of <see cref="ChartCollection{TX,TY}"/> objects containing the chart data.

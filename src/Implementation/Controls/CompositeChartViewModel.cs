@@ -7,7 +7,6 @@ using NationalInstruments.Controls.Data;
 using NationalInstruments.InstrumentFramework.Charting;
 using NationalInstruments.InstrumentFramework.Plugin.InformationExchange;
 using NationalInstruments.InstrumentFramework.Resources;
-using NationalInstruments.Restricted;
 using NationalInstruments.InstrumentFramework.ViewModel;
 
 namespace NationalInstruments.InstrumentFramework.Dmm.Internal

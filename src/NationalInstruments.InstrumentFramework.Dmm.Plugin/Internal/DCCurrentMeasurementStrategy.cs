@@ -38,7 +38,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
            MetricPrefix.Nano,
            MetricPrefix.Micro,
            MetricPrefix.Milli,
-           MetricPrefix.Base,
+           MetricPrefix.None,
            MetricPrefix.Kilo,
         };
 

@@ -48,7 +48,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
            MetricPrefix.Micro,
            MetricPrefix.Milli,
-           MetricPrefix.Base,
+           MetricPrefix.None,
            MetricPrefix.Kilo,
         };
 

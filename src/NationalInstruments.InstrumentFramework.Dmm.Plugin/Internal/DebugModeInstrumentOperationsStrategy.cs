@@ -26,7 +26,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 channel.NullOffset.MarkReadOnly();
                 channel.UpdateMeasurementTypeAttribute(instrumentMemento.MonitorMode.CurrentValue, instrumentMemento.DebugStatus.CurrentValue);
                 channel.UpdateNumberOfAveragesAttributeOnInstrumentModeChange(int.MaxValue);
-                channel.UpdateApertureTimeAttributeOnInstrumentModeChange(instrumentMemento.MonitorMode.CurrentValue == MonitorMode.Off);
+                channel.UpdateApertureTimeAttributeOnInstrumentModeChange(instrumentMemento.MonitorMode.CurrentValue == Converters.MonitorMode.Off);
             }
         }
 

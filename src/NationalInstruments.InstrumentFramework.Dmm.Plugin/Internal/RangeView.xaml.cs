@@ -1,4 +1,3 @@
-using NationalInstruments.InstrumentFramework.Internal.Controls;
 using System.Windows.Controls;
 
 namespace NationalInstruments.InstrumentFramework.Dmm.Internal

@@ -5,7 +5,6 @@ using NationalInstruments.Converters;
 using NationalInstruments.Core;
 using NationalInstruments.InstrumentFramework;
 using NationalInstruments.InstrumentFramework.Controls;
-using NationalInstruments.InstrumentFramework.Controls.Graphs;
 using NationalInstruments.InstrumentFramework.Converters;
 using NationalInstruments.Semiconductor.Specifications;
 using System;

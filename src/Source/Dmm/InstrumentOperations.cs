@@ -67,7 +67,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
             var channels = instrumentMemento.Channels.Cast<Channel>();
             var allActiveMeasurementTypesWithUnits = channels
-                .Where(x => x.MeasurementType.CurrentValue != MeasurementType.None)
+                .Where(x => x.MeasurementType.CurrentValue != MeasurementType.Idle)
                 .Select(x => x.BaseMeasurementTypeWithUnits)
                 .Distinct();
 

@@ -8,11 +8,6 @@ using NationalInstruments.Core;
 using NationalInstruments.InstrumentFramework.Controls;
 using NationalInstruments.InstrumentFramework.Converters;
 using NationalInstruments.InstrumentFramework.Document.Design;
-using NationalInstruments.InstrumentFramework.Dmm.Design;
-using NationalInstruments.InstrumentFramework.Dmm.Parameters;
-using NationalInstruments.InstrumentFramework.Dmm.Resources.QueryResults;
-using NationalInstruments.InstrumentFramework.Dmm.Resources.TestStandExportOutputs;
-using NationalInstruments.InstrumentFramework.Dmm.Resources.Traits;
 using NationalInstruments.InstrumentFramework.Resources;
 using NationalInstruments.Shell;
 using Strings = NationalInstruments.InstrumentFramework.Dmm.Resources.Strings;
@@ -413,7 +408,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 AttributeAccessBehavior.MonitorModeReadOnly,
                 UpdateBehavior.ConfigureOnSet,
                 new HelpSource("Dmm.Channel.NumberOfLcMeasurementsToAverage"),
-                UnitsFactory.CreateIntegerUnits(Units.None),
+                UnitsFactory.CreateIntegerUnits(Converters.Units.None),
                 minimumValue: -1,
                 maximumValue: 10000,
                 defaultValue: defaultNumberOfMeasurements);
@@ -535,7 +530,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 AttributeAccessBehavior.AlwaysReadWrite,
                 UpdateBehavior.ConfigureOnSet,
                 new HelpSource(helpIdentifier),
-                UnitsFactory.CreateMetricUnits(Units.None),
+                UnitsFactory.CreateMetricUnits(Converters.Units.None),
                 minimumValue: double.MinValue,
                 maximumValue: double.MaxValue,
                 defaultValue: -1);

@@ -1,4 +1,3 @@
-using NationalInstruments.InstrumentFramework.Dmm.Resources.Traits;
 
 namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 {

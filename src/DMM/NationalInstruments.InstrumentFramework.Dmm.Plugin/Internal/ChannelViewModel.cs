@@ -196,7 +196,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             using (builder.AddBlock(showBlockSeparator, Channel.DisplayColor.CurrentValue))
             {
-                var rowLayoutInformation = Channel.MeasurementType.CurrentValue == MeasurementType.None ? SettingsPanelCustomRowLayoutInformation.IdleChannelRowLayoutInformation : SettingsPanelCustomRowLayoutInformation.ChannelHeaderRowLayoutInformation;
+                var rowLayoutInformation = Channel.MeasurementType.CurrentValue == MeasurementType.Idle ? SettingsPanelCustomRowLayoutInformation.IdleChannelRowLayoutInformation : SettingsPanelCustomRowLayoutInformation.ChannelHeaderRowLayoutInformation;
                 var tierTwoInformation = SettingsPanelGroupTierTwoInformationFactory.CreateSettingsPanelTierTwoInformation(@"ChannelSettingsIdentifier", Channel.Name.CurrentValue,
                     new HelpSource(@"ChannelSettings"));
                 using (builder.AddRow(rowLayoutInformation, tierTwoInformation))
@@ -205,7 +205,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                     builder.AddItem(Channel.MeasurementType.CreateEnumViewModelAttribute(builder.AttributeUpdater, builder.Parent, string.Empty, EnumControlType.SlideBar));
                 }
 
-                if (Channel.MeasurementType.CurrentValue == MeasurementType.None)
+                if (Channel.MeasurementType.CurrentValue == MeasurementType.Idle)
                 {
                     return;
                 }
@@ -303,6 +303,12 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             return new RangeTierOneControl(_tierOneRangeViewModel);
         }
 
+        private RangeTierTwoControl CreateRangeTierTwoControl(IViewModelAttributeBuilder builder, BaseMeasurementStrategy measurementStrategy)
+        {
+            _tierTwoRangeViewModel = measurementStrategy.CreateRangeViewModel(builder, _instrumentViewModel);
+            return new RangeTierTwoControl(_tierTwoRangeViewModel);
+        }
+
         private NullOffsetTierOneControl CreateNullOffsetTierOneControl(InstrumentViewModel instrumentViewModel, IDoubleAttribute offsetValue, IBooleanAttribute nullOffset)
         {
             _tierOneNullOffsetViewModel = new NullOffsetViewModel(instrumentViewModel, offsetValue, nullOffset);
@@ -323,6 +329,14 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             return delegate
             {
                 var builder = new TierTwoViewModelAttributeBuilder(_instrumentViewModel.Instrument);
+                var measurementStrategy = Channel.ActiveMeasurementStrategy;
+                if (measurementStrategy.SupportsConfiguring)
+                {
+                    builder.AddCustomItem(new CustomVisualFactory(() => CreateRangeTierTwoControl(builder, measurementStrategy))); // Range
+                    builder.AddCustomItem(new CustomVisualFactory(() => CreateNullOffsetTierTwoControl(_instrumentViewModel, Channel.OffsetValue, Channel.NullOffset))); // Null offset control
+                }
+
+                measurementStrategy.AddTierTwoViewModelAttributes(builder);
                 builder.AddItem(Channel.EventsConfiguration.CreateExportEventDestinationLevelBehaviorViewModelAttribute(builder.AttributeUpdater, builder.Parent, Constants.OrderedHardwareEvents));
                 AddEventsDestinationTerminalViewModelAttributesForTierTwo(builder);
                 return builder.ViewModelAttributes;
@@ -358,7 +372,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         #region Attribute updates
         private void RegisterAttributeNotificationLists()
         {
-            _measurementTypeActionList = NationalInstruments.InstrumentFramework.Controls.AttributeActionListFactory.CreateViewModelAttributeActionList(NotifyPropertyChanged); 
+            _measurementTypeActionList = NationalInstruments.InstrumentFramework.AttributeActionListFactory.CreateViewModelAttributeActionList(NotifyPropertyChanged); 
             _measurementTypeActionList.Add(Channel.MeasurementType, OnMeasurementTypeChanged);
 
             if (Channel.ActiveMeasurementStrategy is LCMeasurementStrategy)
@@ -391,7 +405,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// </summary>
         private void RegisterConfigureCableCompensationActionList(LCMeasurementStrategy measurementStrategy)
         {
-            _configureCableCompensationActionList = NationalInstruments.InstrumentFramework.Controls.AttributeActionListFactory.CreateViewModelAttributeActionList(NotifyPropertyChanged);
+            _configureCableCompensationActionList = NationalInstruments.InstrumentFramework.AttributeActionListFactory.CreateViewModelAttributeActionList(NotifyPropertyChanged);
             _configureCableCompensationActionList.Add(measurementStrategy.ShouldConfigureOpenCompensation, () => this.OpenCableCompensationButtonStyle);
             _configureCableCompensationActionList.Add(measurementStrategy.ShouldConfigureShortCompensation, () => this.ShortCableCompensationButtonStyle);
             _instrumentViewModel.AddAttributeActionList(_configureCableCompensationActionList);

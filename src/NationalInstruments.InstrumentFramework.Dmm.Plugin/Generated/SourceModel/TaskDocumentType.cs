@@ -20,7 +20,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.SourceModel
     dockableGalleryLogoSmallUri : "pack://application:,,,/NationalInstruments.InstrumentFramework.Dmm.Plugin;component/resources/images/dmm_16x16.png",
     dockableGalleryLogoLargeUri : "pack://application:,,,/NationalInstruments.InstrumentFramework.Dmm.Plugin;component/resources/images/dmm_32x32.png",
     createsNationalInstrumentsUsageLog : false,
-    documentContentDevelopmentStatus : CodeReadiness.Ship)]
+    documentContentDevelopmentStatus : Core.CodeReadiness.Ship)]
     public sealed class TaskDocumentType : BaseNonFileBackedTaskDocumentType
     {
         /// <summary>

@@ -15,6 +15,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
     {
         private readonly CompositeAxisConfigurationObserver _compositeAxisConfigurationObserver;
         private readonly string _dmmMetaDatHeaderGroupId = "DmmMetaData";
+        private static readonly IEnumerable<DeviceIdentifier> EmptyGetUpdateBehaviorArgs = Enumerable.Empty<DeviceIdentifier>();
 
         public Instrument(InstrumentConstructorParameters parameters)
             : base(parameters)

@@ -87,6 +87,11 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         public IAxisConfigurationManager AxisConfigurationManager { get; }
 
         /// <summary>
+        /// Gets the filter for device discovery events.
+        /// </summary>
+        public IDeviceDiscoveryNotificationFilter NotificationFilter => _notificationFilter;
+
+        /// <summary>
         /// Gets Shared widget configuration attributes.
         /// </summary>
         public IEnumerable<AxisConfiguration> AxisConfigurations => AttributeSources.OfType<AxisConfiguration>();

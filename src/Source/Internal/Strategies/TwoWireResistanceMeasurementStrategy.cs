@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using NationalInstruments.Controls.Graphs;
 using NationalInstruments.Controls.Numerics;
 using System.Windows.Markup;
 using NationalInstruments.InstrumentFramework.Controls;
@@ -63,7 +62,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// </summary>
         /// <value>The supported metric prefixes.</value>
         public override IEnumerable<Converters.MetricPrefix> SupportedMetricPrefixes =>
-            new List<Converters.MetricPrefix> { Converters.MetricPrefix.Unity, Converters.MetricPrefix.Kilo, Converters.MetricPrefix.Mega, Converters.MetricPrefix.Giga, Converters.MetricPrefix.Tera };
+            new List<Converters.MetricPrefix> { Converters.MetricPrefix.None, Converters.MetricPrefix.Kilo, Converters.MetricPrefix.Mega, Converters.MetricPrefix.Giga, Converters.MetricPrefix.Tera };
 
         /// <summary>
         /// Gets the measurement type.

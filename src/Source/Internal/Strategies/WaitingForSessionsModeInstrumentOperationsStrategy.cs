@@ -13,7 +13,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// <inheritdoc/>
         public override void QueryConfiguration(InstrumentOperations instrumentOperations, InstrumentMemento instrumentMemento)
         {
-            QueryConfigurationAndTakeMeasurements(instrumentOperations, instrumentMemento, takeMeasurements: false);
+            QueryConfigurationAndTakeMeasurements(instrumentOperations, instrumentMemento, shouldCallExecute: false);
         }
 
         /// <inheritdoc/>

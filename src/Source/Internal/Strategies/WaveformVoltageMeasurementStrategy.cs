@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using NationalInstruments.Controls.Graphs;
 using System.Linq;
 using System.Windows.Media.Imaging;
 
@@ -55,7 +54,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// </summary>
         /// <value>The supported metric prefixes.</value>
         public override IEnumerable<Converters.MetricPrefix> SupportedMetricPrefixes =>
-            new List<Converters.MetricPrefix> { Converters.MetricPrefix.Milli, Converters.MetricPrefix.Unity, Converters.MetricPrefix.Kilo, Converters.MetricPrefix.Mega };
+            new List<Converters.MetricPrefix> { Converters.MetricPrefix.Milli, Converters.MetricPrefix.None, Converters.MetricPrefix.Kilo, Converters.MetricPrefix.Mega };
 
         /// <summary>
         /// Gets a value indicating whether this strategy is supported in standalone mode.

@@ -16,7 +16,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             _instrumentViewModel = instrumentViewModel;
             _requestedRangeAttribute = requestedRangeAttribute;
 
-            RequestedRange = _requestedRangeAttribute.CreateEnumViewModelAttribute(builder.AttributeUpdater, builder.Parent, Strings.Range, EnumControlType.ComboBox);
+            RequestedRange = _requestedRangeAttribute.CreateEnumViewModelAttribute(builder.AttributeUpdater, builder.Parent, Strings.Range, NationalInstruments.Controls.EnumControlType.ComboBox);
             ActualRange = actualRangeAttribute.CreateReadOnlyEnumViewModelAttribute(builder.AttributeUpdater, builder.Parent, Strings.ActualRange);
 
             CheckForAutorangeSupport();

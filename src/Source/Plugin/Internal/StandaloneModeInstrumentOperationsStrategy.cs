@@ -52,7 +52,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             {
                 channel.ResetNullOffset();
                 channel.NullOffset.UpdateReadWriteAccess();
-                channel.UpdateMeasurementTypeAttribute(MonitorMode.Voltage, DebugStatus.Unsupported);
+                channel.UpdateMeasurementTypeAttribute(instrumentMemento.MonitorMode.CurrentValue, instrumentMemento.DebugStatus.CurrentValue);
                 channel.UpdateNumberOfAveragesAttributeOnInstrumentModeChange(10000);
                 channel.UpdateApertureTimeAttributeOnInstrumentModeChange(true);
             }

@@ -31,7 +31,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         public override bool SupportedInControlMode => false;
 
-        public override IEnumerable<MetricPrefix> SupportedMetricPrefixes => new List<MetricPrefix>() { MetricPrefix.Base};
+        public override IEnumerable<MetricPrefix> SupportedMetricPrefixes => new List<MetricPrefix>() { MetricPrefix.None};
 
         public override bool SupportsDigitsOfResolution => false;
 
@@ -70,7 +70,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         public override void GetMeasurementDisplayFormat(out MetricPrefix metricPrefix, out int numberOfDigitsBeforeDecimal, out int numberOfDigitsAfterDecimal)
         {
-            metricPrefix = MetricPrefix.Base;
+            metricPrefix = MetricPrefix.None;
             numberOfDigitsBeforeDecimal = 3;
             numberOfDigitsAfterDecimal = 3;
         }

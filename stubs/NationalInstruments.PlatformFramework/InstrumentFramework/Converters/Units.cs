@@ -1,6 +1,31 @@
 // Stand-in for InstrumentStudio's SDK: physical units and metric prefixes.
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using NationalInstruments.InstrumentFramework.Converters;
+
+namespace NationalInstruments.InstrumentFramework
+{
+    /// <summary>
+    /// Units with the metric prefixes they may be shown with.
+    /// </summary>
+    public interface IUnits
+    {
+        Units Units { get; }
+
+        IList<MetricPrefix> Prefixes { get; }
+
+        bool IsInteger { get; }
+
+        /// <summary>The symbol of the base unit, e.g. "V".</summary>
+        string BaseUnits { get; }
+
+        /// <summary>The label of the unit, e.g. "V" or "Ohms"; empty for no unit.</summary>
+        string UnitsLabel { get; }
+
+        IUnits Duplicate();
+    }
+}
 
 namespace NationalInstruments.InstrumentFramework.Converters
 {
@@ -34,21 +59,6 @@ namespace NationalInstruments.InstrumentFramework.Converters
         Mega = 6,
         Giga = 9,
         Tera = 12
-    }
-
-    public interface IUnits
-    {
-        Units Units { get; }
-
-        IList<MetricPrefix> Prefixes { get; }
-
-        bool IsInteger { get; }
-
-        /// <summary>The symbol of the base unit, e.g. "V".</summary>
-        string BaseUnits { get; }
-
-        /// <summary>The label of the unit, e.g. "V" or "Ohms"; empty for no unit.</summary>
-        string UnitsLabel { get; }
     }
 
     public static class UnitsFactory
@@ -93,6 +103,17 @@ namespace NationalInstruments.InstrumentFramework.Converters
             public string BaseUnits => Symbols[Units];
 
             public string UnitsLabel => Symbols[Units];
+
+            public IUnits Duplicate() => new PhysicalUnits(Units, Prefixes, IsInteger);
         }
+    }
+
+    public static class MetricUnitsUtility
+    {
+        /// <summary>The prefix for a power of ten, limited to the prefixes there are.</summary>
+        public static MetricPrefix MetricPrefixForExponent(int exponent) =>
+            (MetricPrefix)Math.Min(Math.Max(exponent, (int)MetricPrefix.Atto), (int)MetricPrefix.Tera);
+
+        public static int ExponentForPrefix(MetricPrefix prefix) => (int)prefix;
     }
 }

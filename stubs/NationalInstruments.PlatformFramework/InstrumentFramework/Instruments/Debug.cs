@@ -1,0 +1,72 @@
+// Stand-in for InstrumentStudio's SDK: debugging, where a test program drives the instrument and the panel follows it.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using NationalInstruments.InstrumentFramework.Converters;
+
+namespace NationalInstruments.InstrumentFramework.Debug
+{
+    public enum InstrumentDebugState
+    {
+        NotDebugging,
+        Debugging
+    }
+
+    /// <summary>
+    /// The debug state of an instrument, followed from its instrument mode.
+    /// </summary>
+    public sealed class DebugConfiguration
+    {
+        public DebugConfiguration()
+        {
+            InstrumentDebugState = AttributeFactory.CreateEnumAttribute(
+                AttributeAccessBehavior.AlwaysReadOnly,
+                UpdateBehavior.ImmediateOnly,
+                new HelpSource("Instrument.DebugState"),
+                new Dictionary<InstrumentDebugState, string> { { Debug.InstrumentDebugState.NotDebugging, nameof(Debug.InstrumentDebugState.NotDebugging) }, { Debug.InstrumentDebugState.Debugging, nameof(Debug.InstrumentDebugState.Debugging) } },
+                Debug.InstrumentDebugState.NotDebugging);
+        }
+
+        public IEnumAttribute<InstrumentDebugState> InstrumentDebugState { get; }
+
+        /// <summary>A controlling program (debug status ControllerMode) means the instrument is being debugged.</summary>
+        public void UpdateInstrumentDebugState(MonitorMode monitorMode, DebugStatus debugStatus)
+        {
+            InstrumentDebugState.CurrentValue = debugStatus == DebugStatus.ControllerMode ? Debug.InstrumentDebugState.Debugging : Debug.InstrumentDebugState.NotDebugging;
+        }
+    }
+
+    /// <summary>
+    /// Reports an instrument's errors with the messages of the plug-in's translator, else of the driver's.
+    /// </summary>
+    public sealed class DebugInstrumentErrorStrategy : IInstrumentErrorStrategy
+    {
+        private readonly IExceptionTranslator _driverExceptionTranslator;
+        private readonly IExceptionTranslator _customExceptionTranslator;
+
+        public DebugInstrumentErrorStrategy(IExceptionTranslator driverExceptionTranslator, IDriverOperations driverOperations, IExceptionTranslator customExceptionTranslator)
+        {
+            _driverExceptionTranslator = driverExceptionTranslator;
+            _customExceptionTranslator = customExceptionTranslator;
+        }
+
+        public string GetErrorMessage(Exception exception) =>
+            _customExceptionTranslator?.Translate(exception) ?? _driverExceptionTranslator?.Translate(exception) ?? exception.Message;
+    }
+
+    /// <summary>
+    /// Access to the remote debug session of a device, where the device has one.
+    /// </summary>
+    public interface IRemoteDebugAttributeAccessor
+    {
+        bool IsDebugSessionSupported();
+
+        bool IsDebugSessionEnabled();
+
+        bool IsDebugSessionServerOutOfProcess();
+
+        Task SetDebugSessionEnabledAsync(bool newValue);
+
+        Task SetDebugSessionServerOutOfProcessAsync(bool newValue);
+    }
+}

@@ -1,0 +1,509 @@
+// Stand-in for InstrumentStudio's SDK: an instrument's life cycle (creation, start, polling, stop, configuration).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using NationalInstruments.Composition;
+using NationalInstruments.InstrumentFramework.DataCapture;
+using NationalInstruments.InstrumentFramework.TestStandIntegration;
+using Newtonsoft.Json.Linq;
+
+namespace NationalInstruments.InstrumentFramework
+{
+    /// <summary>
+    /// Creates the instruments of a plug-in; the host finds it through MEF.
+    /// </summary>
+    public interface IInstrumentFactory
+    {
+        IInstrument CreateInstrument(InstrumentConstructorParameters parameters);
+    }
+
+    /// <summary>
+    /// What the host hands to a new instrument: its devices and their driver.
+    /// </summary>
+    public sealed class InstrumentConstructorParameters
+    {
+        public InstrumentConstructorParameters(IDeviceManager deviceManager, IDriverFactory driverFactory)
+        {
+            DeviceManager = deviceManager;
+            DriverFactory = driverFactory;
+        }
+
+        public IDeviceManager DeviceManager { get; }
+
+        public IDriverFactory DriverFactory { get; }
+    }
+
+    public interface IInstrument : IAttributeUpdateStrategy
+    {
+        IInstrumentMemento Memento { get; }
+
+        IDeviceManager DeviceManager { get; }
+
+        IInstrumentNotificationCollection NotificationCollection { get; }
+
+        IPinMapService PinMapService { get; }
+
+        bool IsStopped { get; }
+
+        IInstrumentViewModel CreateInstrumentViewModel(ICompositionHost host);
+
+        /// <summary>Starts the instrument: it then takes measurements until stopped.</summary>
+        void StartInstrument();
+
+        void StopInstrument();
+
+        void UpdateHardwareWithAction(UpdateAction updateAction);
+
+        /// <summary>From now on the observer is told of channels added; it is told of the present ones at once.</summary>
+        void AddChannelCollectionObserver(IChannelCollectionObserver observer);
+
+        void RemoveChannelCollectionObserver(IChannelCollectionObserver observer);
+
+        void CollectDataForDataCapture(IList<IDataItem> dataItems);
+
+        JObject ExportConfiguration();
+
+        void ImportConfiguration(JObject configuration);
+    }
+
+    /// <summary>
+    /// An action that changes the instrument's attributes, run while no other work is done on the instrument.
+    /// </summary>
+    public sealed class UpdateAction
+    {
+        public UpdateAction(Action action, UpdateBehavior updateBehavior)
+        {
+            Action = action;
+        }
+
+        public Action Action { get; }
+    }
+
+    public enum ViewType
+    {
+        FormatViewVertical
+    }
+
+    /// <summary>
+    /// What the instrument does when its document opens.
+    /// </summary>
+    public enum StartupBehavior
+    {
+        None
+    }
+
+    /// <summary>
+    /// How an instrument runs (the plug-in describes it).
+    /// </summary>
+    public interface IRunModeInformation
+    {
+    }
+
+    /// <summary>
+    /// Serializes the work done on an instrument.
+    /// </summary>
+    public interface IWorkSequencer
+    {
+    }
+
+    public interface IMonitorModeChangeObserver
+    {
+    }
+
+    public interface IConnectionStatusChangeObserver
+    {
+    }
+
+    public interface IInstrumentDebugInformation
+    {
+    }
+
+    /// <summary>
+    /// Makes the objects that hold the attributes of a whole instrument (e.g. the axis configurations).
+    /// </summary>
+    public interface IAttributeSourceManager
+    {
+        IEnumerable<object> AttributeSources { get; }
+    }
+
+    public interface IDriverAttributeFactory
+    {
+    }
+
+    /// <summary>
+    /// Turns an exception into the message shown to the user.
+    /// </summary>
+    public interface IExceptionTranslator
+    {
+        /// <returns>The message, or null if the translator does not know the exception.</returns>
+        string Translate(Exception exception);
+    }
+
+    public interface IInstrumentErrorStrategy
+    {
+        string GetErrorMessage(Exception exception);
+    }
+
+    /// <summary>
+    /// Pin map of the system, naming the pins wired to the instruments' channels.
+    /// </summary>
+    public interface IPinMapService
+    {
+        bool FileIsValid { get; }
+    }
+
+    public sealed class MissingDeviceException : Exception
+    {
+        public MissingDeviceException()
+            : base("A device of the instrument is missing.")
+        {
+        }
+    }
+
+    /// <summary>
+    /// User preferences, kept for the life of the process.
+    /// </summary>
+    public static class PreferencesHelper
+    {
+        private static readonly Dictionary<string, object> Preferences = new Dictionary<string, object>();
+
+        public static T GetPreference<T>(Type owner, string name, T defaultValue)
+        {
+            lock (Preferences)
+            {
+                return Preferences.TryGetValue(owner.FullName + "." + name, out var value) ? (T)value : defaultValue;
+            }
+        }
+
+        public static void SetPreference<T>(Type owner, string name, T value)
+        {
+            lock (Preferences)
+            {
+                Preferences[owner.FullName + "." + name] = value;
+            }
+        }
+    }
+
+    /// <summary>
+    /// An instrument: creates its memento and operations through the plug-in's overrides, adds a channel per source
+    /// of its devices, and while started polls the operations at their poll interval.
+    /// </summary>
+    public abstract class BaseInstrument<TMemento, TDriverOperations, TCapabilities> :
+        IInstrument, IQueryService, IWorkSequencer, IMonitorModeChangeObserver, IConnectionStatusChangeObserver, IInstrumentDebugInformation
+        where TMemento : BaseInstrumentMemento
+        where TDriverOperations : IDriverOperations
+        where TCapabilities : IDeviceCapabilities
+    {
+        private readonly List<IChannelCollectionObserver> _channelCollectionObservers = new List<IChannelCollectionObserver>();
+        private CancellationTokenSource _polling;
+
+        protected BaseInstrument(InstrumentConstructorParameters parameters)
+        {
+            DeviceManager = parameters.DeviceManager;
+            DriverFactory = parameters.DriverFactory;
+            var driverOperations = (TDriverOperations)DriverFactory.CreateDriverOperations();
+            var attributeSourceManagers = CreateAttributeSourceManagersForInstruments().ToList();
+            Memento = CreateInstrumentMemento(DeviceManager, null, null);
+            Memento.AttributeSourceManagers = attributeSourceManagers;
+            InstrumentOperations = CreateInstrumentOperations(DriverFactory, driverOperations, NotificationCollection);
+            Lexicon = CreateConfigurationLexicon();
+            TestStandIntegrationOperations = CreateTestStandIntegrationOperations(Memento, driverOperations);
+            RunModeInformation = CreateRunModeInformation();
+
+            var channels = DeviceManager.Sources.Take(DefaultNumberOfChannelsToAdd)
+                .Select(source => Memento.AddChannel(source, DeviceManager.GetDeviceInformation(source.GetDeviceNameFromChannelSource()).DevicePresence))
+                .ToList();
+            Memento.OnChannelsAdded(channels, new DeviceListInformation(DeviceManager));
+            Memento.UpdateAttributeAccess(true);
+            UpdateAttributes(Enumerable.Empty<IAttribute>());
+        }
+
+        public TMemento Memento { get; }
+
+        IInstrumentMemento IInstrument.Memento => Memento;
+
+        public IDeviceManager DeviceManager { get; }
+
+        public IInstrumentNotificationCollection NotificationCollection { get; } = new InstrumentNotificationCollection();
+
+        public IPinMapService PinMapService { get; } = new NoPinMap();
+
+        public bool IsStopped { get; private set; } = true;
+
+        public ITestStandIntegrationOperations TestStandIntegrationOperations { get; }
+
+        public IRunModeInformation RunModeInformation { get; }
+
+        public abstract bool SupportsMultipleChannels { get; }
+
+        public abstract bool ShowTargetSelector { get; }
+
+        public abstract ViewType SupportedViewTypes { get; }
+
+        public abstract bool SupportsSavingRunState { get; }
+
+        public abstract StartupBehavior StartupBehavior { get; }
+
+        public abstract bool SupportsExportConfigurationFile { get; }
+
+        public abstract UpdateBehavior HardwareChangeUpdateBehavior { get; }
+
+        protected IDriverFactory DriverFactory { get; }
+
+        protected IInstrumentOperations<TMemento, TDriverOperations> InstrumentOperations { get; }
+
+        protected IConfigurationLexicon Lexicon { get; }
+
+        protected IWorkSequencer WorkSequencer => this;
+
+        protected abstract int DefaultNumberOfChannelsToAdd { get; }
+
+        protected abstract IDeviceDiscoveryNotificationFilter FilterForDeviceEvents { get; }
+
+        protected abstract int HackWaitInMillisecondsForConnectionStatusUpdate { get; }
+
+        public abstract IInstrumentViewModel CreateInstrumentViewModel(ICompositionHost host);
+
+        public abstract void CollectDataForDataCapture(IList<IDataItem> dataItems);
+
+        public abstract IEnumerable<IAttributeSourceManager> CreateAttributeSourceManagersForInstruments();
+
+        /// <summary>Called after each update of the configuration.</summary>
+        public abstract void OnNotifyUpdateConfiguration();
+
+        public void StartInstrument()
+        {
+            lock (Memento)
+            {
+                InstrumentOperations.Start(Memento);
+                IsStopped = false;
+            }
+
+            if (InstrumentOperations is IPollingInstrumentOperations<TMemento, TDriverOperations> polling
+                && InstrumentOperations is ITriggeredInstrumentOperations<TMemento, TDriverOperations> triggered)
+            {
+                var interval = TimeSpan.FromMilliseconds(polling.GetPollInterval(Memento));
+                var cancellation = _polling = new CancellationTokenSource();
+                Task.Run(async () =>
+                {
+                    while (!cancellation.IsCancellationRequested)
+                    {
+                        Poll(triggered, cancellation);
+                        await Task.Delay(interval);
+                    }
+                });
+            }
+        }
+
+        public void StopInstrument()
+        {
+            lock (Memento)
+            {
+                _polling?.Cancel();
+                InstrumentOperations.Stop(Memento);
+                IsStopped = true;
+            }
+        }
+
+        public void UpdateAttributes(IEnumerable<IAttribute> changedAttributes)
+        {
+            lock (Memento)
+            {
+                var changed = changedAttributes.ToList();
+                InstrumentOperations.UpdateImmediateAttributes(Memento, changed);
+                InstrumentOperations.UpdateConfiguration(Memento, new UpdateInformation(changed));
+                InstrumentOperations.QueryConfiguration(Memento);
+                Memento.UpdateAttributeAccess(false);
+            }
+
+            OnNotifyUpdateConfiguration();
+        }
+
+        public void UpdateHardwareWithAction(UpdateAction updateAction)
+        {
+            lock (Memento)
+            {
+                updateAction.Action();
+            }
+        }
+
+        public void AddChannelCollectionObserver(IChannelCollectionObserver observer)
+        {
+            _channelCollectionObservers.Add(observer);
+            observer.OnAddChannels(Memento, Memento.Channels);
+        }
+
+        public void RemoveChannelCollectionObserver(IChannelCollectionObserver observer)
+        {
+            _channelCollectionObservers.Remove(observer);
+        }
+
+        public JObject ExportConfiguration()
+        {
+            var configuration = new JObject();
+            lock (Memento)
+            {
+                Memento.ExchangeConfiguration(Lexicon, configuration, true);
+            }
+
+            return new JObject { [Lexicon.InstrumentCategory] = configuration };
+        }
+
+        public void ImportConfiguration(JObject configuration)
+        {
+            lock (Memento)
+            {
+                Memento.ExchangeConfiguration(Lexicon, (JContainer)configuration[Lexicon.InstrumentCategory], false);
+            }
+
+            _channelCollectionObservers.ForEach(observer => observer.UpdateChannels(Memento, Memento.Channels));
+            UpdateAttributes(Enumerable.Empty<IAttribute>());
+        }
+
+        protected abstract TMemento CreateInstrumentMemento(IDeviceManager deviceManager, IChannelQueueManager channelQueueManager, IDriverAttributeFactory driverAttributeFactory);
+
+        protected abstract IInstrumentOperations<TMemento, TDriverOperations> CreateInstrumentOperations(IDriverFactory driverFactory, TDriverOperations driverOperations, IInstrumentNotificationCollection notificationCollection);
+
+        protected abstract ITestStandIntegrationOperations CreateTestStandIntegrationOperations(TMemento memento, TDriverOperations driverOperations);
+
+        protected abstract IRunModeInformation CreateRunModeInformation();
+
+        protected abstract IConfigurationLexicon CreateConfigurationLexicon();
+
+        protected abstract bool TryGetCustomInstrumentErrorStrategy(Exception e, out IInstrumentErrorStrategy errorStrategy);
+
+        protected abstract string GetDefaultFunctionForDevice(TCapabilities deviceCapabilities);
+
+        protected abstract IDeviceInformation GetDefaultDevice(IDeviceManager deviceManager);
+
+        protected abstract IExceptionTranslator GetCustomExceptionTranslator();
+
+        /// <summary>
+        /// Takes one set of measurements; on an error, stops polling and tells the user.
+        /// </summary>
+        private void Poll(ITriggeredInstrumentOperations<TMemento, TDriverOperations> triggered, CancellationTokenSource cancellation)
+        {
+            lock (Memento)
+            {
+                if (cancellation.IsCancellationRequested)
+                {
+                    return;
+                }
+
+                try
+                {
+                    triggered.Execute(Memento);
+                }
+                catch (Exception e)
+                {
+                    cancellation.Cancel();
+                    var message = TryGetCustomInstrumentErrorStrategy(e, out var errorStrategy) ? errorStrategy.GetErrorMessage(e) : e.Message;
+                    NotificationCollection.Add(NotificationFactory.AnnounceMessage(string.Empty, message, NotificationCollection, NotificationIdentifier.Custom));
+                }
+            }
+        }
+
+        private sealed class UpdateInformation : IUpdateInformation
+        {
+            public UpdateInformation(IReadOnlyCollection<IAttribute> changedDriverAttributes)
+            {
+                ChangedDriverAttributes = changedDriverAttributes;
+            }
+
+            public IReadOnlyCollection<IAttribute> ChangedDriverAttributes { get; }
+        }
+
+        private sealed class NoPinMap : IPinMapService
+        {
+            public bool FileIsValid => false;
+        }
+    }
+
+    /// <summary>
+    /// The messages an instrument shows to the user.
+    /// </summary>
+    public interface IInstrumentNotificationCollection : IEnumerable<INotification>
+    {
+        void Add(INotification notification);
+
+        /// <summary>Removes the notifications of this identifier.</summary>
+        void Remove(NotificationIdentifier identifier);
+    }
+
+    public enum NotificationIdentifier
+    {
+        Custom
+    }
+
+    public interface INotification
+    {
+        NotificationIdentifier Identifier { get; }
+
+        string Title { get; }
+
+        string Message { get; }
+
+        bool IsWarning { get; }
+    }
+
+    public static class NotificationFactory
+    {
+        public static INotification AnnounceMessage(string title, string message, IInstrumentNotificationCollection notificationCollection, NotificationIdentifier identifier) =>
+            new Notification(identifier, title, message, false);
+
+        public static INotification AnnounceFromWarning(string title, string message, IInstrumentNotificationCollection notificationCollection, NotificationIdentifier identifier) =>
+            new Notification(identifier, title, message, true);
+
+        private sealed class Notification : INotification
+        {
+            public Notification(NotificationIdentifier identifier, string title, string message, bool isWarning)
+            {
+                Identifier = identifier;
+                Title = title;
+                Message = message;
+                IsWarning = isWarning;
+            }
+
+            public NotificationIdentifier Identifier { get; }
+
+            public string Title { get; }
+
+            public string Message { get; }
+
+            public bool IsWarning { get; }
+        }
+    }
+
+    internal sealed class InstrumentNotificationCollection : IInstrumentNotificationCollection
+    {
+        private readonly List<INotification> _notifications = new List<INotification>();
+
+        public void Add(INotification notification)
+        {
+            lock (_notifications)
+            {
+                _notifications.Add(notification);
+            }
+        }
+
+        public void Remove(NotificationIdentifier identifier)
+        {
+            lock (_notifications)
+            {
+                _notifications.RemoveAll(notification => notification.Identifier == identifier);
+            }
+        }
+
+        public IEnumerator<INotification> GetEnumerator()
+        {
+            lock (_notifications)
+            {
+                return _notifications.ToList().GetEnumerator();
+            }
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

@@ -1,0 +1,231 @@
+// Stand-in for InstrumentStudio's SDK: the builders of the settings panel and tier two, and what they hold.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls.Primitives;
+using NationalInstruments.InstrumentFramework.Document.Design;
+
+namespace NationalInstruments.InstrumentFramework
+{
+    public interface IViewModelAttributeBuilder
+    {
+        IAttributeUpdateStrategy AttributeUpdater { get; }
+
+        /// <summary>The parent of the view model attributes built; the builder itself.</summary>
+        object Parent { get; }
+
+        IEnumerable<IViewModelAttribute> ViewModelAttributes { get; }
+
+        void AddItem(IViewModelAttribute viewModelAttribute);
+
+        void AddCustomItem(VisualFactory visualFactory, GridLength? width = null);
+    }
+
+    public interface ISettingsPanelViewModelAttributeBuilder : IViewModelAttributeBuilder
+    {
+        IDisposable AddBlock(bool showBlockSeparator, string color = null);
+
+        IDisposable AddRow(SettingsPanelRowLayoutInformation rowLayoutInformation = null, Controls.SettingsPanelGroupTierTwoInformation tierTwoInformation = null);
+    }
+
+    /// <summary>
+    /// Collects the view model attributes and visuals that are added, in order; blocks, rows and groups only enclose them.
+    /// </summary>
+    public abstract class ViewModelAttributeBuilder : IViewModelAttributeBuilder
+    {
+        private readonly List<IViewModelAttribute> _viewModelAttributes = new List<IViewModelAttribute>();
+
+        protected ViewModelAttributeBuilder(IAttributeUpdateStrategy attributeUpdater)
+        {
+            AttributeUpdater = attributeUpdater;
+        }
+
+        public IAttributeUpdateStrategy AttributeUpdater { get; }
+
+        public object Parent => this;
+
+        public IEnumerable<IViewModelAttribute> ViewModelAttributes => _viewModelAttributes;
+
+        public void AddItem(IViewModelAttribute viewModelAttribute) => _viewModelAttributes.Add(viewModelAttribute);
+
+        public void AddCustomItem(VisualFactory visualFactory, GridLength? width = null) => AddItem(visualFactory);
+
+        protected static IDisposable Enclose() => new Enclosure();
+
+        private sealed class Enclosure : IDisposable
+        {
+            public void Dispose()
+            {
+            }
+        }
+    }
+
+    public sealed class SettingsPanelViewModelAttributeBuilder : ViewModelAttributeBuilder, ISettingsPanelViewModelAttributeBuilder
+    {
+        public SettingsPanelViewModelAttributeBuilder(IAttributeUpdateStrategy attributeUpdater)
+            : base(attributeUpdater)
+        {
+        }
+
+        public IDisposable AddBlock(bool showBlockSeparator, string color = null) => Enclose();
+
+        public IDisposable AddRow(SettingsPanelRowLayoutInformation rowLayoutInformation = null, Controls.SettingsPanelGroupTierTwoInformation tierTwoInformation = null) => Enclose();
+
+        public void AddCustomRow(VisualFactory visualFactory) => AddItem(visualFactory);
+
+        public void AddCustomSection(string label, string helpIdentifier, VisualFactory visualFactory) => AddItem(visualFactory);
+    }
+
+    public sealed class TierTwoViewModelAttributeBuilder : ViewModelAttributeBuilder
+    {
+        public TierTwoViewModelAttributeBuilder(IAttributeUpdateStrategy attributeUpdater)
+            : base(attributeUpdater)
+        {
+        }
+
+        public IDisposable AddGroup(string label) => Enclose();
+    }
+
+    public sealed class SettingsPanelRowLayoutInformation
+    {
+        public SettingsPanelRowLayoutInformation(Style itemsControlStyle, IEnumerable<Style> cellStyles = null)
+        {
+            ItemsControlStyle = itemsControlStyle;
+            CellStyles = cellStyles;
+        }
+
+        public Style ItemsControlStyle { get; }
+
+        public IEnumerable<Style> CellStyles { get; }
+    }
+}
+
+namespace NationalInstruments.InstrumentFramework.Document.Design
+{
+    /// <summary>Creates a visual for a panel; as a view model attribute it tells of no changes.</summary>
+    public abstract class VisualFactory : IViewModelAttribute
+    {
+        public abstract FrameworkElement CreateVisual();
+
+        public IEnumerable<IViewModelAttributeActionList> CreateViewModelAttributeActionLists() => Enumerable.Empty<IViewModelAttributeActionList>();
+    }
+}
+
+namespace NationalInstruments.InstrumentFramework.Controls
+{
+    public sealed class CustomVisualFactory : VisualFactory
+    {
+        private readonly Func<FrameworkElement> _createVisual;
+
+        public CustomVisualFactory(Func<FrameworkElement> createVisual)
+        {
+            _createVisual = createVisual;
+        }
+
+        public override FrameworkElement CreateVisual() => _createVisual();
+    }
+
+    public delegate IEnumerable<IViewModelAttribute> ViewModelAttributeListCreatorDelegate();
+
+    public sealed class SettingsPanelGroupTierTwoInformation
+    {
+        public SettingsPanelGroupTierTwoInformation(string tierTwoIdentifier, string listItemIdentifier, HelpSource helpSource)
+        {
+            TierTwoIdentifier = tierTwoIdentifier;
+            ListItemIdentifier = listItemIdentifier;
+            HelpSource = helpSource;
+        }
+
+        public string TierTwoIdentifier { get; }
+
+        public string ListItemIdentifier { get; }
+
+        public HelpSource HelpSource { get; }
+    }
+
+    public static class SettingsPanelGroupTierTwoInformationFactory
+    {
+        public static SettingsPanelGroupTierTwoInformation CreateSettingsPanelTierTwoInformation(string tierTwoIdentifier, string listItemIdentifier, HelpSource helpSource) =>
+            new SettingsPanelGroupTierTwoInformation(tierTwoIdentifier, listItemIdentifier, helpSource);
+    }
+
+    public interface IInstrumentPanelsTierTwoListItem
+    {
+        string Identifier { get; }
+
+        ViewModelAttributeListCreatorDelegate ScrollableViewModelAttributeListCreator { get; }
+
+        ViewModelAttributeListCreatorDelegate NonScrollableViewModelAttributeListCreator { get; }
+    }
+
+    public static class InstrumentPanelsTierTwoListItemFactory
+    {
+        public static IInstrumentPanelsTierTwoListItem CreateInstrumentPanelsTierTwoListItem(string label, string identifier, ViewModelAttributeListCreatorDelegate scrollableListCreator, ViewModelAttributeListCreatorDelegate nonScrollableListCreator, bool isExpanded) =>
+            new InstrumentPanelsTierTwoListItem(identifier, scrollableListCreator, nonScrollableListCreator);
+
+        public static IInstrumentPanelsTierTwoListItem CreateInstrumentPanelsTierTwoListItem(string identifier, ViewModelAttributeListCreatorDelegate listCreator) =>
+            new InstrumentPanelsTierTwoListItem(identifier, listCreator, null);
+
+        private sealed class InstrumentPanelsTierTwoListItem : IInstrumentPanelsTierTwoListItem
+        {
+            public InstrumentPanelsTierTwoListItem(string identifier, ViewModelAttributeListCreatorDelegate scrollableListCreator, ViewModelAttributeListCreatorDelegate nonScrollableListCreator)
+            {
+                Identifier = identifier;
+                ScrollableViewModelAttributeListCreator = scrollableListCreator;
+                NonScrollableViewModelAttributeListCreator = nonScrollableListCreator;
+            }
+
+            public string Identifier { get; }
+
+            public ViewModelAttributeListCreatorDelegate ScrollableViewModelAttributeListCreator { get; }
+
+            public ViewModelAttributeListCreatorDelegate NonScrollableViewModelAttributeListCreator { get; }
+        }
+    }
+
+    public enum InstrumentPanelsTierTwoMode
+    {
+        Primary
+    }
+
+    public sealed class InstrumentPanelsTierTwoHostInformation
+    {
+        public InstrumentPanelsTierTwoHostInformation(IEnumerable<IInstrumentPanelsTierTwoListItem> listItems, InstrumentPanelsTierTwoMode mode = InstrumentPanelsTierTwoMode.Primary, string windowTitle = null)
+        {
+            ListItems = listItems;
+            Mode = mode;
+            WindowTitle = windowTitle;
+        }
+
+        public IEnumerable<IInstrumentPanelsTierTwoListItem> ListItems { get; }
+
+        public InstrumentPanelsTierTwoMode Mode { get; }
+
+        public string WindowTitle { get; }
+    }
+
+    /// <summary>A button that opens the tier two of the given identifier.</summary>
+    public sealed class InstrumentPanelsAuxiliaryTierTwoCommandSource
+    {
+        public InstrumentPanelsAuxiliaryTierTwoCommandSource(ToggleButton button, string tierTwoIdentifier, string listItemIdentifier)
+        {
+            Button = button;
+            TierTwoIdentifier = tierTwoIdentifier;
+            ListItemIdentifier = listItemIdentifier;
+        }
+
+        public ToggleButton Button { get; }
+
+        public string TierTwoIdentifier { get; }
+
+        public string ListItemIdentifier { get; }
+    }
+
+    public static class InstrumentPanelsTierTwo
+    {
+        public const string TierTwoWindowTitleForPins = "Pin Settings";
+
+        public const string TierTwoWindowTitleForChannels = "Channel Settings";
+    }
+}

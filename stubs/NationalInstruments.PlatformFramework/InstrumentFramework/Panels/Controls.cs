@@ -1,0 +1,221 @@
+// Stand-in for InstrumentStudio's SDK: the host's WPF controls, dialogs, resources and menus that the panels use.
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Automation;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace NationalInstruments.Controls.Shell
+{
+    public class ShellButton : Button
+    {
+    }
+
+    public class ShellToggleButton : ToggleButton
+    {
+    }
+
+    public static class HelpSourceExtensions
+    {
+        public static void SetHelpSourceId(this FrameworkElement element, string helpSourceId) => AutomationProperties.SetHelpText(element, helpSourceId);
+    }
+}
+
+namespace NationalInstruments.Controls
+{
+    public enum SpinningImageState
+    {
+        Spinning
+    }
+
+    /// <summary>Shows that something is in progress.</summary>
+    public class WaitingImageControl : Control
+    {
+        public SpinningImageState SpinningImageState { get; set; }
+
+        public bool IsDarkBackground { get; set; }
+    }
+}
+
+namespace NationalInstruments.Composition
+{
+    /// <summary>The host's composition container.</summary>
+    public interface ICompositionHost
+    {
+    }
+}
+
+namespace NationalInstruments.InstrumentFramework.Constants
+{
+    /// <summary>Sizes of the instrument panels, in pixels.</summary>
+    public static class InstrumentPanels
+    {
+        public const double DocumentBorderThickness = 1.0;
+
+        public const double DisplayContainerSplitterHeight = 4.0;
+    }
+}
+
+namespace NationalInstruments.InstrumentFramework.Controls
+{
+    /// <summary>
+    /// A binding to the value for the instrument's mode; the stand-in host is always in controller mode.
+    /// </summary>
+    public class MonitorModeBinding : Binding
+    {
+        public object MonitorValue { get; set; }
+
+        public object ControllerValue
+        {
+            get => Source;
+            set => Source = value;
+        }
+
+        public object StandaloneValue { get; set; }
+    }
+
+    public sealed class InstrumentPanelsResources : ResourceDictionary
+    {
+        private InstrumentPanelsResources()
+        {
+            Add("TierTwoRowMaxHeight", 24.0);
+            Add("TierTwoPopupControlWidth", 120.0);
+            Add("NarrowMarginOrPadding", 4.0);
+            Add("TierTwoGroupLabelStyle", new Style(typeof(TextBlock)));
+            Add("XAxisSettingsButtonStyle", new Style(typeof(ToggleButton)));
+            Add("YAxisSettingsButtonStyle", new Style(typeof(ToggleButton)));
+            Add("ProcessDialogInProgressImageSize", 32.0);
+            Add("ProcessDialogDefaultBackgroundBrush", Brushes.Transparent);
+            Add("ProcessDialogSuccessBackgroundBrush", Brushes.LightGreen);
+            Add("ProcessDialogErrorBackgroundBrush", Brushes.LightPink);
+        }
+
+        public static InstrumentPanelsResources Instance { get; } = new InstrumentPanelsResources();
+    }
+
+    public sealed class DisplayContainerViewModelAttributes
+    {
+        public DisplayContainerViewModelAttributes(IInstrumentViewModel instrumentViewModel, DisplayContainerAttributes displayContainerAttributes)
+        {
+            DisplayContainerAttributes = displayContainerAttributes;
+        }
+
+        public DisplayContainerAttributes DisplayContainerAttributes { get; }
+    }
+
+    public sealed class PinSelectionHeaderViewModel : BaseViewModel
+    {
+        public PinSelectionHeaderViewModel(IInstrumentViewModel instrumentViewModel)
+        {
+        }
+
+        /// <summary>The stand-in host has no pin map, so nothing changes.</summary>
+        public void UpdateForPinAware()
+        {
+        }
+    }
+
+    public class PinSelectionHeaderView : UserControl
+    {
+    }
+
+    public enum ProcessDialogState
+    {
+        Idle,
+        Processing,
+        Processed
+    }
+
+    /// <summary>The view model of a <see cref="ProcessDialogView"/>; the view binds to its Header, Message, ProcessStatusImage, ProcessCommand and CloseCommand.</summary>
+    public interface IProcessDialogViewModel
+    {
+        /// <summary>Raised to close the dialog.</summary>
+        EventHandler RequestClose { get; set; }
+    }
+
+    /// <summary>A dialog that runs a process: a header, a message, a status image, and Process and Close buttons.</summary>
+    public class ProcessDialogView : Window
+    {
+        public ProcessDialogView(IProcessDialogViewModel viewModel)
+        {
+            DataContext = viewModel;
+            viewModel.RequestClose += (sender, e) => Close();
+            SizeToContent = SizeToContent.WidthAndHeight;
+            SetBinding(TitleProperty, "Title");
+
+            var header = new TextBlock();
+            header.SetBinding(TextBlock.TextProperty, "Header");
+            var message = new TextBlock();
+            message.SetBinding(TextBlock.TextProperty, "Message");
+            var image = new ContentControl();
+            image.SetBinding(ContentProperty, "ProcessStatusImage");
+            var process = new Button { Content = "Process" };
+            process.SetBinding(Button.CommandProperty, "ProcessCommand");
+            var close = new Button { Content = "Close" };
+            close.SetBinding(Button.CommandProperty, "CloseCommand");
+
+            var panel = new StackPanel();
+            foreach (var element in new UIElement[] { header, image, message, process, close })
+            {
+                panel.Children.Add(element);
+            }
+
+            Content = panel;
+        }
+    }
+}
+
+namespace NationalInstruments.InstrumentFramework.Controls.Menu
+{
+    public interface IMenuItem
+    {
+        /// <summary>The text of the item; null for a separator.</summary>
+        string Header { get; }
+
+        ICommand Command { get; }
+
+        object CommandParameter { get; }
+
+        /// <summary>Orders the items of a menu.</summary>
+        double Weight { get; }
+    }
+
+    public static class MenuItemFactory
+    {
+        public static IMenuItem CreateMenuItem(ICommand command, string header, double weight, object commandParameter) => new MenuItem(header, command, commandParameter, weight);
+
+        public static IMenuItem CreateSeparator(double weight) => new MenuItem(null, null, null, weight);
+
+        private sealed class MenuItem : IMenuItem
+        {
+            public MenuItem(string header, ICommand command, object commandParameter, double weight)
+            {
+                Header = header;
+                Command = command;
+                CommandParameter = commandParameter;
+                Weight = weight;
+            }
+
+            public string Header { get; }
+
+            public ICommand Command { get; }
+
+            public object CommandParameter { get; }
+
+            public double Weight { get; }
+        }
+    }
+
+    public sealed class MenuBuilder
+    {
+        private readonly List<IMenuItem> _menuItems = new List<IMenuItem>();
+
+        public IEnumerable<IMenuItem> MenuItems => _menuItems;
+
+        public void AddMenu(IMenuItem menuItem) => _menuItems.Add(menuItem);
+    }
+}
