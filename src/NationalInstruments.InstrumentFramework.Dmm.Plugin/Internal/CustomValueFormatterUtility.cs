@@ -16,7 +16,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             // The range value should be 0.XXX or X.XXX or XX.XXX or XXX.XX.....
             // Hence the number before decimal should be in range (0, 1000]
             // compute the exponent for decimal places
-            var exponent = ((int)Math.Ceiling(Math.Log(rangeValue, 1000.0)) - 1) * 3;
+            var exponent = rangeValue == 0 ? 0 : ((int)Math.Ceiling(Math.Log(rangeValue, 1000.0)) - 1) * 3;
 
             metricPrefix = MetricUnitsUtility.MetricPrefixForExponent(exponent);
 

@@ -187,17 +187,36 @@ namespace NationalInstruments.InstrumentFramework
     }
 
     /// <summary>
+    /// What the host tells the instrument's view models: the instrument started, stopped (whether it had been started)
+    /// or had its attributes updated.
+    /// </summary>
+    internal interface IInstrumentRunState
+    {
+        event Action Started;
+
+        event Action<bool> Stopped;
+
+        event Action<IReadOnlyCollection<IAttribute>> AttributesChanged;
+    }
+
+    /// <summary>
     /// An instrument: creates its memento and operations through the plug-in's overrides, adds a channel per source
     /// of its devices, and while started polls the operations at their poll interval.
     /// </summary>
     public abstract class BaseInstrument<TMemento, TDriverOperations, TCapabilities> :
-        IInstrument, IQueryService, IWorkSequencer, IMonitorModeChangeObserver, IConnectionStatusChangeObserver, IInstrumentDebugInformation
+        IInstrument, IInstrumentRunState, IQueryService, IWorkSequencer, IMonitorModeChangeObserver, IConnectionStatusChangeObserver, IInstrumentDebugInformation
         where TMemento : BaseInstrumentMemento
         where TDriverOperations : IDriverOperations
         where TCapabilities : IDeviceCapabilities
     {
         private readonly List<IChannelCollectionObserver> _channelCollectionObservers = new List<IChannelCollectionObserver>();
         private CancellationTokenSource _polling;
+
+        public event Action Started;
+
+        public event Action<bool> Stopped;
+
+        public event Action<IReadOnlyCollection<IAttribute>> AttributesChanged;
 
         protected BaseInstrument(InstrumentConstructorParameters parameters)
         {
@@ -295,23 +314,28 @@ namespace NationalInstruments.InstrumentFramework
                     }
                 });
             }
+
+            Started?.Invoke();
         }
 
         public void StopInstrument()
         {
+            var wasStarted = !IsStopped;
             lock (Memento)
             {
                 _polling?.Cancel();
                 InstrumentOperations.Stop(Memento);
                 IsStopped = true;
             }
+
+            Stopped?.Invoke(wasStarted);
         }
 
         public void UpdateAttributes(IEnumerable<IAttribute> changedAttributes)
         {
+            var changed = changedAttributes.ToList();
             lock (Memento)
             {
-                var changed = changedAttributes.ToList();
                 InstrumentOperations.UpdateImmediateAttributes(Memento, changed);
                 InstrumentOperations.UpdateConfiguration(Memento, new UpdateInformation(changed));
                 InstrumentOperations.QueryConfiguration(Memento);
@@ -319,6 +343,7 @@ namespace NationalInstruments.InstrumentFramework
             }
 
             OnNotifyUpdateConfiguration();
+            AttributesChanged?.Invoke(changed);
         }
 
         public void UpdateHardwareWithAction(UpdateAction updateAction)

@@ -78,6 +78,12 @@ namespace NationalInstruments.InstrumentFramework
         {
             Instrument = instrument;
             ((AttributeActionList)CreateModelAttributeActionList()).Attach();
+            if (instrument is IInstrumentRunState runState)
+            {
+                runState.Started += () => OnStart(instrument);
+                runState.Stopped += wasStarted => OnStop(instrument, false, wasStarted);
+                runState.AttributesChanged += attributes => OnChangeAttributes(instrument, attributes);
+            }
         }
 
         public IInstrument Instrument { get; }
