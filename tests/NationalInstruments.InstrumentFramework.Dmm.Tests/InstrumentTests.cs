@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using NationalInstruments.InstrumentFramework.Converters;
 using NationalInstruments.InstrumentFramework.Dmm.Internal;
@@ -15,6 +16,14 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Tests
     /// </summary>
     public class InstrumentTests
     {
+        [Fact]
+        public void TheHostFindsTheInstrumentFactoryThroughMef()
+        {
+            using var container = new CompositionContainer(new TypeCatalog(typeof(InstrumentFactory)));
+
+            Assert.IsType<InstrumentFactory>(container.GetExportedValue<IInstrumentFactory>());
+        }
+
         [Fact]
         public void StartingLabelsTheRunButtonStopAndStoppingLabelsItRun()
         {
