@@ -42,11 +42,6 @@ namespace SimulatedDmm
             { "FrequencyVoltageAutoRange", false },
             { "FrequencyVoltageRange", 10.0 },
             { "NumberOfLcMeasurementsToAverage", 1L },
-            { "CableCompensationType", CableCompensationType.None },
-            { "Conductance", 0.0 },
-            { "Susceptance", 0.0 },
-            { "Resistance", 0.0 },
-            { "Reactance", 0.0 },
         };
 
         private readonly SimulatedDmmDevice _device;
@@ -209,18 +204,17 @@ namespace SimulatedDmm
             reactance = -1 / (2 * Math.PI * LcTestFrequency * Get<double>(sourceName, "Input"));
         }
 
-        public void ConfigureCableCompensationType(string sourceName, CableCompensationType cableCompensationType) => Set(sourceName, "CableCompensationType", cableCompensationType);
+        /// <summary>Readings are not compensated, so the compensation is not kept.</summary>
+        public void ConfigureCableCompensationType(string sourceName, CableCompensationType cableCompensationType)
+        {
+        }
 
         public void ConfigureOpenCableCompensationCoefficients(string sourceName, double conductance, double susceptance)
         {
-            Set(sourceName, "Conductance", conductance);
-            Set(sourceName, "Susceptance", susceptance);
         }
 
         public void ConfigureShortCableCompensationCoefficients(string sourceName, double resistance, double reactance)
         {
-            Set(sourceName, "Resistance", resistance);
-            Set(sourceName, "Reactance", reactance);
         }
 
         /// <summary>The fixed range configured, or in auto ranging the one that holds the input.</summary>

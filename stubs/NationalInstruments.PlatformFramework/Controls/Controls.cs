@@ -13,7 +13,6 @@ namespace NationalInstruments.Controls
     [Flags]
     public enum NumericTextBoxInteractionModes
     {
-        None = 0,
         ArrowKeys = 1,
         ButtonClicks = 2,
         TextInput = 4,
@@ -41,8 +40,7 @@ namespace NationalInstruments.Controls.Numerics
 
     public enum ScaleKind
     {
-        Linear,
-        Logarithmic
+        Linear
     }
 }
 

@@ -55,7 +55,6 @@ namespace NationalInstruments.Converters
     /// <summary>How a double is rounded for display.</summary>
     public enum DoubleFormattingMode
     {
-        SignificantDigits,
         DigitsOfPrecision
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for InstrumentStudio's SDK: the MEF export attributes that register an instrument and its documents, and what they name.
+// Stand-in for InstrumentStudio's SDK: the MEF export attributes that register an instrument and its documents, and the types they name.
 using System;
 using System.ComponentModel.Composition;
 using NationalInstruments.Core;
@@ -40,52 +40,7 @@ namespace NationalInstruments.InstrumentFramework.Plugins
             bool supportsTestStand)
             : base(typeof(IInstrumentFactory))
         {
-            InstrumentName = instrumentName;
-            ResourceType = resourceType;
-            NameResourceKey = nameResourceKey;
-            DescriptionResourceKey = descriptionResourceKey;
-            CategoryResourceKey = categoryResourceKey;
-            ImageResourceType = imageResourceType;
-            SmallImagePath = smallImagePath;
-            NineGridImagePath = nineGridImagePath;
-            IsUserAddable = isUserAddable;
-            IsHidden = isHidden;
-            RelativeImportance = relativeImportance;
-            PanelPresentation = panelPresentation;
-            ExpansionSupportType = expansionSupportType;
-            SupportsDebugging = supportsDebugging;
-            SupportsTestStand = supportsTestStand;
         }
-
-        public string InstrumentName { get; }
-
-        public Type ResourceType { get; }
-
-        public string NameResourceKey { get; }
-
-        public string DescriptionResourceKey { get; }
-
-        public string CategoryResourceKey { get; }
-
-        public Type ImageResourceType { get; }
-
-        public string SmallImagePath { get; }
-
-        public string NineGridImagePath { get; }
-
-        public bool IsUserAddable { get; }
-
-        public bool IsHidden { get; }
-
-        public double RelativeImportance { get; }
-
-        public PanelPresentation PanelPresentation { get; }
-
-        public ExpansionSupportType ExpansionSupportType { get; }
-
-        public bool SupportsDebugging { get; }
-
-        public bool SupportsTestStand { get; }
     }
 }
 
@@ -110,10 +65,7 @@ namespace NationalInstruments.SourceModel
     {
         public BindsToModelDefinitionTypeAttribute(string modelDefinitionType)
         {
-            ModelDefinitionType = modelDefinitionType;
         }
-
-        public string ModelDefinitionType { get; }
     }
 }
 
@@ -133,17 +85,14 @@ namespace NationalInstruments.SourceModel.Envoys
     {
     }
 
-    /// <summary>Registers an <see cref="EnvoyServiceFactory"/> that provides <see cref="ServiceType"/>.</summary>
+    /// <summary>Registers an <see cref="EnvoyServiceFactory"/> that provides a service type.</summary>
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExportEnvoyServiceFactoryAttribute : ExportAttribute
     {
         public ExportEnvoyServiceFactoryAttribute(Type serviceType)
             : base(typeof(EnvoyServiceFactory))
         {
-            ServiceType = serviceType;
         }
-
-        public Type ServiceType { get; }
     }
 
     /// <summary>Names a further interface that the service of an envoy service factory provides.</summary>
@@ -152,10 +101,7 @@ namespace NationalInstruments.SourceModel.Envoys
     {
         public ProvidedInterfaceAttribute(Type interfaceType)
         {
-            InterfaceType = interfaceType;
         }
-
-        public Type InterfaceType { get; }
     }
 }
 
@@ -189,13 +135,10 @@ namespace NationalInstruments.InstrumentFramework.Document.SourceModel
 {
     public abstract class BaseSoftFrontPanel : NationalInstruments.SoftFrontPanel.Design.ISoftFrontPanel
     {
+        /// <param name="instrumentName">The unlocalized name of the instrument the panel is for.</param>
         protected BaseSoftFrontPanel(string instrumentName)
         {
-            InstrumentName = instrumentName;
         }
-
-        /// <summary>The unlocalized name of the instrument the panel is for.</summary>
-        public string InstrumentName { get; }
     }
 
     /// <summary>A type of document the host can open.</summary>
@@ -250,52 +193,7 @@ namespace NationalInstruments.Shell
             CodeReadiness documentContentDevelopmentStatus)
             : base(typeof(DocumentType))
         {
-            ResourceType = resourceType;
-            ModelIdentifier = modelIdentifier;
-            NameResourceKey = nameResourceKey;
-            SmallImageUri = smallImageUri;
-            LargeImageUri = largeImageUri;
-            Description = description;
-            ShowInTabbedMdiContainer = showInTabbedMdiContainer;
-            UserAddableState = userAddableState;
-            CanBeEmbedded = canBeEmbedded;
-            RelativeImportance = relativeImportance;
-            IsUsedAsDefaultFileType = isUsedAsDefaultFileType;
-            DockableGalleryLogoSmallUri = dockableGalleryLogoSmallUri;
-            DockableGalleryLogoLargeUri = dockableGalleryLogoLargeUri;
-            CreatesNationalInstrumentsUsageLog = createsNationalInstrumentsUsageLog;
-            DocumentContentDevelopmentStatus = documentContentDevelopmentStatus;
         }
-
-        public Type ResourceType { get; }
-
-        public string ModelIdentifier { get; }
-
-        public string NameResourceKey { get; }
-
-        public string SmallImageUri { get; }
-
-        public string LargeImageUri { get; }
-
-        public string Description { get; }
-
-        public bool ShowInTabbedMdiContainer { get; }
-
-        public UserAddableState UserAddableState { get; }
-
-        public bool CanBeEmbedded { get; }
-
-        public double RelativeImportance { get; }
-
-        public bool IsUsedAsDefaultFileType { get; }
-
-        public string DockableGalleryLogoSmallUri { get; }
-
-        public string DockableGalleryLogoLargeUri { get; }
-
-        public bool CreatesNationalInstrumentsUsageLog { get; }
-
-        public CodeReadiness DocumentContentDevelopmentStatus { get; }
     }
 
     /// <summary>Registers a <see cref="DocumentType"/> that is backed by a file, with the file type.</summary>
@@ -339,108 +237,6 @@ namespace NationalInstruments.Shell
             bool showInTabbedMdiContainer)
             : base(typeof(DocumentType))
         {
-            ModelIdentifier = modelIdentifier;
-            ResourceType = resourceType;
-            NameResourceKey = nameResourceKey;
-            SmallImageUri = smallImageUri;
-            LargeImageUri = largeImageUri;
-            NewWizardDescriptionResourceKey = newWizardDescriptionResourceKey;
-            DocumentFileNameResourceKey = documentFileNameResourceKey;
-            DocumentFileNameResourceResolver = documentFileNameResourceResolver;
-            FileExtensionNameResourceResolver = fileExtensionNameResourceResolver;
-            FileExtensionNameResourceKey = fileExtensionNameResourceKey;
-            FileExtension = fileExtension;
-            SchemaLocation = schemaLocation;
-            CanHaveDependents = canHaveDependents;
-            NewDocumentFile = newDocumentFile;
-            RelativeImportance = relativeImportance;
-            Description = description;
-            IsUsedAsDefaultFileType = isUsedAsDefaultFileType;
-            CreatesNationalInstrumentsUsageLog = createsNationalInstrumentsUsageLog;
-            ActivationAction = activationAction;
-            SmallImageListImage = smallImageListImage;
-            LargeImageListImage = largeImageListImage;
-            Category = category;
-            DoesFileExtensionAffectUserLogMembership = doesFileExtensionAffectUserLogMembership;
-            UserAddableState = userAddableState;
-            CanBeEmbedded = canBeEmbedded;
-            CreateDotNetDocumentType = createDotNetDocumentType;
-            DockableGalleryLogoSmallUri = dockableGalleryLogoSmallUri;
-            DockableGalleryLogoLargeUri = dockableGalleryLogoLargeUri;
-            HidesFileExtension = hidesFileExtension;
-            UseSolidColorForSmallImage = useSolidColorForSmallImage;
-            DocumentContentDevelopmentStatus = documentContentDevelopmentStatus;
-            IdleActivationCommand = idleActivationCommand;
-            PreferredTaskDocumentSizingMode = preferredTaskDocumentSizingMode;
-            ShowInTabbedMdiContainer = showInTabbedMdiContainer;
         }
-
-        public string ModelIdentifier { get; }
-
-        public Type ResourceType { get; }
-
-        public string NameResourceKey { get; }
-
-        public string SmallImageUri { get; }
-
-        public string LargeImageUri { get; }
-
-        public string NewWizardDescriptionResourceKey { get; }
-
-        public string DocumentFileNameResourceKey { get; }
-
-        public Type DocumentFileNameResourceResolver { get; }
-
-        public Type FileExtensionNameResourceResolver { get; }
-
-        public string FileExtensionNameResourceKey { get; }
-
-        public string FileExtension { get; }
-
-        public string SchemaLocation { get; }
-
-        public bool CanHaveDependents { get; }
-
-        public string NewDocumentFile { get; }
-
-        public double RelativeImportance { get; }
-
-        public string Description { get; }
-
-        public bool IsUsedAsDefaultFileType { get; }
-
-        public bool CreatesNationalInstrumentsUsageLog { get; }
-
-        public string ActivationAction { get; }
-
-        public string SmallImageListImage { get; }
-
-        public string LargeImageListImage { get; }
-
-        public string Category { get; }
-
-        public bool DoesFileExtensionAffectUserLogMembership { get; }
-
-        public UserAddableState UserAddableState { get; }
-
-        public bool CanBeEmbedded { get; }
-
-        public bool CreateDotNetDocumentType { get; }
-
-        public string DockableGalleryLogoSmallUri { get; }
-
-        public string DockableGalleryLogoLargeUri { get; }
-
-        public bool HidesFileExtension { get; }
-
-        public bool UseSolidColorForSmallImage { get; }
-
-        public CodeReadiness DocumentContentDevelopmentStatus { get; }
-
-        public string IdleActivationCommand { get; }
-
-        public TaskDocumentSizingMode PreferredTaskDocumentSizingMode { get; }
-
-        public bool ShowInTabbedMdiContainer { get; }
     }
 }

@@ -40,7 +40,6 @@ namespace NationalInstruments.InstrumentFramework
 
     public enum TimestampFormat
     {
-        Absolute,
         Relative
     }
 
@@ -92,8 +91,6 @@ namespace NationalInstruments.InstrumentFramework
     public interface IEnumValueInformation
     {
         string ValueAsString { get; set; }
-
-        System.Windows.Media.ImageSource Icon { get; set; }
 
         bool Enabled { get; set; }
 

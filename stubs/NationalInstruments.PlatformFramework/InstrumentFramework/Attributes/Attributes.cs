@@ -13,13 +13,13 @@ namespace NationalInstruments.InstrumentFramework
         private readonly HashSet<AttributeAccessModifier> _accessModifiers = new HashSet<AttributeAccessModifier>();
         private T _currentValue;
         private bool _readOnly;
+        private bool _available = true;
 
         protected ModelAttribute(AttributeAccessBehavior accessBehavior, HelpSource helpSource, T defaultValue)
         {
             HelpSource = helpSource;
             _currentValue = defaultValue;
             _readOnly = accessBehavior == AttributeAccessBehavior.AlwaysReadOnly;
-            Available = true;
         }
 
         protected ModelAttribute(ModelAttribute<T> clone)
@@ -28,7 +28,7 @@ namespace NationalInstruments.InstrumentFramework
             _currentValue = clone._currentValue;
             _readOnly = clone._readOnly;
             _accessModifiers.UnionWith(clone._accessModifiers);
-            Available = clone.Available;
+            _available = clone._available;
             Label = clone.Label;
         }
 
@@ -55,45 +55,43 @@ namespace NationalInstruments.InstrumentFramework
 
         public bool IsReadOnly => _readOnly || _accessModifiers.Count > 0;
 
-        public bool Available { get; private set; }
+        public bool Available => _available;
 
-        public void MarkReadOnly()
-        {
-            _readOnly = true;
-            OnChanged();
-        }
+        public void MarkReadOnly() => SetAccess(ref _readOnly, true);
 
-        public void UpdateReadWriteAccess()
-        {
-            _readOnly = false;
-            OnChanged();
-        }
+        public void UpdateReadWriteAccess() => SetAccess(ref _readOnly, false);
 
         public void AddAccessModifier(AttributeAccessModifier modifier)
         {
-            _accessModifiers.Add(modifier);
-            OnChanged();
+            if (_accessModifiers.Add(modifier))
+            {
+                OnChanged();
+            }
         }
 
         public void RemoveAccessModifier(AttributeAccessModifier modifier)
         {
-            _accessModifiers.Remove(modifier);
-            OnChanged();
+            if (_accessModifiers.Remove(modifier))
+            {
+                OnChanged();
+            }
         }
 
-        public void MarkAvailable()
-        {
-            Available = true;
-            OnChanged();
-        }
+        public void MarkAvailable() => SetAccess(ref _available, true);
 
-        public void MarkNotAvailable()
-        {
-            Available = false;
-            OnChanged();
-        }
+        public void MarkNotAvailable() => SetAccess(ref _available, false);
 
         protected void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>Changes read-only or availability, telling of it only if it changed: the plug-in sets them on every update.</summary>
+        private void SetAccess(ref bool field, bool value)
+        {
+            if (field != value)
+            {
+                field = value;
+                OnChanged();
+            }
+        }
     }
 
     internal sealed class EnumAttribute<T> : ModelAttribute<T>, IEnumAttribute<T>

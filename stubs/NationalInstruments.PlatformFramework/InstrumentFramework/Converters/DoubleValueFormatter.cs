@@ -23,12 +23,11 @@ namespace NationalInstruments.InstrumentFramework.Converters
             { MetricPrefix.Mega, "M" }, { MetricPrefix.Giga, "G" }, { MetricPrefix.Tera, "T" },
         };
 
-        internal DoubleValueFormatter(IUnits units, int digits, bool significantDigits, MetricValueFormat format)
+        internal DoubleValueFormatter(IUnits units, int digits, bool significantDigits)
         {
             Units = units;
             Digits = digits;
             IsSignificantDigits = significantDigits;
-            MetricValueFormat = format;
         }
 
         public IUnits Units { get; }
@@ -37,9 +36,7 @@ namespace NationalInstruments.InstrumentFramework.Converters
 
         public bool IsSignificantDigits { get; }
 
-        public MetricValueFormat MetricValueFormat { get; }
-
-        public DoubleValueFormatter Duplicate() => new DoubleValueFormatter(Units, Digits, IsSignificantDigits, MetricValueFormat);
+        public DoubleValueFormatter Duplicate() => new DoubleValueFormatter(Units, Digits, IsSignificantDigits);
 
         /// <summary>
         /// Writes the value with the label of <paramref name="units"/>: digits of precision count the decimals after scaling
@@ -57,9 +54,9 @@ namespace NationalInstruments.InstrumentFramework.Converters
     public static class NumericValueFormatterFactory
     {
         public static DoubleValueFormatter CreateSignificantDigitsDoubleValueFormatter(IUnits units, int significantDigits, MetricValueFormat format) =>
-            new DoubleValueFormatter(units, significantDigits, true, format);
+            new DoubleValueFormatter(units, significantDigits, true);
 
         public static DoubleValueFormatter CreateDigitsOfPrecisionDoubleValueFormatter(IUnits units, int digitsOfPrecision) =>
-            new DoubleValueFormatter(units, digitsOfPrecision, false, MetricValueFormat.Implied);
+            new DoubleValueFormatter(units, digitsOfPrecision, false);
     }
 }

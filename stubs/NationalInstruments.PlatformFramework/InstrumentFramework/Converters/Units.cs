@@ -15,8 +15,6 @@ namespace NationalInstruments.InstrumentFramework
 
         IList<MetricPrefix> Prefixes { get; }
 
-        bool IsInteger { get; }
-
         /// <summary>The symbol of the base unit, e.g. "V".</summary>
         string BaseUnits { get; }
 
@@ -63,13 +61,14 @@ namespace NationalInstruments.InstrumentFramework.Converters
 
     public static class UnitsFactory
     {
-        public static IUnits CreateMetricUnits(Units units) => new PhysicalUnits(units, new List<MetricPrefix>(), false);
+        public static IUnits CreateMetricUnits(Units units) => new PhysicalUnits(units, new List<MetricPrefix>());
 
-        public static IUnits CreateMetricUnits(Units units, IList<MetricPrefix> prefixes) => new PhysicalUnits(units, prefixes, false);
+        public static IUnits CreateMetricUnits(Units units, IList<MetricPrefix> prefixes) => new PhysicalUnits(units, prefixes);
 
-        public static IUnits CreateMetricUnits(MetricPrefix prefix, Units units) => new PhysicalUnits(units, new List<MetricPrefix> { prefix }, false);
+        public static IUnits CreateMetricUnits(MetricPrefix prefix, Units units) => new PhysicalUnits(units, new List<MetricPrefix> { prefix });
 
-        public static IUnits CreateIntegerUnits(Units units) => new PhysicalUnits(units, new List<MetricPrefix>(), true);
+        /// <summary>Units of whole numbers; the stand-in formats them as any others.</summary>
+        public static IUnits CreateIntegerUnits(Units units) => CreateMetricUnits(units);
 
         private sealed class PhysicalUnits : IUnits
         {
@@ -87,24 +86,21 @@ namespace NationalInstruments.InstrumentFramework.Converters
                 { Units.PowerLineCyclesPowerLineCycles, "PLC" },
             };
 
-            public PhysicalUnits(Units units, IList<MetricPrefix> prefixes, bool isInteger)
+            public PhysicalUnits(Units units, IList<MetricPrefix> prefixes)
             {
                 Units = units;
                 Prefixes = prefixes.ToList();
-                IsInteger = isInteger;
             }
 
             public Units Units { get; }
 
             public IList<MetricPrefix> Prefixes { get; }
 
-            public bool IsInteger { get; }
-
             public string BaseUnits => Symbols[Units];
 
             public string UnitsLabel => Symbols[Units];
 
-            public IUnits Duplicate() => new PhysicalUnits(Units, Prefixes, IsInteger);
+            public IUnits Duplicate() => new PhysicalUnits(Units, Prefixes);
         }
     }
 

@@ -116,23 +116,17 @@ namespace NationalInstruments.InstrumentFramework.Axis
     }
 
     /// <summary>
-    /// Told when axis configurations are added or removed.
+    /// Told when axis configurations are added or removed; nothing in the plug-in listens, so it has no members.
     /// </summary>
     public interface IAxisConfigurationObserver
     {
-        /// <param name="axisConfigurations">All the axis configurations now present.</param>
-        void OnAxisConfigurationsChanged(IEnumerable<AxisConfiguration> axisConfigurations);
     }
 
     /// <summary>
-    /// Gives the axis configurations of an instrument to those who watch them.
+    /// Gives the axis configurations of an instrument to those who watch them; none do (see <see cref="IAxisConfigurationObserver"/>).
     /// </summary>
     public interface IAxisConfigurationProvider
     {
-        /// <returns>The axis configurations present.</returns>
-        IEnumerable<AxisConfiguration> AddAxisConfigurationObserver(IAxisConfigurationObserver axisConfigurationObserver);
-
-        void RemoveAxisConfigurationObserver(IAxisConfigurationObserver axisConfigurationObserver);
     }
 
     public interface IAxisConfigurationManager : IAttributeSourceManager
@@ -146,54 +140,39 @@ namespace NationalInstruments.InstrumentFramework.Axis
     }
 
     /// <summary>
-    /// Holds an instrument's axis configurations and tells its observers when they change.
+    /// Holds an instrument's axis configurations.
     /// </summary>
     public sealed class AxisConfigurationManager : IAxisConfigurationManager
     {
         private readonly List<AxisConfiguration> _axisConfigurations = new List<AxisConfiguration>();
-        private readonly List<IAxisConfigurationObserver> _observers = new List<IAxisConfigurationObserver>();
 
         public IEnumerable<object> AttributeSources => _axisConfigurations.ToList();
 
-        public IEnumerable<AxisConfiguration> AddAttributeSourceObserver(IAxisConfigurationObserver observer)
-        {
-            _observers.Add(observer);
-            return _axisConfigurations.ToList();
-        }
+        public IEnumerable<AxisConfiguration> AddAttributeSourceObserver(IAxisConfigurationObserver observer) => _axisConfigurations.ToList();
 
-        public void AddAxisConfiguration(AxisSpecification specification)
-        {
+        public void AddAxisConfiguration(AxisSpecification specification) =>
             _axisConfigurations.Add(specification is TimeAxisSpecification timeAxisSpecification
                 ? new TimeAxisConfiguration(timeAxisSpecification)
-                : (AxisConfiguration)new DoubleAxisConfiguration((DoubleAxisSpecification)specification));
-            NotifyObservers();
-        }
+                : new DoubleAxisConfiguration((DoubleAxisSpecification)specification));
 
-        public void RemoveAxisConfiguration(AxisConfiguration axisConfiguration)
-        {
-            _axisConfigurations.Remove(axisConfiguration);
-            NotifyObservers();
-        }
-
-        private void NotifyObservers() => _observers.ForEach(observer => observer.OnAxisConfigurationsChanged(_axisConfigurations.ToList()));
+        public void RemoveAxisConfiguration(AxisConfiguration axisConfiguration) => _axisConfigurations.Remove(axisConfiguration);
     }
 
     /// <summary>
-    /// Watches an axis configuration manager and passes what it hears on to its own observers.
+    /// Passes the changes of the axis configurations on to the instrument's observers; there are none (see <see cref="IAxisConfigurationObserver"/>).
     /// </summary>
     public sealed class CompositeAxisConfigurationObserver : IAxisConfigurationObserver
     {
-        private readonly List<IAxisConfigurationObserver> _observers = new List<IAxisConfigurationObserver>();
+        public void AddObserver(IAxisConfigurationObserver observer)
+        {
+        }
 
-        public void AddObserver(IAxisConfigurationObserver observer) => _observers.Add(observer);
+        public void RemoveObserver(IAxisConfigurationObserver observer)
+        {
+        }
 
-        public void RemoveObserver(IAxisConfigurationObserver observer) => _observers.Remove(observer);
-
-        /// <summary>Passes on the axis configurations that the manager already held when this observer was added.</summary>
-        public void UpdateAttributeSource(IAxisConfigurationManager axisConfigurationManager, IEnumerable<AxisConfiguration> axisConfigurations) =>
-            OnAxisConfigurationsChanged(axisConfigurations);
-
-        public void OnAxisConfigurationsChanged(IEnumerable<AxisConfiguration> axisConfigurations) =>
-            _observers.ForEach(observer => observer.OnAxisConfigurationsChanged(axisConfigurations));
+        public void UpdateAttributeSource(IAxisConfigurationManager axisConfigurationManager, IEnumerable<AxisConfiguration> axisConfigurations)
+        {
+        }
     }
 }

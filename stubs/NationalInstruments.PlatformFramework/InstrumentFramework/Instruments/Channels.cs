@@ -31,11 +31,6 @@ namespace NationalInstruments.InstrumentFramework
     public interface IChannelCollectionObserver
     {
         void OnAddChannels(IChannelCollection channelCollection, IEnumerable<IChannel> channels);
-
-        void OnRemoveChannels(IChannelCollection channelCollection, IEnumerable<IChannel> channels);
-
-        /// <summary>The configuration of the channels changed (e.g. imported).</summary>
-        void UpdateChannels(IChannelCollection channelCollection, IEnumerable<IChannel> channels);
     }
 
     /// <summary>
@@ -251,24 +246,15 @@ namespace NationalInstruments.Semiconductor.Specifications
     using NationalInstruments.InstrumentFramework;
 
     /// <summary>
-    /// Which pins and sites of the pin map a channel shows.
+    /// Which pins and sites of the pin map a channel shows; without a pin map it holds nothing.
     /// </summary>
     public sealed class PinSiteConfiguration
     {
         public PinSiteConfiguration(IChannel channel, IPinMapService pinMapService, int chosenSite)
         {
-            Channel = channel;
-            PinMapService = pinMapService;
-            ChosenSite = chosenSite;
         }
 
-        public IChannel Channel { get; }
-
-        public IPinMapService PinMapService { get; }
-
-        public int ChosenSite { get; }
-
-        public PinSiteConfiguration Duplicate() => new PinSiteConfiguration(Channel, PinMapService, ChosenSite);
+        public PinSiteConfiguration Duplicate() => this;
 
         /// <summary>Without a pin map, no attribute of the pin configuration changes the layout.</summary>
         public IEnumerable<IAttribute> GetAttributesCausingLayoutChange() => Enumerable.Empty<IAttribute>();

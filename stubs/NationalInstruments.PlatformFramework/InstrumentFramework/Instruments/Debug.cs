@@ -1,7 +1,6 @@
 // Stand-in for InstrumentStudio's SDK: debugging, where a test program drives the instrument and the panel follows it.
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using NationalInstruments.InstrumentFramework.Converters;
 
 namespace NationalInstruments.InstrumentFramework.Debug
@@ -37,21 +36,15 @@ namespace NationalInstruments.InstrumentFramework.Debug
     }
 
     /// <summary>
-    /// Reports an instrument's errors with the messages of the plug-in's translator, else of the driver's.
+    /// Reports an instrument's errors with the exception's message (no exception translator exists here).
     /// </summary>
     public sealed class DebugInstrumentErrorStrategy : IInstrumentErrorStrategy
     {
-        private readonly IExceptionTranslator _driverExceptionTranslator;
-        private readonly IExceptionTranslator _customExceptionTranslator;
-
         public DebugInstrumentErrorStrategy(IExceptionTranslator driverExceptionTranslator, IDriverOperations driverOperations, IExceptionTranslator customExceptionTranslator)
         {
-            _driverExceptionTranslator = driverExceptionTranslator;
-            _customExceptionTranslator = customExceptionTranslator;
         }
 
-        public string GetErrorMessage(Exception exception) =>
-            _customExceptionTranslator?.Translate(exception) ?? _driverExceptionTranslator?.Translate(exception) ?? exception.Message;
+        public string GetErrorMessage(Exception exception) => exception.Message;
     }
 
     /// <summary>
@@ -59,14 +52,5 @@ namespace NationalInstruments.InstrumentFramework.Debug
     /// </summary>
     public interface IRemoteDebugAttributeAccessor
     {
-        bool IsDebugSessionSupported();
-
-        bool IsDebugSessionEnabled();
-
-        bool IsDebugSessionServerOutOfProcess();
-
-        Task SetDebugSessionEnabledAsync(bool newValue);
-
-        Task SetDebugSessionServerOutOfProcessAsync(bool newValue);
     }
 }

@@ -125,23 +125,17 @@ namespace NationalInstruments.InstrumentFramework
     /// </summary>
     public interface IDeviceDiscoveryNotificationFilter
     {
-        bool IsDeviceOfInterest(string deviceName);
-
         UpdateBehavior GetUpdateBehavior(IEnumerable<DeviceIdentifier> devicesInvolved);
     }
 
     public sealed class DeviceDiscoveryNotificationFilter : IDeviceDiscoveryNotificationFilter
     {
-        private readonly Func<string, bool> _isDeviceOfInterest;
         private readonly Func<IEnumerable<DeviceIdentifier>, UpdateBehavior> _getUpdateBehavior;
 
         public DeviceDiscoveryNotificationFilter(Func<string, bool> isDeviceOfInterest, Func<IEnumerable<DeviceIdentifier>, UpdateBehavior> getUpdateBehavior)
         {
-            _isDeviceOfInterest = isDeviceOfInterest;
             _getUpdateBehavior = getUpdateBehavior;
         }
-
-        public bool IsDeviceOfInterest(string deviceName) => _isDeviceOfInterest(deviceName);
 
         public UpdateBehavior GetUpdateBehavior(IEnumerable<DeviceIdentifier> devicesInvolved) => _getUpdateBehavior(devicesInvolved);
     }

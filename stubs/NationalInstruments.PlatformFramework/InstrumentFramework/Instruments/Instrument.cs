@@ -163,30 +163,6 @@ namespace NationalInstruments.InstrumentFramework
     }
 
     /// <summary>
-    /// User preferences, kept for the life of the process.
-    /// </summary>
-    public static class PreferencesHelper
-    {
-        private static readonly Dictionary<string, object> Preferences = new Dictionary<string, object>();
-
-        public static T GetPreference<T>(Type owner, string name, T defaultValue)
-        {
-            lock (Preferences)
-            {
-                return Preferences.TryGetValue(owner.FullName + "." + name, out var value) ? (T)value : defaultValue;
-            }
-        }
-
-        public static void SetPreference<T>(Type owner, string name, T value)
-        {
-            lock (Preferences)
-            {
-                Preferences[owner.FullName + "." + name] = value;
-            }
-        }
-    }
-
-    /// <summary>
     /// What the host tells the instrument's view models: the instrument started, stopped (whether it had been started)
     /// or had its attributes updated.
     /// </summary>
@@ -209,7 +185,6 @@ namespace NationalInstruments.InstrumentFramework
         where TDriverOperations : IDriverOperations
         where TCapabilities : IDeviceCapabilities
     {
-        private readonly List<IChannelCollectionObserver> _channelCollectionObservers = new List<IChannelCollectionObserver>();
         private CancellationTokenSource _polling;
 
         public event Action Started;
@@ -298,6 +273,7 @@ namespace NationalInstruments.InstrumentFramework
             {
                 InstrumentOperations.Start(Memento);
                 IsStopped = false;
+                Started?.Invoke();
             }
 
             if (InstrumentOperations is IPollingInstrumentOperations<TMemento, TDriverOperations> polling
@@ -314,8 +290,6 @@ namespace NationalInstruments.InstrumentFramework
                     }
                 });
             }
-
-            Started?.Invoke();
         }
 
         public void StopInstrument()
@@ -354,15 +328,11 @@ namespace NationalInstruments.InstrumentFramework
             }
         }
 
-        public void AddChannelCollectionObserver(IChannelCollectionObserver observer)
-        {
-            _channelCollectionObservers.Add(observer);
-            observer.OnAddChannels(Memento, Memento.Channels);
-        }
+        /// <summary>Tells the observer of the channels; the stand-in adds none later, so it keeps no observers.</summary>
+        public void AddChannelCollectionObserver(IChannelCollectionObserver observer) => observer.OnAddChannels(Memento, Memento.Channels);
 
         public void RemoveChannelCollectionObserver(IChannelCollectionObserver observer)
         {
-            _channelCollectionObservers.Remove(observer);
         }
 
         public JObject ExportConfiguration()
@@ -383,7 +353,6 @@ namespace NationalInstruments.InstrumentFramework
                 Memento.ExchangeConfiguration(Lexicon, (JContainer)configuration[Lexicon.InstrumentCategory], false);
             }
 
-            _channelCollectionObservers.ForEach(observer => observer.UpdateChannels(Memento, Memento.Channels));
             UpdateAttributes(Enumerable.Empty<IAttribute>());
         }
 

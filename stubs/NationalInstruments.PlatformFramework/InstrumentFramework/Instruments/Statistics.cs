@@ -13,25 +13,20 @@ namespace NationalInstruments.InstrumentFramework
     /// </summary>
     public sealed class Statistics
     {
-        private readonly DoubleFormattingMode _formattingMode;
-        private readonly int _digits;
         private double _sum;
 
+        /// <param name="formattingMode">Digits of precision, the only mode.</param>
         public Statistics(IUnits units, DoubleFormattingMode formattingMode, int digits, bool enabled)
         {
-            _formattingMode = formattingMode;
-            _digits = digits;
             Enabled = AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.AlwaysReadWrite, UpdateBehavior.ImmediateOnly, new HelpSource("Statistics.Enabled"), enabled);
             Count = AttributeFactory.CreateIntegerAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Statistics.Count"), UnitsFactory.CreateMetricUnits(Units.None), 0, long.MaxValue, 0);
-            Mean = CreateValueAttribute("Statistics.Mean", units);
-            Minimum = CreateValueAttribute("Statistics.Minimum", units);
-            Maximum = CreateValueAttribute("Statistics.Maximum", units);
+            Mean = CreateValueAttribute("Statistics.Mean", units, digits);
+            Minimum = CreateValueAttribute("Statistics.Minimum", units, digits);
+            Maximum = CreateValueAttribute("Statistics.Maximum", units, digits);
         }
 
         private Statistics(Statistics clone)
         {
-            _formattingMode = clone._formattingMode;
-            _digits = clone._digits;
             _sum = clone._sum;
             Enabled = clone.Enabled.Duplicate();
             Count = clone.Count.Duplicate();
@@ -81,13 +76,8 @@ namespace NationalInstruments.InstrumentFramework
 
         public IEnumerable<IAttribute> CollectSynchronizedStatisticsAttributes() => new IAttribute[] { Enabled, Count, Mean, Minimum, Maximum };
 
-        private IDoubleAttribute CreateValueAttribute(string helpIdentifier, IUnits units)
-        {
-            var formatter = _formattingMode == DoubleFormattingMode.DigitsOfPrecision
-                ? NumericValueFormatterFactory.CreateDigitsOfPrecisionDoubleValueFormatter(units, _digits)
-                : NumericValueFormatterFactory.CreateSignificantDigitsDoubleValueFormatter(units, _digits, MetricValueFormat.Implied);
-            return AttributeFactory.CreateDoubleAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource(helpIdentifier), double.NegativeInfinity, double.PositiveInfinity, double.NaN, formatter);
-        }
+        private static IDoubleAttribute CreateValueAttribute(string helpIdentifier, IUnits units, int digits) =>
+            AttributeFactory.CreateDoubleAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource(helpIdentifier), double.NegativeInfinity, double.PositiveInfinity, double.NaN, NumericValueFormatterFactory.CreateDigitsOfPrecisionDoubleValueFormatter(units, digits));
     }
 
     /// <summary>

@@ -15,8 +15,6 @@ namespace NationalInstruments.InstrumentFramework
         /// <summary>The parent of the view model attributes built; the builder itself.</summary>
         object Parent { get; }
 
-        IEnumerable<IViewModelAttribute> ViewModelAttributes { get; }
-
         void AddItem(IViewModelAttribute viewModelAttribute);
 
         void AddCustomItem(VisualFactory visualFactory, GridLength? width = null);
@@ -91,13 +89,7 @@ namespace NationalInstruments.InstrumentFramework
     {
         public SettingsPanelRowLayoutInformation(Style itemsControlStyle, IEnumerable<Style> cellStyles = null)
         {
-            ItemsControlStyle = itemsControlStyle;
-            CellStyles = cellStyles;
         }
-
-        public Style ItemsControlStyle { get; }
-
-        public IEnumerable<Style> CellStyles { get; }
     }
 }
 
@@ -106,81 +98,47 @@ namespace NationalInstruments.InstrumentFramework.Document.Design
     /// <summary>Creates a visual for a panel; as a view model attribute it tells of no changes.</summary>
     public abstract class VisualFactory : IViewModelAttribute
     {
-        public abstract FrameworkElement CreateVisual();
-
         public IEnumerable<IViewModelAttributeActionList> CreateViewModelAttributeActionLists() => Enumerable.Empty<IViewModelAttributeActionList>();
     }
 }
 
 namespace NationalInstruments.InstrumentFramework.Controls
 {
+    /// <summary>The stand-in host shows no panel, so it never calls <paramref name="createVisual"/>.</summary>
     public sealed class CustomVisualFactory : VisualFactory
     {
-        private readonly Func<FrameworkElement> _createVisual;
-
         public CustomVisualFactory(Func<FrameworkElement> createVisual)
         {
-            _createVisual = createVisual;
         }
-
-        public override FrameworkElement CreateVisual() => _createVisual();
     }
 
     public delegate IEnumerable<IViewModelAttribute> ViewModelAttributeListCreatorDelegate();
 
     public sealed class SettingsPanelGroupTierTwoInformation
     {
-        public SettingsPanelGroupTierTwoInformation(string tierTwoIdentifier, string listItemIdentifier, HelpSource helpSource)
-        {
-            TierTwoIdentifier = tierTwoIdentifier;
-            ListItemIdentifier = listItemIdentifier;
-            HelpSource = helpSource;
-        }
-
-        public string TierTwoIdentifier { get; }
-
-        public string ListItemIdentifier { get; }
-
-        public HelpSource HelpSource { get; }
     }
 
     public static class SettingsPanelGroupTierTwoInformationFactory
     {
         public static SettingsPanelGroupTierTwoInformation CreateSettingsPanelTierTwoInformation(string tierTwoIdentifier, string listItemIdentifier, HelpSource helpSource) =>
-            new SettingsPanelGroupTierTwoInformation(tierTwoIdentifier, listItemIdentifier, helpSource);
+            new SettingsPanelGroupTierTwoInformation();
     }
 
     public interface IInstrumentPanelsTierTwoListItem
     {
-        string Identifier { get; }
-
-        ViewModelAttributeListCreatorDelegate ScrollableViewModelAttributeListCreator { get; }
-
-        ViewModelAttributeListCreatorDelegate NonScrollableViewModelAttributeListCreator { get; }
     }
 
+    /// <summary>The stand-in host shows no tier two, so it never calls the list creators.</summary>
     public static class InstrumentPanelsTierTwoListItemFactory
     {
         public static IInstrumentPanelsTierTwoListItem CreateInstrumentPanelsTierTwoListItem(string label, string identifier, ViewModelAttributeListCreatorDelegate scrollableListCreator, ViewModelAttributeListCreatorDelegate nonScrollableListCreator, bool isExpanded) =>
-            new InstrumentPanelsTierTwoListItem(identifier, scrollableListCreator, nonScrollableListCreator);
+            new InstrumentPanelsTierTwoListItem();
 
         public static IInstrumentPanelsTierTwoListItem CreateInstrumentPanelsTierTwoListItem(string identifier, ViewModelAttributeListCreatorDelegate listCreator) =>
-            new InstrumentPanelsTierTwoListItem(identifier, listCreator, null);
+            new InstrumentPanelsTierTwoListItem();
 
         private sealed class InstrumentPanelsTierTwoListItem : IInstrumentPanelsTierTwoListItem
         {
-            public InstrumentPanelsTierTwoListItem(string identifier, ViewModelAttributeListCreatorDelegate scrollableListCreator, ViewModelAttributeListCreatorDelegate nonScrollableListCreator)
-            {
-                Identifier = identifier;
-                ScrollableViewModelAttributeListCreator = scrollableListCreator;
-                NonScrollableViewModelAttributeListCreator = nonScrollableListCreator;
-            }
-
-            public string Identifier { get; }
-
-            public ViewModelAttributeListCreatorDelegate ScrollableViewModelAttributeListCreator { get; }
-
-            public ViewModelAttributeListCreatorDelegate NonScrollableViewModelAttributeListCreator { get; }
         }
     }
 
@@ -193,16 +151,7 @@ namespace NationalInstruments.InstrumentFramework.Controls
     {
         public InstrumentPanelsTierTwoHostInformation(IEnumerable<IInstrumentPanelsTierTwoListItem> listItems, InstrumentPanelsTierTwoMode mode = InstrumentPanelsTierTwoMode.Primary, string windowTitle = null)
         {
-            ListItems = listItems;
-            Mode = mode;
-            WindowTitle = windowTitle;
         }
-
-        public IEnumerable<IInstrumentPanelsTierTwoListItem> ListItems { get; }
-
-        public InstrumentPanelsTierTwoMode Mode { get; }
-
-        public string WindowTitle { get; }
     }
 
     /// <summary>A button that opens the tier two of the given identifier.</summary>
@@ -210,16 +159,7 @@ namespace NationalInstruments.InstrumentFramework.Controls
     {
         public InstrumentPanelsAuxiliaryTierTwoCommandSource(ToggleButton button, string tierTwoIdentifier, string listItemIdentifier)
         {
-            Button = button;
-            TierTwoIdentifier = tierTwoIdentifier;
-            ListItemIdentifier = listItemIdentifier;
         }
-
-        public ToggleButton Button { get; }
-
-        public string TierTwoIdentifier { get; }
-
-        public string ListItemIdentifier { get; }
     }
 
     public static class InstrumentPanelsTierTwo

@@ -164,9 +164,10 @@ namespace NationalInstruments.InstrumentFramework.ViewModel
 
 namespace NationalInstruments.InstrumentFramework.Plugin.InformationExchange
 {
+    /// <summary>Its values are cast to <see cref="NotificationIdentifier"/>, so they differ from the host's own identifiers.</summary>
     public enum NotificationType
     {
-        MaximumPlotViewModelsLimitReachedNotification
+        MaximumPlotViewModelsLimitReachedNotification = 1
     }
 }
 
@@ -174,23 +175,14 @@ namespace NationalInstruments.Controls
 {
     public interface IPlotViewModel
     {
-        /// <summary>The pen that draws the plot.</summary>
-        Pen Renderer { get; }
-
-        Visibility Visibility { get; }
     }
 
+    /// <summary>A plot of the host's chart; the stand-in keeps neither its pen nor its visibility: nothing reads them.</summary>
     public sealed class PlotViewModel : IPlotViewModel
     {
         public PlotViewModel(Pen renderer, Visibility visibility)
         {
-            Renderer = renderer;
-            Visibility = visibility;
         }
-
-        public Pen Renderer { get; }
-
-        public Visibility Visibility { get; }
     }
 
     public static class PlotRendererUtilities
@@ -215,23 +207,20 @@ namespace NationalInstruments.InstrumentFramework
         public StatisticsViewModel(IInstrumentViewModel instrumentViewModel, IChannel channel, Statistics statistics, string valueSource, EnumDoubleAttributeValueSourceRangeProvider valueSourceRangeProvider)
         {
             _instrumentViewModel = instrumentViewModel;
-            Statistics = statistics;
             ValueSource = valueSource;
-            ValueSourceRangeProvider = valueSourceRangeProvider;
             Enabled = statistics.Enabled.CreateBooleanViewModelAttribute(instrumentViewModel.Instrument);
             _attributeActionLists = Enabled.CreateViewModelAttributeActionLists().ToList();
             _attributeActionLists.ForEach(instrumentViewModel.AddAttributeActionList);
         }
 
-        public Statistics Statistics { get; }
-
         public IBooleanViewModelAttribute Enabled { get; }
 
         public string ValueSource { get; set; }
 
-        public EnumDoubleAttributeValueSourceRangeProvider ValueSourceRangeProvider { get; private set; }
-
-        public void UpdateValueSourceRangeAttribute(EnumDoubleAttributeValueSourceRangeProvider valueSourceRangeProvider) => ValueSourceRangeProvider = valueSourceRangeProvider;
+        /// <summary>The stand-in keeps no range: nothing reads it.</summary>
+        public void UpdateValueSourceRangeAttribute(EnumDoubleAttributeValueSourceRangeProvider valueSourceRangeProvider)
+        {
+        }
 
         public void UnregisterAttributeActionLists() => _attributeActionLists.ForEach(_instrumentViewModel.RemoveAttributeActionList);
     }
@@ -241,9 +230,6 @@ namespace NationalInstruments.InstrumentFramework
     {
         public EnumDoubleAttributeValueSourceRangeProvider(IEnumAttribute<double> rangeAttribute, IInstrument instrument)
         {
-            RangeAttribute = rangeAttribute;
         }
-
-        public IEnumAttribute<double> RangeAttribute { get; }
     }
 }

@@ -101,10 +101,7 @@ namespace NationalInstruments.InstrumentFramework.Controls
     {
         public DisplayContainerViewModelAttributes(IInstrumentViewModel instrumentViewModel, DisplayContainerAttributes displayContainerAttributes)
         {
-            DisplayContainerAttributes = displayContainerAttributes;
         }
-
-        public DisplayContainerAttributes DisplayContainerAttributes { get; }
     }
 
     public sealed class PinSelectionHeaderViewModel : BaseViewModel
@@ -173,40 +170,17 @@ namespace NationalInstruments.InstrumentFramework.Controls.Menu
 {
     public interface IMenuItem
     {
-        /// <summary>The text of the item; null for a separator.</summary>
-        string Header { get; }
-
-        ICommand Command { get; }
-
-        object CommandParameter { get; }
-
-        /// <summary>Orders the items of a menu.</summary>
-        double Weight { get; }
     }
 
+    /// <summary>The stand-in host shows no menu, so an item keeps neither its command nor its text.</summary>
     public static class MenuItemFactory
     {
-        public static IMenuItem CreateMenuItem(ICommand command, string header, double weight, object commandParameter) => new MenuItem(header, command, commandParameter, weight);
+        public static IMenuItem CreateMenuItem(ICommand command, string header, double weight, object commandParameter) => new MenuItem();
 
-        public static IMenuItem CreateSeparator(double weight) => new MenuItem(null, null, null, weight);
+        public static IMenuItem CreateSeparator(double weight) => new MenuItem();
 
         private sealed class MenuItem : IMenuItem
         {
-            public MenuItem(string header, ICommand command, object commandParameter, double weight)
-            {
-                Header = header;
-                Command = command;
-                CommandParameter = commandParameter;
-                Weight = weight;
-            }
-
-            public string Header { get; }
-
-            public ICommand Command { get; }
-
-            public object CommandParameter { get; }
-
-            public double Weight { get; }
         }
     }
 

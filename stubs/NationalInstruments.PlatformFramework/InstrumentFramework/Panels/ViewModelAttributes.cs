@@ -111,10 +111,17 @@ namespace NationalInstruments.InstrumentFramework
 
         protected IAttribute<T> Attribute { get; }
 
-        /// <summary>Sets the model attribute and sends the change through the update strategy.</summary>
+        /// <summary>
+        /// Sets the model attribute, under the lock the instrument polls under (the memento), and sends the change
+        /// through the update strategy.
+        /// </summary>
         protected void Update(T value)
         {
-            Attribute.CurrentValue = value;
+            lock ((object)(_updater as IInstrument)?.Memento ?? this)
+            {
+                Attribute.CurrentValue = value;
+            }
+
             _updater.UpdateAttributes(new IAttribute[] { Attribute });
         }
 
@@ -153,8 +160,14 @@ namespace NationalInstruments.InstrumentFramework
             set => Update(value == true);
         }
 
+        /// <summary>A check box that follows the attribute: nothing else attaches this view model attribute's action lists.</summary>
         public FrameworkElement GetViewModelControlForSettingsPanel()
         {
+            foreach (AttributeActionList actionList in CreateViewModelAttributeActionLists())
+            {
+                actionList.Attach();
+            }
+
             var checkBox = new CheckBox { DataContext = this };
             checkBox.SetBinding(ToggleButton.IsCheckedProperty, nameof(CurrentValue));
             return checkBox;

@@ -72,8 +72,6 @@ namespace NationalInstruments.InstrumentFramework
 
     public abstract class BaseInstrumentViewModel : BaseViewModel, IInstrumentViewModel
     {
-        private readonly List<IFinalizeViewModelObserver> _finalizeObservers = new List<IFinalizeViewModelObserver>();
-
         protected BaseInstrumentViewModel(IInstrument instrument, ICompositionHost host)
         {
             Instrument = instrument;
@@ -88,18 +86,18 @@ namespace NationalInstruments.InstrumentFramework
 
         public IInstrument Instrument { get; }
 
-        public PanelPresentation PanelPresentation { get; set; } = PanelPresentation.Visible;
+        public PanelPresentation PanelPresentation { get; } = PanelPresentation.Visible;
 
         public bool CanStartInstrument => Instrument.IsStopped;
 
-        public void AddFinalizeObserver(IFinalizeViewModelObserver observer) => _finalizeObservers.Add(observer);
+        /// <summary>The host finalizes the view model when it no longer shows it; the stand-in host never does.</summary>
+        public void AddFinalizeObserver(IFinalizeViewModelObserver observer)
+        {
+        }
 
         public void AddAttributeActionList(IViewModelAttributeActionList attributeActionList) => ((AttributeActionList)attributeActionList).Attach();
 
         public void RemoveAttributeActionList(IViewModelAttributeActionList attributeActionList) => ((AttributeActionList)attributeActionList).Detach();
-
-        /// <summary>Called by the host when the view model is no longer used.</summary>
-        public void FinalizeViewModel() => _finalizeObservers.ForEach(observer => observer.FinalizeViewModel());
 
         public virtual void OnChangeAttributes(IInstrument instrument, IReadOnlyCollection<IAttribute> attributes)
         {
