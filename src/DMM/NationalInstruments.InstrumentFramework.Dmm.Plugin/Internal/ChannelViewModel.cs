@@ -330,13 +330,13 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             {
                 var builder = new TierTwoViewModelAttributeBuilder(_instrumentViewModel.Instrument);
                 var measurementStrategy = Channel.ActiveMeasurementStrategy;
-                if (measurementStrategy.SupportsConfiguring)
+                if (Channel.MeasurementType.CurrentValue != MeasurementType.Idle && measurementStrategy.SupportsConfiguring)
                 {
                     builder.AddCustomItem(new CustomVisualFactory(() => CreateRangeTierTwoControl(builder, measurementStrategy))); // Range
                     builder.AddCustomItem(new CustomVisualFactory(() => CreateNullOffsetTierTwoControl(_instrumentViewModel, Channel.OffsetValue, Channel.NullOffset))); // Null offset control
+                    measurementStrategy.AddTierTwoViewModelAttributes(builder);
                 }
 
-                measurementStrategy.AddTierTwoViewModelAttributes(builder);
                 builder.AddItem(Channel.EventsConfiguration.CreateExportEventDestinationLevelBehaviorViewModelAttribute(builder.AttributeUpdater, builder.Parent, Constants.OrderedHardwareEvents));
                 AddEventsDestinationTerminalViewModelAttributesForTierTwo(builder);
                 return builder.ViewModelAttributes;

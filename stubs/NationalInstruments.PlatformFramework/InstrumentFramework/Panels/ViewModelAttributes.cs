@@ -28,6 +28,9 @@ namespace NationalInstruments.InstrumentFramework
     {
         /// <summary>The text of the chosen value; setting it chooses the value with that text.</summary>
         string CurrentValueAsString { get; set; }
+
+        /// <summary>The texts of the values that are shown to be chosen.</summary>
+        IEnumerable<string> ShownValuesAsStrings { get; }
     }
 
     public interface IBooleanViewModelAttribute : IViewModelAttribute
@@ -145,6 +148,9 @@ namespace NationalInstruments.InstrumentFramework
             get => Attribute.CurrentValueAsString;
             set => Update(((IEnumAttribute<T>)Attribute).SupportedEnumValueInformationPairs.First(pair => pair.Value.ValueAsString == value).Key);
         }
+
+        public IEnumerable<string> ShownValuesAsStrings =>
+            ((IEnumAttribute<T>)Attribute).SupportedEnumValueInformationPairs.Where(pair => !pair.Value.Hidden).Select(pair => pair.Value.ValueAsString);
     }
 
     internal sealed class BooleanViewModelAttribute : ViewModelAttribute<bool>, IBooleanViewModelAttribute
