@@ -335,6 +335,9 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                     builder.AddCustomItem(new CustomVisualFactory(() => CreateRangeTierTwoControl(builder, measurementStrategy))); // Range
                     builder.AddCustomItem(new CustomVisualFactory(() => CreateNullOffsetTierTwoControl(_instrumentViewModel, Channel.OffsetValue, Channel.NullOffset))); // Null offset control
                     measurementStrategy.AddTierTwoViewModelAttributes(builder);
+                    (measurementStrategy as LCMeasurementStrategy)?.AddTierTwoCableCompensationViewModelAttributes(builder,
+                        new CustomVisualFactory(() => GetRenewCableCompensationButton(CableCompensationType.Open, builder.AttributeUpdater, string.Empty, (double)InstrumentPanelsResources.Instance[@"TierTwoPopupControlWidth"])),
+                        new CustomVisualFactory(() => GetRenewCableCompensationButton(CableCompensationType.Short, builder.AttributeUpdater, string.Empty, (double)InstrumentPanelsResources.Instance[@"TierTwoPopupControlWidth"])));
                 }
 
                 builder.AddItem(Channel.EventsConfiguration.CreateExportEventDestinationLevelBehaviorViewModelAttribute(builder.AttributeUpdater, builder.Parent, Constants.OrderedHardwareEvents));
