@@ -231,7 +231,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 return ValidationResult.Success;
             }
 
-            return new ValidationResult(Strings.UnsupportedMeasurementTypeControlExceptionMessage);
+            return new ValidationResult(string.Format(Strings.UnsupportedMeasurementTypeControlExceptionMessage, string.Join(", ", instrumentMemento.Channels.Cast<Channel>()
+                .Where(channel => !channel.ActiveMeasurementStrategy.SupportedInControlMode).Select(channel => channel.MeasurementType.CurrentValueAsString).Distinct())));
         }
 
         /// <inheritdoc />
