@@ -28,9 +28,16 @@ namespace NationalInstruments.InstrumentFramework
     {
     }
 
+    /// <summary>
+    /// Told of the channels added to and removed from the collection, and of those shown anew after their device came back.
+    /// </summary>
     public interface IChannelCollectionObserver
     {
         void OnAddChannels(IChannelCollection channelCollection, IEnumerable<IChannel> channels);
+
+        void OnRemoveChannels(IChannelCollection channelCollection, IEnumerable<IChannel> channels);
+
+        void UpdateChannels(IChannelCollection channelCollection, IEnumerable<IChannel> channels);
     }
 
     /// <summary>

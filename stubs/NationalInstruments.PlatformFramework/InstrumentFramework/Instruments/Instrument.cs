@@ -61,6 +61,12 @@ namespace NationalInstruments.InstrumentFramework
 
         void RemoveChannelCollectionObserver(IChannelCollectionObserver observer);
 
+        /// <summary>Adds a channel on the next source without one, if the memento allows another.</summary>
+        void AddChannel();
+
+        /// <summary>Removes the channel, if the memento allows it.</summary>
+        void RemoveChannel(IChannel channel);
+
         void CollectDataForDataCapture(IList<IDataItem> dataItems);
 
         JObject ExportConfiguration();
@@ -177,7 +183,8 @@ namespace NationalInstruments.InstrumentFramework
 
     /// <summary>
     /// An instrument: creates its memento and operations through the plug-in's overrides, adds a channel per source
-    /// of its devices, and while started polls the operations at their poll interval.
+    /// of its devices, and while started polls the operations at their poll interval. It carries out the host's commands
+    /// of adding and removing channels.
     /// </summary>
     public abstract class BaseInstrument<TMemento, TDriverOperations, TCapabilities> :
         IInstrument, IInstrumentRunState, IQueryService, IWorkSequencer, IMonitorModeChangeObserver, IConnectionStatusChangeObserver, IInstrumentDebugInformation
@@ -185,6 +192,7 @@ namespace NationalInstruments.InstrumentFramework
         where TDriverOperations : IDriverOperations
         where TCapabilities : IDeviceCapabilities
     {
+        private readonly List<IChannelCollectionObserver> _channelCollectionObservers = new List<IChannelCollectionObserver>();
         private CancellationTokenSource _polling;
 
         public event Action Started;
@@ -206,9 +214,7 @@ namespace NationalInstruments.InstrumentFramework
             TestStandIntegrationOperations = CreateTestStandIntegrationOperations(Memento, driverOperations);
             RunModeInformation = CreateRunModeInformation();
 
-            var channels = DeviceManager.Sources.Take(DefaultNumberOfChannelsToAdd)
-                .Select(source => Memento.AddChannel(source, DeviceManager.GetDeviceInformation(source.GetDeviceNameFromChannelSource()).DevicePresence))
-                .ToList();
+            var channels = DeviceManager.Sources.Take(DefaultNumberOfChannelsToAdd).Select(AddChannelForSource).ToList();
             Memento.OnChannelsAdded(channels, new DeviceListInformation(DeviceManager));
             Memento.UpdateAttributeAccess(true);
             UpdateAttributes(Enumerable.Empty<IAttribute>());
@@ -328,11 +334,53 @@ namespace NationalInstruments.InstrumentFramework
             }
         }
 
-        /// <summary>Tells the observer of the channels; the stand-in adds none later, so it keeps no observers.</summary>
-        public void AddChannelCollectionObserver(IChannelCollectionObserver observer) => observer.OnAddChannels(Memento, Memento.Channels);
-
-        public void RemoveChannelCollectionObserver(IChannelCollectionObserver observer)
+        public void AddChannelCollectionObserver(IChannelCollectionObserver observer)
         {
+            _channelCollectionObservers.Add(observer);
+            observer.OnAddChannels(Memento, Memento.Channels);
+        }
+
+        public void RemoveChannelCollectionObserver(IChannelCollectionObserver observer) => _channelCollectionObservers.Remove(observer);
+
+        /// <summary>
+        /// Adds a channel on the next source without one, if the memento allows another, as at creation; the observers
+        /// are told of it before the device is configured, so that its views follow the configuration.
+        /// </summary>
+        public void AddChannel()
+        {
+            lock (Memento)
+            {
+                if (!Memento.CanAddChannel)
+                {
+                    return;
+                }
+
+                var source = DeviceManager.Sources.First(candidate => Memento.Channels.All(channel => channel.Source.CurrentValue != candidate));
+                var channels = new[] { AddChannelForSource(source) };
+                _channelCollectionObservers.ForEach(observer => observer.OnAddChannels(Memento, channels));
+                Memento.OnChannelsAdded(channels, new DeviceListInformation(DeviceManager));
+            }
+
+            UpdateAttributes(Enumerable.Empty<IAttribute>());
+        }
+
+        /// <summary>Removes the channel, if the memento allows it, and tells the observers; the axes then follow the channels left.</summary>
+        public void RemoveChannel(IChannel channel)
+        {
+            lock (Memento)
+            {
+                if (!Memento.CanRemoveChannel)
+                {
+                    return;
+                }
+
+                var channels = new[] { channel };
+                Memento.RemoveChannel(channel);
+                _channelCollectionObservers.ForEach(observer => observer.OnRemoveChannels(Memento, channels));
+                Memento.OnChannelsRemoved(channels, new DeviceListInformation(DeviceManager));
+            }
+
+            UpdateAttributes(Enumerable.Empty<IAttribute>());
         }
 
         public JObject ExportConfiguration()
@@ -373,6 +421,9 @@ namespace NationalInstruments.InstrumentFramework
         protected abstract IDeviceInformation GetDefaultDevice(IDeviceManager deviceManager);
 
         protected abstract IExceptionTranslator GetCustomExceptionTranslator();
+
+        private IChannel AddChannelForSource(string source) =>
+            Memento.AddChannel(source, DeviceManager.GetDeviceInformation(source.GetDeviceNameFromChannelSource()).DevicePresence);
 
         /// <summary>
         /// Takes one set of measurements; on an error, stops polling and tells the user.

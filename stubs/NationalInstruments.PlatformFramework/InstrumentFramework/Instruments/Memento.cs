@@ -102,10 +102,11 @@ namespace NationalInstruments.InstrumentFramework
         public void ExchangeConfiguration(IConfigurationLexicon lexicon, JContainer container, bool export) =>
             ExchangeMementoConfiguration(lexicon, container, export);
 
-        /// <summary>Adds a channel for the source, named after its position.</summary>
+        /// <summary>Adds a channel for the source, named after the first position whose name no channel has.</summary>
         internal IChannel AddChannel(string source, DevicePresence devicePresence)
         {
-            var channelIndex = _channels.Count;
+            var channelIndex = Enumerable.Range(0, _channels.Count + 1)
+                .First(index => _channels.All(channel => channel.Name.CurrentValue != string.Format(ChannelNameFormat, index + 1)));
             var channel = CreateChannel(
                 string.Format(ChannelNameFormat, channelIndex + 1),
                 string.Format(ChannelAliasFormat, channelIndex + 1),
@@ -115,6 +116,8 @@ namespace NationalInstruments.InstrumentFramework
             _channels.Add(channel);
             return channel;
         }
+
+        internal void RemoveChannel(IChannel channel) => _channels.Remove(channel);
 
         internal void UpdateAttributeAccess(bool initialize) => UpdateAttributeAccessInternal(initialize);
 
