@@ -67,6 +67,9 @@ namespace NationalInstruments.InstrumentFramework
         /// <summary>Removes the channel, if the memento allows it.</summary>
         void RemoveChannel(IChannel channel);
 
+        /// <summary>The host's device discovery: the devices were removed or came back.</summary>
+        void UpdateDevicePresence(IEnumerable<DeviceIdentifier> devicesInvolved);
+
         void CollectDataForDataCapture(IList<IDataItem> dataItems);
 
         JObject ExportConfiguration();
@@ -183,8 +186,8 @@ namespace NationalInstruments.InstrumentFramework
 
     /// <summary>
     /// An instrument: creates its memento and operations through the plug-in's overrides, adds a channel per source
-    /// of its devices, and while started polls the operations at their poll interval. It carries out the host's commands
-    /// of adding and removing channels.
+    /// of its devices, and while started polls the operations at their poll interval. It carries out the host's commands:
+    /// adding and removing channels, and device discovery.
     /// </summary>
     public abstract class BaseInstrument<TMemento, TDriverOperations, TCapabilities> :
         IInstrument, IInstrumentRunState, IQueryService, IWorkSequencer, IMonitorModeChangeObserver, IConnectionStatusChangeObserver, IInstrumentDebugInformation
@@ -193,6 +196,7 @@ namespace NationalInstruments.InstrumentFramework
         where TCapabilities : IDeviceCapabilities
     {
         private readonly List<IChannelCollectionObserver> _channelCollectionObservers = new List<IChannelCollectionObserver>();
+        private readonly List<DeviceIdentifier> _devicesChangedWhileStarted = new List<DeviceIdentifier>();
         private CancellationTokenSource _polling;
 
         public event Action Started;
@@ -277,7 +281,17 @@ namespace NationalInstruments.InstrumentFramework
         {
             lock (Memento)
             {
-                InstrumentOperations.Start(Memento);
+                try
+                {
+                    InstrumentOperations.Start(Memento);
+                }
+                catch (Exception e)
+                {
+                    // E.g. a device of a channel is missing (MissingDeviceException): the instrument stays stopped.
+                    ReportError(e);
+                    return;
+                }
+
                 IsStopped = false;
                 Started?.Invoke();
             }
@@ -309,6 +323,13 @@ namespace NationalInstruments.InstrumentFramework
             }
 
             Stopped?.Invoke(wasStarted);
+
+            var devicesChanged = _devicesChangedWhileStarted.ToList();
+            _devicesChangedWhileStarted.Clear();
+            if (devicesChanged.Any())
+            {
+                UpdateDevicePresence(devicesChanged);
+            }
         }
 
         public void UpdateAttributes(IEnumerable<IAttribute> changedAttributes)
@@ -316,9 +337,18 @@ namespace NationalInstruments.InstrumentFramework
             var changed = changedAttributes.ToList();
             lock (Memento)
             {
-                InstrumentOperations.UpdateImmediateAttributes(Memento, changed);
-                InstrumentOperations.UpdateConfiguration(Memento, new UpdateInformation(changed));
-                InstrumentOperations.QueryConfiguration(Memento);
+                try
+                {
+                    InstrumentOperations.UpdateImmediateAttributes(Memento, changed);
+                    InstrumentOperations.UpdateConfiguration(Memento, new UpdateInformation(changed));
+                    InstrumentOperations.QueryConfiguration(Memento);
+                }
+                catch (Exception e)
+                {
+                    // E.g. the device of a channel is missing: the user is told, as of a failed poll.
+                    ReportError(e);
+                }
+
                 Memento.UpdateAttributeAccess(false);
             }
 
@@ -383,6 +413,60 @@ namespace NationalInstruments.InstrumentFramework
             UpdateAttributes(Enumerable.Empty<IAttribute>());
         }
 
+        /// <summary>
+        /// The host's device discovery, called after devices were removed or came back (the device manager answers their presence).
+        /// Only devices of the channels concern the instrument (the predicate the plug-in gives its filter); while started, an update
+        /// that <see cref="FilterForDeviceEvents"/> or <see cref="HardwareChangeUpdateBehavior"/> holds to idle waits until it stops.
+        /// The channels learn their device's presence; those whose device came back are relinked: the memento is told, the observers
+        /// show them anew (their old views removed), and the device gets the configuration again.
+        /// </summary>
+        public void UpdateDevicePresence(IEnumerable<DeviceIdentifier> devicesInvolved)
+        {
+            var devices = devicesInvolved.Where(device => Memento.IsDeviceNamePresentInChannelCollection(device.DeviceName)).ToList();
+            if (!devices.Any())
+            {
+                return;
+            }
+
+            if (!IsStopped && (FilterForDeviceEvents.GetUpdateBehavior(devices) == UpdateBehavior.DuringIdleOnly || HardwareChangeUpdateBehavior == UpdateBehavior.DuringIdleOnly))
+            {
+                _devicesChangedWhileStarted.AddRange(devices);
+                return;
+            }
+
+            var relinkedChannels = new List<IChannel>();
+            lock (Memento)
+            {
+                var deviceListInformation = new DeviceListInformation(DeviceManager);
+                var missingChannels = Memento.Channels.OfType<HardwareChannel<TDriverOperations, TCapabilities>>()
+                    .Where(channel => channel.DevicePresence != DevicePresence.PhysicallyPresent)
+                    .ToList();
+                Memento.UpdateDevicePresenceForChannels(deviceListInformation);
+                foreach (var device in devices)
+                {
+                    var channels = missingChannels
+                        .Where(channel => channel.DeviceIdInfo.DeviceName == device.DeviceName && channel.DevicePresence == DevicePresence.PhysicallyPresent)
+                        .ToList<IChannel>();
+                    if (channels.Any())
+                    {
+                        Memento.OnChannelsRelinked(channels, deviceListInformation, device.DeviceName, device.DeviceName);
+                        relinkedChannels.AddRange(channels);
+                    }
+                }
+
+                if (relinkedChannels.Any())
+                {
+                    _channelCollectionObservers.ForEach(observer => observer.OnRemoveChannels(Memento, relinkedChannels));
+                    _channelCollectionObservers.ForEach(observer => observer.UpdateChannels(Memento, relinkedChannels));
+                }
+            }
+
+            if (relinkedChannels.Any())
+            {
+                UpdateAttributes(Enumerable.Empty<IAttribute>());
+            }
+        }
+
         public JObject ExportConfiguration()
         {
             var configuration = new JObject();
@@ -444,10 +528,16 @@ namespace NationalInstruments.InstrumentFramework
                 catch (Exception e)
                 {
                     cancellation.Cancel();
-                    var message = TryGetCustomInstrumentErrorStrategy(e, out var errorStrategy) ? errorStrategy.GetErrorMessage(e) : e.Message;
-                    NotificationCollection.Add(NotificationFactory.AnnounceMessage(string.Empty, message, NotificationCollection, NotificationIdentifier.Custom));
+                    ReportError(e);
                 }
             }
+        }
+
+        /// <summary>Tells the user of an error, in the plug-in's words where it has an error strategy.</summary>
+        private void ReportError(Exception e)
+        {
+            var message = TryGetCustomInstrumentErrorStrategy(e, out var errorStrategy) ? errorStrategy.GetErrorMessage(e) : e.Message;
+            NotificationCollection.Add(NotificationFactory.AnnounceMessage(string.Empty, message, NotificationCollection, NotificationIdentifier.Custom));
         }
 
         private sealed class UpdateInformation : IUpdateInformation

@@ -121,10 +121,11 @@ namespace NationalInstruments.InstrumentFramework
 
         internal void UpdateAttributeAccess(bool initialize) => UpdateAttributeAccessInternal(initialize);
 
-        protected bool IsDeviceNamePresentInChannelCollection(string deviceName) =>
+        protected internal bool IsDeviceNamePresentInChannelCollection(string deviceName) =>
             _channels.Any(channel => channel.Source.CurrentValue.GetDeviceNameFromChannelSource() == deviceName);
 
-        protected void UpdateDevicePresenceForChannels(DeviceListInformation deviceListInformation)
+        /// <summary>Tells the device discovery observers (the plug-in's, e.g. the hardware channels) of the devices present.</summary>
+        protected internal void UpdateDevicePresenceForChannels(DeviceListInformation deviceListInformation)
         {
             foreach (var observer in DeviceDiscoveryObservers)
             {
