@@ -187,7 +187,7 @@ namespace NationalInstruments.InstrumentFramework
     /// <summary>
     /// An instrument: creates its memento and operations through the plug-in's overrides, adds a channel per source
     /// of its devices, and while started polls the operations at their poll interval. It carries out the host's commands:
-    /// adding and removing channels, and device discovery.
+    /// adding and removing channels, device discovery, and loading a configuration.
     /// </summary>
     public abstract class BaseInstrument<TMemento, TDriverOperations, TCapabilities> :
         IInstrument, IInstrumentRunState, IQueryService, IWorkSequencer, IMonitorModeChangeObserver, IConnectionStatusChangeObserver, IInstrumentDebugInformation
@@ -478,11 +478,17 @@ namespace NationalInstruments.InstrumentFramework
             return new JObject { [Lexicon.InstrumentCategory] = configuration };
         }
 
+        /// <summary>Loads what the configuration has of the instrument (nothing without its block), then configures the device.</summary>
         public void ImportConfiguration(JObject configuration)
         {
+            if (!(configuration[Lexicon.InstrumentCategory] is JContainer instrumentConfiguration))
+            {
+                return;
+            }
+
             lock (Memento)
             {
-                Memento.ExchangeConfiguration(Lexicon, (JContainer)configuration[Lexicon.InstrumentCategory], false);
+                Memento.ExchangeConfiguration(Lexicon, instrumentConfiguration, false);
             }
 
             UpdateAttributes(Enumerable.Empty<IAttribute>());
