@@ -45,6 +45,8 @@ namespace NationalInstruments.InstrumentFramework
 
         IPinMapService PinMapService { get; }
 
+        ITestStandIntegrationOperations TestStandIntegrationOperations { get; }
+
         bool IsStopped { get; }
 
         IInstrumentViewModel CreateInstrumentViewModel(ICompositionHost host);

@@ -92,7 +92,7 @@ namespace NationalInstruments.InstrumentFramework.TestStandIntegration
     {
         IEnumerable<ITestStandSessionExportInformation> CollectTestStandSessionExportInformation();
 
-        /// <summary>The instrument's settings, then those of each channel.</summary>
+        /// <summary>The instrument's settings, then those of each enabled channel.</summary>
         IEnumerable<IAttributeDisplayInformation> CollectAttributesForTestStandExport();
     }
 
@@ -113,7 +113,7 @@ namespace NationalInstruments.InstrumentFramework.TestStandIntegration
             OnCollectTestStandSessionExportInformation(true, string.Empty);
 
         public IEnumerable<IAttributeDisplayInformation> CollectAttributesForTestStandExport() =>
-            CollectSessionAttributesForTestStandExport().Concat(Memento.Channels.SelectMany(channel => channel.CollectAttributesForTestStandExport()));
+            CollectSessionAttributesForTestStandExport().Concat(Memento.Channels.Where(channel => channel.Enabled.CurrentValue).SelectMany(channel => channel.CollectAttributesForTestStandExport()));
 
         protected abstract IEnumerable<ITestStandSessionExportInformation> OnCollectTestStandSessionExportInformation(bool canExport, string exportErrorMessage);
 
