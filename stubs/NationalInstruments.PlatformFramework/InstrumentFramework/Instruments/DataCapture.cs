@@ -49,6 +49,7 @@ namespace NationalInstruments.InstrumentFramework.DataCapture
             GroupName = groupName;
             Name = name;
             XDataName = xDataName;
+            XDataLabel = xDataLabel;
             XData = xData;
         }
 
@@ -57,6 +58,9 @@ namespace NationalInstruments.InstrumentFramework.DataCapture
         public string Name { get; }
 
         public string XDataName { get; }
+
+        /// <summary>The label of the x values, e.g. for an axis.</summary>
+        public string XDataLabel { get; }
 
         public TX[] XData { get; }
 
@@ -70,20 +74,24 @@ namespace NationalInstruments.InstrumentFramework.DataCapture
 
         public IList<KeyValuePair<AnnotationKey, string>> Annotations { get; } = new List<KeyValuePair<AnnotationKey, string>>();
 
-        public void AddYData(string name, string units, string label, TY[] data) => YSeries.Add(new YData(name, units, data));
+        public void AddYData(string name, string units, string label, TY[] data) => YSeries.Add(new YData(name, units, label, data));
 
         public sealed class YData
         {
-            public YData(string name, string units, TY[] data)
+            public YData(string name, string units, string label, TY[] data)
             {
                 Name = name;
                 Units = units;
+                Label = label;
                 Data = data;
             }
 
             public string Name { get; }
 
             public string Units { get; }
+
+            /// <summary>The label of the values, e.g. for an axis.</summary>
+            public string Label { get; }
 
             public TY[] Data { get; }
         }
@@ -122,14 +130,14 @@ namespace NationalInstruments.InstrumentFramework.DataCapture
             dataItems.Add(item);
         }
 
-        /// <summary>Adds the statistics of a channel.</summary>
+        /// <summary>Adds the statistics of a channel, named after the channel, its source and the value's source; values with their units.</summary>
         public static void CreateAndAddStatisticsDataItem(IChannel channel, string source, KeyValuePair<AnnotationKey, string> instrumentAnnotation, string valueSource, Statistics statistics, IList<IDataItem> dataItems, string groupByDataFormat)
         {
             var item = new TableDataItem(CreateUniqueChannelSourceName(channel.Name.CurrentValue, source) + " " + valueSource, new[]
             {
-                new KeyValuePair<string, string>(nameof(Statistics.Mean), statistics.Mean.CurrentValueAsString),
-                new KeyValuePair<string, string>(nameof(Statistics.Minimum), statistics.Minimum.CurrentValueAsString),
-                new KeyValuePair<string, string>(nameof(Statistics.Maximum), statistics.Maximum.CurrentValueAsString),
+                new KeyValuePair<string, string>(nameof(Statistics.Mean), statistics.Mean.FormattedValueWithUnits),
+                new KeyValuePair<string, string>(nameof(Statistics.Minimum), statistics.Minimum.FormattedValueWithUnits),
+                new KeyValuePair<string, string>(nameof(Statistics.Maximum), statistics.Maximum.FormattedValueWithUnits),
                 new KeyValuePair<string, string>(nameof(Statistics.Count), statistics.Count.CurrentValueAsString),
             });
             item.Annotations.Add(instrumentAnnotation);
