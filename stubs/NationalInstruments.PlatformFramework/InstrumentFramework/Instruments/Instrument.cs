@@ -45,6 +45,8 @@ namespace NationalInstruments.InstrumentFramework
 
         IPinMapService PinMapService { get; }
 
+        ITestStandIntegrationOperations TestStandIntegrationOperations { get; }
+
         bool IsStopped { get; }
 
         IInstrumentViewModel CreateInstrumentViewModel(ICompositionHost host);
@@ -60,6 +62,15 @@ namespace NationalInstruments.InstrumentFramework
         void AddChannelCollectionObserver(IChannelCollectionObserver observer);
 
         void RemoveChannelCollectionObserver(IChannelCollectionObserver observer);
+
+        /// <summary>Adds a channel on the next source without one, if the memento allows another.</summary>
+        void AddChannel();
+
+        /// <summary>Removes the channel, if the memento allows it.</summary>
+        void RemoveChannel(IChannel channel);
+
+        /// <summary>The host's device discovery: the devices were removed or came back.</summary>
+        void UpdateDevicePresence(IEnumerable<DeviceIdentifier> devicesInvolved);
 
         void CollectDataForDataCapture(IList<IDataItem> dataItems);
 
@@ -177,7 +188,8 @@ namespace NationalInstruments.InstrumentFramework
 
     /// <summary>
     /// An instrument: creates its memento and operations through the plug-in's overrides, adds a channel per source
-    /// of its devices, and while started polls the operations at their poll interval.
+    /// of its devices, and while started polls the operations at their poll interval. It carries out the host's commands:
+    /// adding and removing channels, device discovery, and loading a configuration.
     /// </summary>
     public abstract class BaseInstrument<TMemento, TDriverOperations, TCapabilities> :
         IInstrument, IInstrumentRunState, IQueryService, IWorkSequencer, IMonitorModeChangeObserver, IConnectionStatusChangeObserver, IInstrumentDebugInformation
@@ -185,6 +197,8 @@ namespace NationalInstruments.InstrumentFramework
         where TDriverOperations : IDriverOperations
         where TCapabilities : IDeviceCapabilities
     {
+        private readonly List<IChannelCollectionObserver> _channelCollectionObservers = new List<IChannelCollectionObserver>();
+        private readonly List<DeviceIdentifier> _devicesChangedWhileStarted = new List<DeviceIdentifier>();
         private CancellationTokenSource _polling;
 
         public event Action Started;
@@ -206,9 +220,7 @@ namespace NationalInstruments.InstrumentFramework
             TestStandIntegrationOperations = CreateTestStandIntegrationOperations(Memento, driverOperations);
             RunModeInformation = CreateRunModeInformation();
 
-            var channels = DeviceManager.Sources.Take(DefaultNumberOfChannelsToAdd)
-                .Select(source => Memento.AddChannel(source, DeviceManager.GetDeviceInformation(source.GetDeviceNameFromChannelSource()).DevicePresence))
-                .ToList();
+            var channels = DeviceManager.Sources.Take(DefaultNumberOfChannelsToAdd).Select(AddChannelForSource).ToList();
             Memento.OnChannelsAdded(channels, new DeviceListInformation(DeviceManager));
             Memento.UpdateAttributeAccess(true);
             UpdateAttributes(Enumerable.Empty<IAttribute>());
@@ -271,7 +283,17 @@ namespace NationalInstruments.InstrumentFramework
         {
             lock (Memento)
             {
-                InstrumentOperations.Start(Memento);
+                try
+                {
+                    InstrumentOperations.Start(Memento);
+                }
+                catch (Exception e)
+                {
+                    // E.g. a device of a channel is missing (MissingDeviceException): the instrument stays stopped.
+                    ReportError(e);
+                    return;
+                }
+
                 IsStopped = false;
                 Started?.Invoke();
             }
@@ -303,6 +325,13 @@ namespace NationalInstruments.InstrumentFramework
             }
 
             Stopped?.Invoke(wasStarted);
+
+            var devicesChanged = _devicesChangedWhileStarted.ToList();
+            _devicesChangedWhileStarted.Clear();
+            if (devicesChanged.Any())
+            {
+                UpdateDevicePresence(devicesChanged);
+            }
         }
 
         public void UpdateAttributes(IEnumerable<IAttribute> changedAttributes)
@@ -310,9 +339,18 @@ namespace NationalInstruments.InstrumentFramework
             var changed = changedAttributes.ToList();
             lock (Memento)
             {
-                InstrumentOperations.UpdateImmediateAttributes(Memento, changed);
-                InstrumentOperations.UpdateConfiguration(Memento, new UpdateInformation(changed));
-                InstrumentOperations.QueryConfiguration(Memento);
+                try
+                {
+                    InstrumentOperations.UpdateImmediateAttributes(Memento, changed);
+                    InstrumentOperations.UpdateConfiguration(Memento, new UpdateInformation(changed));
+                    InstrumentOperations.QueryConfiguration(Memento);
+                }
+                catch (Exception e)
+                {
+                    // E.g. the device of a channel is missing: the user is told, as of a failed poll.
+                    ReportError(e);
+                }
+
                 Memento.UpdateAttributeAccess(false);
             }
 
@@ -328,11 +366,107 @@ namespace NationalInstruments.InstrumentFramework
             }
         }
 
-        /// <summary>Tells the observer of the channels; the stand-in adds none later, so it keeps no observers.</summary>
-        public void AddChannelCollectionObserver(IChannelCollectionObserver observer) => observer.OnAddChannels(Memento, Memento.Channels);
-
-        public void RemoveChannelCollectionObserver(IChannelCollectionObserver observer)
+        public void AddChannelCollectionObserver(IChannelCollectionObserver observer)
         {
+            _channelCollectionObservers.Add(observer);
+            observer.OnAddChannels(Memento, Memento.Channels);
+        }
+
+        public void RemoveChannelCollectionObserver(IChannelCollectionObserver observer) => _channelCollectionObservers.Remove(observer);
+
+        /// <summary>
+        /// Adds a channel on the next source without one, if the memento allows another, as at creation; the observers
+        /// are told of it before the device is configured, so that its views follow the configuration.
+        /// </summary>
+        public void AddChannel()
+        {
+            lock (Memento)
+            {
+                if (!Memento.CanAddChannel)
+                {
+                    return;
+                }
+
+                var source = DeviceManager.Sources.First(candidate => Memento.Channels.All(channel => channel.Source.CurrentValue != candidate));
+                var channels = new[] { AddChannelForSource(source) };
+                _channelCollectionObservers.ForEach(observer => observer.OnAddChannels(Memento, channels));
+                Memento.OnChannelsAdded(channels, new DeviceListInformation(DeviceManager));
+            }
+
+            UpdateAttributes(Enumerable.Empty<IAttribute>());
+        }
+
+        /// <summary>Removes the channel, if the memento allows it, and tells the observers; the axes then follow the channels left.</summary>
+        public void RemoveChannel(IChannel channel)
+        {
+            lock (Memento)
+            {
+                if (!Memento.CanRemoveChannel)
+                {
+                    return;
+                }
+
+                var channels = new[] { channel };
+                Memento.RemoveChannel(channel);
+                _channelCollectionObservers.ForEach(observer => observer.OnRemoveChannels(Memento, channels));
+                Memento.OnChannelsRemoved(channels, new DeviceListInformation(DeviceManager));
+            }
+
+            UpdateAttributes(Enumerable.Empty<IAttribute>());
+        }
+
+        /// <summary>
+        /// The host's device discovery, called after devices were removed or came back (the device manager answers their presence).
+        /// Only devices of the channels concern the instrument (the predicate the plug-in gives its filter); while started, an update
+        /// that <see cref="FilterForDeviceEvents"/> or <see cref="HardwareChangeUpdateBehavior"/> holds to idle waits until it stops.
+        /// The channels learn their device's presence; those whose device came back are relinked: the memento is told, the observers
+        /// show them anew (their old views removed), and the device gets the configuration again.
+        /// </summary>
+        public void UpdateDevicePresence(IEnumerable<DeviceIdentifier> devicesInvolved)
+        {
+            var devices = devicesInvolved.Where(device => Memento.IsDeviceNamePresentInChannelCollection(device.DeviceName)).ToList();
+            if (!devices.Any())
+            {
+                return;
+            }
+
+            if (!IsStopped && (FilterForDeviceEvents.GetUpdateBehavior(devices) == UpdateBehavior.DuringIdleOnly || HardwareChangeUpdateBehavior == UpdateBehavior.DuringIdleOnly))
+            {
+                _devicesChangedWhileStarted.AddRange(devices);
+                return;
+            }
+
+            var relinkedChannels = new List<IChannel>();
+            lock (Memento)
+            {
+                var deviceListInformation = new DeviceListInformation(DeviceManager);
+                var missingChannels = Memento.Channels.OfType<HardwareChannel<TDriverOperations, TCapabilities>>()
+                    .Where(channel => channel.DevicePresence != DevicePresence.PhysicallyPresent)
+                    .ToList();
+                Memento.UpdateDevicePresenceForChannels(deviceListInformation);
+                foreach (var device in devices)
+                {
+                    var channels = missingChannels
+                        .Where(channel => channel.DeviceIdInfo.DeviceName == device.DeviceName && channel.DevicePresence == DevicePresence.PhysicallyPresent)
+                        .ToList<IChannel>();
+                    if (channels.Any())
+                    {
+                        Memento.OnChannelsRelinked(channels, deviceListInformation, device.DeviceName, device.DeviceName);
+                        relinkedChannels.AddRange(channels);
+                    }
+                }
+
+                if (relinkedChannels.Any())
+                {
+                    _channelCollectionObservers.ForEach(observer => observer.OnRemoveChannels(Memento, relinkedChannels));
+                    _channelCollectionObservers.ForEach(observer => observer.UpdateChannels(Memento, relinkedChannels));
+                }
+            }
+
+            if (relinkedChannels.Any())
+            {
+                UpdateAttributes(Enumerable.Empty<IAttribute>());
+            }
         }
 
         public JObject ExportConfiguration()
@@ -346,11 +480,17 @@ namespace NationalInstruments.InstrumentFramework
             return new JObject { [Lexicon.InstrumentCategory] = configuration };
         }
 
+        /// <summary>Loads what the configuration has of the instrument (nothing without its block), then configures the device.</summary>
         public void ImportConfiguration(JObject configuration)
         {
+            if (!(configuration[Lexicon.InstrumentCategory] is JContainer instrumentConfiguration))
+            {
+                return;
+            }
+
             lock (Memento)
             {
-                Memento.ExchangeConfiguration(Lexicon, (JContainer)configuration[Lexicon.InstrumentCategory], false);
+                Memento.ExchangeConfiguration(Lexicon, instrumentConfiguration, false);
             }
 
             UpdateAttributes(Enumerable.Empty<IAttribute>());
@@ -374,6 +514,9 @@ namespace NationalInstruments.InstrumentFramework
 
         protected abstract IExceptionTranslator GetCustomExceptionTranslator();
 
+        private IChannel AddChannelForSource(string source) =>
+            Memento.AddChannel(source, DeviceManager.GetDeviceInformation(source.GetDeviceNameFromChannelSource()).DevicePresence);
+
         /// <summary>
         /// Takes one set of measurements; on an error, stops polling and tells the user.
         /// </summary>
@@ -393,10 +536,16 @@ namespace NationalInstruments.InstrumentFramework
                 catch (Exception e)
                 {
                     cancellation.Cancel();
-                    var message = TryGetCustomInstrumentErrorStrategy(e, out var errorStrategy) ? errorStrategy.GetErrorMessage(e) : e.Message;
-                    NotificationCollection.Add(NotificationFactory.AnnounceMessage(string.Empty, message, NotificationCollection, NotificationIdentifier.Custom));
+                    ReportError(e);
                 }
             }
+        }
+
+        /// <summary>Tells the user of an error, in the plug-in's words where it has an error strategy.</summary>
+        private void ReportError(Exception e)
+        {
+            var message = TryGetCustomInstrumentErrorStrategy(e, out var errorStrategy) ? errorStrategy.GetErrorMessage(e) : e.Message;
+            NotificationCollection.Add(NotificationFactory.AnnounceMessage(string.Empty, message, NotificationCollection, NotificationIdentifier.Custom));
         }
 
         private sealed class UpdateInformation : IUpdateInformation
