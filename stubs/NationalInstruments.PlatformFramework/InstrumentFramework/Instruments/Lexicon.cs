@@ -41,14 +41,14 @@ namespace NationalInstruments.InstrumentFramework
 
         public abstract string InstrumentCategory { get; }
 
-        /// <summary>Writes the attribute's value under the key, or reads it from there if present (enums by name).</summary>
+        /// <summary>Writes the attribute's value under the key, or reads it from there if present (enums by name); on import, an absent container is skipped.</summary>
         public void ExchangeConfiguration<T>(JContainer container, string key, IAttribute<T> attribute, bool export)
         {
             if (export)
             {
                 container[key] = JToken.FromObject(attribute.CurrentValue, Serializer);
             }
-            else if (container[key] != null)
+            else if (container?[key] != null)
             {
                 attribute.CurrentValue = container[key].ToObject<T>(Serializer);
             }
