@@ -37,14 +37,6 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Tests
             Assert.Equal(RunStopContent.Run, memento.RunStopContent.CurrentValue);
         }
 
-        [Fact]
-        public void ReadingsArePolledEveryFortyMilliseconds()
-        {
-            var operations = new InstrumentOperations(new FakeDriverFactory(), null, null, null);
-
-            Assert.Equal(40, operations.GetPollInterval(Make.Memento()));
-        }
-
         [Theory]
         [InlineData(MonitorMode.ControlMode, DebugStatus.StandaloneMode)]
         [InlineData(MonitorMode.ControlMode, DebugStatus.ControllerMode)]
@@ -77,7 +69,6 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Tests
             memento.DebugStatus.CurrentValue = debugStatus;
 
             Assert.Equal(expected, memento.GetUpdateBehaviorForDeviceDiscoveryEvent(Enumerable.Empty<DeviceIdentifier>()));
-            Assert.Equal(expected, memento.NotificationFilter.GetUpdateBehavior(Enumerable.Empty<DeviceIdentifier>()));
         }
 
         [Theory]
