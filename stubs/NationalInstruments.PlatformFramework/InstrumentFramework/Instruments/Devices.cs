@@ -9,6 +9,15 @@ namespace NationalInstruments.InstrumentFramework
     /// </summary>
     public interface IDriverOperations
     {
+        /// <summary>
+        /// Routes a hardware event of the source to a destination terminal (none if empty), its pulses active high or low.
+        /// </summary>
+        void ConfigureEventDestination<TEvent>(SourceIdentificationInformation sourceIdInfo, TEvent hardwareEvent, string destinationTerminal, EventDestinationLevelBehavior levelBehavior);
+
+        /// <summary>
+        /// Gets where a hardware event of the source is routed and the level behavior of its pulses.
+        /// </summary>
+        void QueryEventDestination<TEvent>(SourceIdentificationInformation sourceIdInfo, TEvent hardwareEvent, out string destinationTerminal, out EventDestinationLevelBehavior levelBehavior);
     }
 
     /// <summary>
@@ -125,17 +134,24 @@ namespace NationalInstruments.InstrumentFramework
     /// </summary>
     public interface IDeviceDiscoveryNotificationFilter
     {
+        /// <summary>Whether the named device concerns the instrument.</summary>
+        bool IsDeviceOfInterest(string deviceName);
+
         UpdateBehavior GetUpdateBehavior(IEnumerable<DeviceIdentifier> devicesInvolved);
     }
 
     public sealed class DeviceDiscoveryNotificationFilter : IDeviceDiscoveryNotificationFilter
     {
+        private readonly Func<string, bool> _isDeviceOfInterest;
         private readonly Func<IEnumerable<DeviceIdentifier>, UpdateBehavior> _getUpdateBehavior;
 
         public DeviceDiscoveryNotificationFilter(Func<string, bool> isDeviceOfInterest, Func<IEnumerable<DeviceIdentifier>, UpdateBehavior> getUpdateBehavior)
         {
+            _isDeviceOfInterest = isDeviceOfInterest;
             _getUpdateBehavior = getUpdateBehavior;
         }
+
+        public bool IsDeviceOfInterest(string deviceName) => _isDeviceOfInterest(deviceName);
 
         public UpdateBehavior GetUpdateBehavior(IEnumerable<DeviceIdentifier> devicesInvolved) => _getUpdateBehavior(devicesInvolved);
     }

@@ -115,8 +115,8 @@ namespace NationalInstruments.InstrumentFramework
     }
 
     /// <summary>
-    /// Where a channel's hardware events are sent: a destination terminal per event (none by default) and their level behavior.
-    /// The stand-in's drivers route no events, so configuring and querying leave the device alone.
+    /// Where a channel's hardware events are sent: a destination terminal per event (none by default) and their level behavior,
+    /// routed by the driver's operations.
     /// </summary>
     public sealed class EventsConfiguration<TEvent, TDriverOperations>
         where TDriverOperations : IDriverOperations
@@ -147,12 +147,25 @@ namespace NationalInstruments.InstrumentFramework
 
         public EventsConfiguration<TEvent, TDriverOperations> Duplicate() => new EventsConfiguration<TEvent, TDriverOperations>(this);
 
+        /// <summary>Routes each event whose destination changed, or every event if the level behavior changed.</summary>
         public void Configure(SourceIdentificationInformation sourceIdInfo, TDriverOperations driverOperations, IUpdateInformation updateInformation)
         {
+            var levelBehaviorChanged = updateInformation.ChangedDriverAttributes.Contains(ExportEventDestinationLevelBehavior);
+            foreach (var pair in EventDestinations.Where(pair => levelBehaviorChanged || updateInformation.ChangedDriverAttributes.Contains(pair.Value)))
+            {
+                driverOperations.ConfigureEventDestination(sourceIdInfo, pair.Key, pair.Value.CurrentValue, ExportEventDestinationLevelBehavior.CurrentValue);
+            }
         }
 
+        /// <summary>Reads each event's destination and level behavior back from the driver, to be set with the batch.</summary>
         public void Query(SourceIdentificationInformation sourceIdInfo, TDriverOperations driverOperations, BatchedAttributeSetter attributeSetter)
         {
+            foreach (var pair in EventDestinations)
+            {
+                driverOperations.QueryEventDestination(sourceIdInfo, pair.Key, out var destinationTerminal, out var levelBehavior);
+                attributeSetter.AddSetter(destinationTerminal, pair.Value);
+                attributeSetter.AddSetter(levelBehavior, ExportEventDestinationLevelBehavior);
+            }
         }
 
         public IEnumerable<IAttributeDisplayInformation> CollectAttributesForTestStandExport(IEnumerable<KeyValuePair<TEvent, string>> orderedEvents, string channel) =>
