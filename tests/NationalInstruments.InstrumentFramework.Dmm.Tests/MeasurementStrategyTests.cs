@@ -41,10 +41,11 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Tests
         [InlineData(MeasurementType.Diode, 0.6, 0.6)]
         [InlineData(MeasurementType.Capacitance, 1e-9, 1e-9)]
         [InlineData(MeasurementType.Inductance, 1e-3, 1e-3)]
-        public void EachMeasurementTypeConfiguresInAutoRangeQueriesBackAndReads(MeasurementType measurementType, double input, double expectedReading)
+        public void EachMeasurementTypeConfiguresQueriesBackAndReadsThroughItsStrategy(MeasurementType measurementType, double input, double expectedReading)
         {
             var strategy = CreateStrategy(measurementType);
             var requestedRange = strategy is IFrequencyVoltageRangeProvider frequency ? frequency.RequestedFrequencyVoltageRange : strategy.RequestedRange;
+            // Auto ranging where the type ranges, else its one range.
             var autoRangeOrFirst = requestedRange.SupportedEnumValueInformationPairs.Keys.First();
             requestedRange.CurrentValue = autoRangeOrFirst;
 
