@@ -424,7 +424,7 @@ namespace NationalInstruments.InstrumentFramework
         /// </summary>
         public void UpdateDevicePresence(IEnumerable<DeviceIdentifier> devicesInvolved)
         {
-            var devices = devicesInvolved.Where(device => Memento.IsDeviceNamePresentInChannelCollection(device.DeviceName)).ToList();
+            var devices = devicesInvolved.Where(device => FilterForDeviceEvents.IsDeviceOfInterest(device.DeviceName)).ToList();
             if (!devices.Any())
             {
                 return;

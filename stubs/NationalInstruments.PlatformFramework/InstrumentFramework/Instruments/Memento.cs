@@ -121,7 +121,7 @@ namespace NationalInstruments.InstrumentFramework
 
         internal void UpdateAttributeAccess(bool initialize) => UpdateAttributeAccessInternal(initialize);
 
-        protected internal bool IsDeviceNamePresentInChannelCollection(string deviceName) =>
+        protected bool IsDeviceNamePresentInChannelCollection(string deviceName) =>
             _channels.Any(channel => channel.Source.CurrentValue.GetDeviceNameFromChannelSource() == deviceName);
 
         /// <summary>Tells the device discovery observers (the plug-in's, e.g. the hardware channels) of the devices present.</summary>
