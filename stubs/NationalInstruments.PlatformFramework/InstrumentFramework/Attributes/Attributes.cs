@@ -81,7 +81,16 @@ namespace NationalInstruments.InstrumentFramework
 
         public void MarkNotAvailable() => SetAccess(ref _available, false);
 
-        protected void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);
+        /// <summary>Tells the listeners of a change, or, inside a batch, once the batch has run all its actions.</summary>
+        protected void OnChanged()
+        {
+            if (!BatchedAttributeSetter.HoldChange(this, RaiseChanged))
+            {
+                RaiseChanged();
+            }
+        }
+
+        private void RaiseChanged() => Changed?.Invoke(this, EventArgs.Empty);
 
         /// <summary>Changes read-only or availability, telling of it only if it changed: the plug-in sets them on every update.</summary>
         private void SetAccess(ref bool field, bool value)

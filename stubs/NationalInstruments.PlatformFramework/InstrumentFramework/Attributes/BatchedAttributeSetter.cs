@@ -1,11 +1,19 @@
 // Stand-in for InstrumentStudio's SDK: a batch of attribute updates, applied together when the batch is disposed.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace NationalInstruments.InstrumentFramework
 {
+    /// <summary>
+    /// Applies its setters and actions together; the attributes they change tell their listeners once all of them have run.
+    /// </summary>
     public sealed class BatchedAttributeSetter : IDisposable
     {
+        /// <summary>The changes held back while a batch applies its actions on this thread, each attribute's once.</summary>
+        [ThreadStatic]
+        private static List<(IAttribute Attribute, Action RaiseChanged)> _heldChanges;
+
         private readonly object _syncRoot;
         private readonly List<Action> _actions = new List<Action>();
 
@@ -40,13 +48,43 @@ namespace NationalInstruments.InstrumentFramework
         {
             lock (_syncRoot)
             {
-                foreach (var action in _actions)
+                var changes = _heldChanges = new List<(IAttribute Attribute, Action RaiseChanged)>();
+                try
                 {
-                    action();
+                    foreach (var action in _actions)
+                    {
+                        action();
+                    }
+                }
+                finally
+                {
+                    _heldChanges = null;
+                }
+
+                foreach (var change in changes)
+                {
+                    change.RaiseChanged();
                 }
             }
 
             _actions.Clear();
+        }
+
+        /// <summary>Holds back the change of an attribute while a batch applies its actions on this thread.</summary>
+        /// <returns>Whether the change is held back; if not, the attribute tells its listeners now.</returns>
+        internal static bool HoldChange(IAttribute attribute, Action raiseChanged)
+        {
+            if (_heldChanges == null)
+            {
+                return false;
+            }
+
+            if (!_heldChanges.Any(change => change.Attribute == attribute))
+            {
+                _heldChanges.Add((attribute, raiseChanged));
+            }
+
+            return true;
         }
     }
 }

@@ -115,17 +115,16 @@ namespace NationalInstruments.InstrumentFramework
         protected IAttribute<T> Attribute { get; }
 
         /// <summary>
-        /// Sets the model attribute, under the lock the instrument polls under (the memento), and sends the change
-        /// through the update strategy.
+        /// Sets the model attribute and sends the change through the update strategy, both under the lock the instrument
+        /// polls under (the memento), so that no poll comes between them.
         /// </summary>
         protected void Update(T value)
         {
             lock ((object)(_updater as IInstrument)?.Memento ?? this)
             {
                 Attribute.CurrentValue = value;
+                _updater.UpdateAttributes(new IAttribute[] { Attribute });
             }
-
-            _updater.UpdateAttributes(new IAttribute[] { Attribute });
         }
 
         public IEnumerable<IViewModelAttributeActionList> CreateViewModelAttributeActionLists()
