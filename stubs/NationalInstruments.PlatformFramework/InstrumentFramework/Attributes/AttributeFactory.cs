@@ -26,7 +26,7 @@ namespace NationalInstruments.InstrumentFramework
             new DoubleAttribute(accessBehavior, helpSource, minimumValue, maximumValue, defaultValue, null, valueFormatter, true);
 
         public static IIntegerAttribute CreateIntegerAttribute(AttributeAccessBehavior accessBehavior, UpdateBehavior updateBehavior, HelpSource helpSource, IUnits units, long minimumValue, long maximumValue, long defaultValue) =>
-            new IntegerAttribute(accessBehavior, helpSource, units, defaultValue);
+            new IntegerAttribute(accessBehavior, helpSource, units, minimumValue, maximumValue, defaultValue);
 
         public static IBooleanAttribute CreateBooleanAttribute(AttributeAccessBehavior accessBehavior, UpdateBehavior updateBehavior, HelpSource helpSource, bool defaultValue, string trueValueText = null, string falseValueText = null) =>
             new BooleanAttribute(accessBehavior, helpSource, defaultValue, trueValueText, falseValueText);

@@ -63,6 +63,9 @@ namespace NationalInstruments.InstrumentFramework
 
         string Label { get; set; }
 
+        /// <summary>How the user may write the attribute, as created; the host applies it in the instrument's mode.</summary>
+        AttributeAccessBehavior AccessBehavior { get; }
+
         string CurrentValueAsString { get; }
 
         /// <summary>Read-only when so created or marked, or while an access modifier applies.</summary>
@@ -156,6 +159,10 @@ namespace NationalInstruments.InstrumentFramework
 
     public interface IIntegerAttribute : IAttribute<long>
     {
+        long Minimum { get; }
+
+        long Maximum { get; }
+
         string FormattedValueWithUnits { get; }
 
         IIntegerAttribute Duplicate();

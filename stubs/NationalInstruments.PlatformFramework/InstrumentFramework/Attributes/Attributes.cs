@@ -18,6 +18,7 @@ namespace NationalInstruments.InstrumentFramework
         protected ModelAttribute(AttributeAccessBehavior accessBehavior, HelpSource helpSource, T defaultValue)
         {
             HelpSource = helpSource;
+            AccessBehavior = accessBehavior;
             _currentValue = defaultValue;
             _readOnly = accessBehavior == AttributeAccessBehavior.AlwaysReadOnly;
         }
@@ -25,6 +26,7 @@ namespace NationalInstruments.InstrumentFramework
         protected ModelAttribute(ModelAttribute<T> clone)
         {
             HelpSource = clone.HelpSource;
+            AccessBehavior = clone.AccessBehavior;
             _currentValue = clone._currentValue;
             _readOnly = clone._readOnly;
             _accessModifiers.UnionWith(clone._accessModifiers);
@@ -37,6 +39,8 @@ namespace NationalInstruments.InstrumentFramework
         public HelpSource HelpSource { get; }
 
         public string Label { get; set; }
+
+        public AttributeAccessBehavior AccessBehavior { get; }
 
         public virtual T CurrentValue
         {
@@ -213,18 +217,25 @@ namespace NationalInstruments.InstrumentFramework
     {
         private IUnits _units;
 
-        /// <summary>The range is not kept: nothing reads it.</summary>
-        public IntegerAttribute(AttributeAccessBehavior accessBehavior, HelpSource helpSource, IUnits units, long defaultValue)
+        public IntegerAttribute(AttributeAccessBehavior accessBehavior, HelpSource helpSource, IUnits units, long minimum, long maximum, long defaultValue)
             : base(accessBehavior, helpSource, defaultValue)
         {
             _units = units;
+            Minimum = minimum;
+            Maximum = maximum;
         }
 
         private IntegerAttribute(IntegerAttribute clone)
             : base(clone)
         {
             _units = clone._units;
+            Minimum = clone.Minimum;
+            Maximum = clone.Maximum;
         }
+
+        public long Minimum { get; private set; }
+
+        public long Maximum { get; private set; }
 
         public string FormattedValueWithUnits => (CurrentValueAsString + " " + _units.UnitsLabel).TrimEnd();
 
@@ -232,6 +243,8 @@ namespace NationalInstruments.InstrumentFramework
 
         public void UpdateRange(long minimum, long maximum, IUnits units)
         {
+            Minimum = minimum;
+            Maximum = maximum;
             _units = units;
             OnChanged();
         }

@@ -93,23 +93,49 @@ namespace NationalInstruments.InstrumentFramework
     }
 }
 
+namespace NationalInstruments.InstrumentFramework
+{
+    /// <summary>An item of a panel that the host shows: a visual factory or a view model attribute.</summary>
+    internal interface IPanelItem
+    {
+        FrameworkElement CreateVisual();
+    }
+}
+
 namespace NationalInstruments.InstrumentFramework.Document.Design
 {
     /// <summary>Creates a visual for a panel; as a view model attribute it tells of no changes.</summary>
-    public abstract class VisualFactory : IViewModelAttribute
+    public abstract class VisualFactory : IViewModelAttribute, IPanelItem
     {
         public IEnumerable<IViewModelAttributeActionList> CreateViewModelAttributeActionLists() => Enumerable.Empty<IViewModelAttributeActionList>();
+
+        public abstract FrameworkElement CreateVisual();
     }
 }
 
 namespace NationalInstruments.InstrumentFramework.Controls
 {
-    /// <summary>The stand-in host shows no panel, so it never calls <paramref name="createVisual"/>.</summary>
+    /// <summary>Creates the visual through the plug-in's function, each time the host shows it.</summary>
     public sealed class CustomVisualFactory : VisualFactory
     {
+        private readonly Func<FrameworkElement> _createVisual;
+
         public CustomVisualFactory(Func<FrameworkElement> createVisual)
         {
+            _createVisual = createVisual;
         }
+
+        public override FrameworkElement CreateVisual() => _createVisual();
+    }
+
+    /// <summary>
+    /// How the host shows an item of the settings panel or of a tier two, plainly: a visual factory's visual; an enum as its label
+    /// and a combo box, a boolean as a check box, a double or an integer as its label and a text box, a read-only text as its
+    /// label and the text; each enabled as the attribute's access in the instrument's mode allows.
+    /// </summary>
+    public static class InstrumentPanelsItems
+    {
+        public static FrameworkElement CreateVisual(IViewModelAttribute item) => ((IPanelItem)item).CreateVisual();
     }
 
     public delegate IEnumerable<IViewModelAttribute> ViewModelAttributeListCreatorDelegate();
@@ -124,21 +150,37 @@ namespace NationalInstruments.InstrumentFramework.Controls
             new SettingsPanelGroupTierTwoInformation();
     }
 
+    /// <summary>An entry of a tier two: its label, and the creators of its items that the host calls to show them.</summary>
     public interface IInstrumentPanelsTierTwoListItem
     {
+        /// <summary>The label shown above the items; null for none.</summary>
+        string Label { get; }
+
+        /// <summary>Calls the list creators: the items of the entry, the non-scrollable ones first.</summary>
+        IReadOnlyList<IViewModelAttribute> CreateItems();
     }
 
-    /// <summary>The stand-in host shows no tier two, so it never calls the list creators.</summary>
     public static class InstrumentPanelsTierTwoListItemFactory
     {
         public static IInstrumentPanelsTierTwoListItem CreateInstrumentPanelsTierTwoListItem(string label, string identifier, ViewModelAttributeListCreatorDelegate scrollableListCreator, ViewModelAttributeListCreatorDelegate nonScrollableListCreator, bool isExpanded) =>
-            new InstrumentPanelsTierTwoListItem();
+            new InstrumentPanelsTierTwoListItem(label, nonScrollableListCreator, scrollableListCreator);
 
         public static IInstrumentPanelsTierTwoListItem CreateInstrumentPanelsTierTwoListItem(string identifier, ViewModelAttributeListCreatorDelegate listCreator) =>
-            new InstrumentPanelsTierTwoListItem();
+            new InstrumentPanelsTierTwoListItem(null, listCreator);
 
         private sealed class InstrumentPanelsTierTwoListItem : IInstrumentPanelsTierTwoListItem
         {
+            private readonly ViewModelAttributeListCreatorDelegate[] _listCreators;
+
+            public InstrumentPanelsTierTwoListItem(string label, params ViewModelAttributeListCreatorDelegate[] listCreators)
+            {
+                Label = label;
+                _listCreators = listCreators;
+            }
+
+            public string Label { get; }
+
+            public IReadOnlyList<IViewModelAttribute> CreateItems() => _listCreators.SelectMany(listCreator => listCreator()).ToList();
         }
     }
 
@@ -147,11 +189,18 @@ namespace NationalInstruments.InstrumentFramework.Controls
         Primary
     }
 
+    /// <summary>A tier two: the entries its window lists, and the window's title (null for none).</summary>
     public sealed class InstrumentPanelsTierTwoHostInformation
     {
         public InstrumentPanelsTierTwoHostInformation(IEnumerable<IInstrumentPanelsTierTwoListItem> listItems, InstrumentPanelsTierTwoMode mode = InstrumentPanelsTierTwoMode.Primary, string windowTitle = null)
         {
+            ListItems = listItems.ToList();
+            WindowTitle = windowTitle;
         }
+
+        public IReadOnlyList<IInstrumentPanelsTierTwoListItem> ListItems { get; }
+
+        public string WindowTitle { get; }
     }
 
     /// <summary>A button that opens the tier two of the given identifier.</summary>
@@ -159,7 +208,13 @@ namespace NationalInstruments.InstrumentFramework.Controls
     {
         public InstrumentPanelsAuxiliaryTierTwoCommandSource(ToggleButton button, string tierTwoIdentifier, string listItemIdentifier)
         {
+            Button = button;
+            TierTwoIdentifier = tierTwoIdentifier;
         }
+
+        public ToggleButton Button { get; }
+
+        public string TierTwoIdentifier { get; }
     }
 
     public static class InstrumentPanelsTierTwo

@@ -141,6 +141,9 @@ namespace NationalInstruments.InstrumentFramework
         /// <summary>The stand-in host has no pin map, so it hides no channel.</summary>
         public string HiddenPinCountsText => string.Empty;
 
+        /// <summary>The instrument's attributes whose change makes the host rebuild the settings panel.</summary>
+        public IEnumerable<IAttribute> AttributesCausingLayoutChange => GetAttributesCausingLayoutChange();
+
         protected IEnumerable<IChannel> HiddenMappedPinAwareChannels => Enumerable.Empty<IChannel>();
 
         protected IPinMapService PinMapService => Instrument.PinMapService;
