@@ -31,16 +31,27 @@ namespace NationalInstruments.InstrumentFramework.Charting
 
         public ObservableCollection<IChartViewModel> ChartViewModels { get; } = new ObservableCollection<IChartViewModel>();
 
+        /// <summary>The instrument, whose memento the chart locks while it reads the samples.</summary>
+        internal IInstrument Instrument => _instrument;
+
         /// <summary>Set when the chart history was cleared: the axis start time follows the next reading.</summary>
         protected bool ChartCleared { get; set; }
 
-        protected TimeAxisConfigurationViewModel SynchronizedTimeAxisConfigurationViewModel =>
+        protected internal TimeAxisConfigurationViewModel SynchronizedTimeAxisConfigurationViewModel =>
             _synchronizedTimeAxisConfigurationViewModel ?? (_synchronizedTimeAxisConfigurationViewModel = new TimeAxisConfigurationViewModel(_instrument));
 
         public IEnumerable<IViewModelAttribute> GetXAxisConfigurationViewModelAttributesForTierTwo() =>
             new IViewModelAttribute[] { SynchronizedTimeAxisConfigurationViewModel.ChartLengthInSeconds };
 
-        public IEnumerable<IViewModelAttribute> GetYAxisConfigurationViewModelAttributesForTierTwo() => Enumerable.Empty<IViewModelAttribute>();
+        /// <summary>The minimum and maximum of each Y-axis configuration.</summary>
+        public IEnumerable<IViewModelAttribute> GetYAxisConfigurationViewModelAttributesForTierTwo() =>
+            _instrument.Memento.AttributeSources.OfType<DoubleAxisConfiguration>()
+                .SelectMany(configuration => new IViewModelAttribute[]
+                {
+                    configuration.Minimum.CreateDoubleViewModelAttribute(_instrument, null, configuration.Identifier.CurrentValue + " minimum"),
+                    configuration.Maximum.CreateDoubleViewModelAttribute(_instrument, null, configuration.Identifier.CurrentValue + " maximum"),
+                })
+                .ToList();
 
         public void FinalizeViewModel() => FinalizeCompositeChartViewModel();
 
@@ -177,17 +188,29 @@ namespace NationalInstruments.Controls
     {
     }
 
-    /// <summary>A plot of the host's chart; the stand-in keeps neither its pen nor its visibility: nothing reads them.</summary>
+    /// <summary>A plot of the host's chart: the pen its line is drawn with, and whether it is drawn.</summary>
     public sealed class PlotViewModel : IPlotViewModel
     {
         public PlotViewModel(Pen renderer, Visibility visibility)
         {
+            Renderer = renderer;
+            Visibility = visibility;
         }
+
+        public Pen Renderer { get; }
+
+        public Visibility Visibility { get; }
     }
 
     public static class PlotRendererUtilities
     {
-        public static Pen CreateLinePlotRenderer(string color, double thickness) => new Pen((Brush)new BrushConverter().ConvertFromString(color), thickness);
+        /// <summary>A pen of the color ("#AARRGGBB") and thickness, frozen so that the chart draws with it whichever thread made it.</summary>
+        public static Pen CreateLinePlotRenderer(string color, double thickness)
+        {
+            var pen = new Pen((Brush)new BrushConverter().ConvertFromString(color), thickness);
+            pen.Freeze();
+            return pen;
+        }
     }
 
     public static class PlotVisibilityTool
@@ -198,24 +221,55 @@ namespace NationalInstruments.Controls
 
 namespace NationalInstruments.InstrumentFramework
 {
-    /// <summary>The statistics of a channel as the results area shows them.</summary>
+    /// <summary>
+    /// The statistics of a channel as the results area shows them: the channel, what is measured, and the count, mean, minimum
+    /// and maximum of the readings with their units (empty while there are none), following the readings.
+    /// </summary>
     public sealed class StatisticsViewModel : BaseViewModel
     {
         private readonly IInstrumentViewModel _instrumentViewModel;
+        private readonly Statistics _statistics;
         private readonly List<IViewModelAttributeActionList> _attributeActionLists;
+        private string _valueSource;
 
         public StatisticsViewModel(IInstrumentViewModel instrumentViewModel, IChannel channel, Statistics statistics, string valueSource, EnumDoubleAttributeValueSourceRangeProvider valueSourceRangeProvider)
         {
             _instrumentViewModel = instrumentViewModel;
-            ValueSource = valueSource;
+            _statistics = statistics;
+            _valueSource = valueSource;
+            ChannelName = channel.Name.CurrentValue;
             Enabled = statistics.Enabled.CreateBooleanViewModelAttribute(instrumentViewModel.Instrument);
-            _attributeActionLists = Enabled.CreateViewModelAttributeActionLists().ToList();
+
+            var valuesActionList = AttributeActionListFactory.CreateViewModelAttributeActionList(NotifyPropertyChanged);
+            valuesActionList.Add(statistics.Count, () => Count);
+            valuesActionList.Add(statistics.Mean, () => Mean);
+            valuesActionList.Add(statistics.Minimum, () => Minimum);
+            valuesActionList.Add(statistics.Maximum, () => Maximum);
+            _attributeActionLists = Enabled.CreateViewModelAttributeActionLists().Append(valuesActionList).ToList();
             _attributeActionLists.ForEach(instrumentViewModel.AddAttributeActionList);
         }
 
         public IBooleanViewModelAttribute Enabled { get; }
 
-        public string ValueSource { get; set; }
+        public string ChannelName { get; }
+
+        public string ValueSource
+        {
+            get => _valueSource;
+            set
+            {
+                _valueSource = value;
+                NotifyPropertyChanged(nameof(ValueSource));
+            }
+        }
+
+        public string Count => _statistics.Count.FormattedValueWithUnits;
+
+        public string Mean => FormatValue(_statistics.Mean);
+
+        public string Minimum => FormatValue(_statistics.Minimum);
+
+        public string Maximum => FormatValue(_statistics.Maximum);
 
         /// <summary>The stand-in keeps no range: nothing reads it.</summary>
         public void UpdateValueSourceRangeAttribute(EnumDoubleAttributeValueSourceRangeProvider valueSourceRangeProvider)
@@ -223,6 +277,8 @@ namespace NationalInstruments.InstrumentFramework
         }
 
         public void UnregisterAttributeActionLists() => _attributeActionLists.ForEach(_instrumentViewModel.RemoveAttributeActionList);
+
+        private static string FormatValue(IDoubleAttribute value) => double.IsNaN(value.CurrentValue) ? string.Empty : value.FormattedValueWithUnits;
     }
 
     /// <summary>Gives the statistics the range of their value source: the value of an enum attribute of doubles.</summary>

@@ -8,6 +8,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using NationalInstruments.Controls;
+using NationalInstruments.InstrumentFramework.Charting;
 
 namespace NationalInstruments.Controls.Shell
 {
@@ -78,10 +80,12 @@ namespace NationalInstruments.InstrumentFramework.Controls
         public object StandaloneValue { get; set; }
     }
 
+    /// <summary>The host's resources: sizes and styles the plug-in looks up, and the template that shows a composite chart view model as the host's chart.</summary>
     public sealed class InstrumentPanelsResources : ResourceDictionary
     {
         private InstrumentPanelsResources()
         {
+            Add(new DataTemplateKey(typeof(BaseCompositeChartViewModel)), new DataTemplate(typeof(BaseCompositeChartViewModel)) { VisualTree = new FrameworkElementFactory(typeof(CompositeChart)) });
             Add("TierTwoRowMaxHeight", 24.0);
             Add("TierTwoPopupControlWidth", 120.0);
             Add("NarrowMarginOrPadding", 4.0);
