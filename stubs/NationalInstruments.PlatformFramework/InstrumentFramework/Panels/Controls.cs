@@ -90,8 +90,8 @@ namespace NationalInstruments.InstrumentFramework.Controls
             Add("TierTwoPopupControlWidth", 120.0);
             Add("NarrowMarginOrPadding", 4.0);
             Add("TierTwoGroupLabelStyle", new Style(typeof(TextBlock)));
-            Add("XAxisSettingsButtonStyle", new Style(typeof(ToggleButton)));
-            Add("YAxisSettingsButtonStyle", new Style(typeof(ToggleButton)));
+            Add("XAxisSettingsButtonStyle", AxisSettingsButtonStyle("X axis"));
+            Add("YAxisSettingsButtonStyle", AxisSettingsButtonStyle("Y axis"));
             Add("ProcessDialogInProgressImageSize", 32.0);
             Add("ProcessDialogDefaultBackgroundBrush", Brushes.Transparent);
             Add("ProcessDialogSuccessBackgroundBrush", Brushes.LightGreen);
@@ -99,6 +99,9 @@ namespace NationalInstruments.InstrumentFramework.Controls
         }
 
         public static InstrumentPanelsResources Instance { get; } = new InstrumentPanelsResources();
+
+        /// <summary>The host's axis settings buttons show an icon; the stand-in's name their axis.</summary>
+        private static Style AxisSettingsButtonStyle(string axis) => new Style(typeof(ToggleButton)) { Setters = { new Setter(ContentControl.ContentProperty, axis) } };
     }
 
     public sealed class DisplayContainerViewModelAttributes

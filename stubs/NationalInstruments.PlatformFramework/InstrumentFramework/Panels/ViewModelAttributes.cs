@@ -260,13 +260,13 @@ namespace NationalInstruments.InstrumentFramework
 
         public IEnumerable<string> ShownValuesAsStrings => ShownValues.Select(pair => pair.Value);
 
-        /// <summary>The chosen value; setting a value of the attribute's type chooses it.</summary>
+        /// <summary>The chosen value; setting another value of the attribute's type chooses it (the combo box sets back what it shows).</summary>
         public object CurrentValue
         {
             get => Attribute.CurrentValue;
             set
             {
-                if (value is T chosen)
+                if (value is T chosen && !EqualityComparer<T>.Default.Equals(chosen, Attribute.CurrentValue))
                 {
                     Update(chosen);
                 }
