@@ -134,12 +134,20 @@ namespace NationalInstruments.InstrumentFramework
         public void UpdateSupportedEnumValuePairsAndValue(IDictionary<T, string> enumValuePairs, T value) =>
             UpdateSupportedEnumValueInformationPairsAndValue(ToInformation(enumValuePairs), value);
 
+        /// <summary>Changes the choices and the value, telling of new choices only if they differ: the plug-in sets them on every configuration.</summary>
         public void UpdateSupportedEnumValueInformationPairsAndValue(IDictionary<T, IEnumValueInformation> enumValuePairs, T value)
         {
+            var choicesChanged = !Describe(enumValuePairs).SequenceEqual(Describe(SupportedEnumValueInformationPairs));
             SupportedEnumValueInformationPairs = new ReadOnlyDictionary<T, IEnumValueInformation>(new Dictionary<T, IEnumValueInformation>(enumValuePairs));
             CurrentValue = value;
-            OnChanged();
+            if (choicesChanged)
+            {
+                OnChanged();
+            }
         }
+
+        private static IEnumerable<(T, string, bool, bool)> Describe(IEnumerable<KeyValuePair<T, IEnumValueInformation>> enumValuePairs) =>
+            enumValuePairs.Select(pair => (pair.Key, pair.Value.ValueAsString, pair.Value.Enabled, pair.Value.Hidden));
     }
 
     internal sealed class DoubleAttribute : ModelAttribute<double>, IDoubleAttribute
