@@ -18,6 +18,7 @@ namespace NationalInstruments.InstrumentFramework
         protected ModelAttribute(AttributeAccessBehavior accessBehavior, HelpSource helpSource, T defaultValue)
         {
             HelpSource = helpSource;
+            AccessBehavior = accessBehavior;
             _currentValue = defaultValue;
             _readOnly = accessBehavior == AttributeAccessBehavior.AlwaysReadOnly;
         }
@@ -25,6 +26,7 @@ namespace NationalInstruments.InstrumentFramework
         protected ModelAttribute(ModelAttribute<T> clone)
         {
             HelpSource = clone.HelpSource;
+            AccessBehavior = clone.AccessBehavior;
             _currentValue = clone._currentValue;
             _readOnly = clone._readOnly;
             _accessModifiers.UnionWith(clone._accessModifiers);
@@ -37,6 +39,8 @@ namespace NationalInstruments.InstrumentFramework
         public HelpSource HelpSource { get; }
 
         public string Label { get; set; }
+
+        public AttributeAccessBehavior AccessBehavior { get; }
 
         public virtual T CurrentValue
         {
@@ -81,7 +85,16 @@ namespace NationalInstruments.InstrumentFramework
 
         public void MarkNotAvailable() => SetAccess(ref _available, false);
 
-        protected void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);
+        /// <summary>Tells the listeners of a change, or, inside a batch, once the batch has run all its actions.</summary>
+        protected void OnChanged()
+        {
+            if (!BatchedAttributeSetter.HoldChange(this, RaiseChanged))
+            {
+                RaiseChanged();
+            }
+        }
+
+        private void RaiseChanged() => Changed?.Invoke(this, EventArgs.Empty);
 
         /// <summary>Changes read-only or availability, telling of it only if it changed: the plug-in sets them on every update.</summary>
         private void SetAccess(ref bool field, bool value)
@@ -121,12 +134,20 @@ namespace NationalInstruments.InstrumentFramework
         public void UpdateSupportedEnumValuePairsAndValue(IDictionary<T, string> enumValuePairs, T value) =>
             UpdateSupportedEnumValueInformationPairsAndValue(ToInformation(enumValuePairs), value);
 
+        /// <summary>Changes the choices and the value, telling of new choices only if they differ: the plug-in sets them on every configuration.</summary>
         public void UpdateSupportedEnumValueInformationPairsAndValue(IDictionary<T, IEnumValueInformation> enumValuePairs, T value)
         {
+            var choicesChanged = !Describe(enumValuePairs).SequenceEqual(Describe(SupportedEnumValueInformationPairs));
             SupportedEnumValueInformationPairs = new ReadOnlyDictionary<T, IEnumValueInformation>(new Dictionary<T, IEnumValueInformation>(enumValuePairs));
             CurrentValue = value;
-            OnChanged();
+            if (choicesChanged)
+            {
+                OnChanged();
+            }
         }
+
+        private static IEnumerable<(T, string, bool, bool)> Describe(IEnumerable<KeyValuePair<T, IEnumValueInformation>> enumValuePairs) =>
+            enumValuePairs.Select(pair => (pair.Key, pair.Value.ValueAsString, pair.Value.Enabled, pair.Value.Hidden));
     }
 
     internal sealed class DoubleAttribute : ModelAttribute<double>, IDoubleAttribute
@@ -204,18 +225,25 @@ namespace NationalInstruments.InstrumentFramework
     {
         private IUnits _units;
 
-        /// <summary>The range is not kept: nothing reads it.</summary>
-        public IntegerAttribute(AttributeAccessBehavior accessBehavior, HelpSource helpSource, IUnits units, long defaultValue)
+        public IntegerAttribute(AttributeAccessBehavior accessBehavior, HelpSource helpSource, IUnits units, long minimum, long maximum, long defaultValue)
             : base(accessBehavior, helpSource, defaultValue)
         {
             _units = units;
+            Minimum = minimum;
+            Maximum = maximum;
         }
 
         private IntegerAttribute(IntegerAttribute clone)
             : base(clone)
         {
             _units = clone._units;
+            Minimum = clone.Minimum;
+            Maximum = clone.Maximum;
         }
+
+        public long Minimum { get; private set; }
+
+        public long Maximum { get; private set; }
 
         public string FormattedValueWithUnits => (CurrentValueAsString + " " + _units.UnitsLabel).TrimEnd();
 
@@ -223,6 +251,8 @@ namespace NationalInstruments.InstrumentFramework
 
         public void UpdateRange(long minimum, long maximum, IUnits units)
         {
+            Minimum = minimum;
+            Maximum = maximum;
             _units = units;
             OnChanged();
         }

@@ -8,6 +8,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using NationalInstruments.Controls;
+using NationalInstruments.InstrumentFramework.Charting;
 
 namespace NationalInstruments.Controls.Shell
 {
@@ -78,16 +80,18 @@ namespace NationalInstruments.InstrumentFramework.Controls
         public object StandaloneValue { get; set; }
     }
 
+    /// <summary>The host's resources: sizes and styles the plug-in looks up, and the template that shows a composite chart view model as the host's chart.</summary>
     public sealed class InstrumentPanelsResources : ResourceDictionary
     {
         private InstrumentPanelsResources()
         {
+            Add(new DataTemplateKey(typeof(BaseCompositeChartViewModel)), new DataTemplate(typeof(BaseCompositeChartViewModel)) { VisualTree = new FrameworkElementFactory(typeof(CompositeChart)) });
             Add("TierTwoRowMaxHeight", 24.0);
             Add("TierTwoPopupControlWidth", 120.0);
             Add("NarrowMarginOrPadding", 4.0);
             Add("TierTwoGroupLabelStyle", new Style(typeof(TextBlock)));
-            Add("XAxisSettingsButtonStyle", new Style(typeof(ToggleButton)));
-            Add("YAxisSettingsButtonStyle", new Style(typeof(ToggleButton)));
+            Add("XAxisSettingsButtonStyle", AxisSettingsButtonStyle("X axis"));
+            Add("YAxisSettingsButtonStyle", AxisSettingsButtonStyle("Y axis"));
             Add("ProcessDialogInProgressImageSize", 32.0);
             Add("ProcessDialogDefaultBackgroundBrush", Brushes.Transparent);
             Add("ProcessDialogSuccessBackgroundBrush", Brushes.LightGreen);
@@ -95,6 +99,9 @@ namespace NationalInstruments.InstrumentFramework.Controls
         }
 
         public static InstrumentPanelsResources Instance { get; } = new InstrumentPanelsResources();
+
+        /// <summary>The host's axis settings buttons show an icon; the stand-in's name their axis.</summary>
+        private static Style AxisSettingsButtonStyle(string axis) => new Style(typeof(ToggleButton)) { Setters = { new Setter(ContentControl.ContentProperty, axis) } };
     }
 
     public sealed class DisplayContainerViewModelAttributes
