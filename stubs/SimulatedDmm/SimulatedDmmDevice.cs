@@ -16,8 +16,11 @@ namespace SimulatedDmm
     /// </summary>
     public sealed class SimulatedDmmDevice : IDeviceManager, IDeviceInformation, IDeviceCapabilities
     {
-        /// <summary>The range key of auto ranging, as NI-DMM takes it; every other range is fixed.</summary>
+        /// <summary>The range key of auto ranging, as NI-DMM takes it.</summary>
         internal const double AutoRangeKey = -1;
+
+        /// <summary>The range value that ranges once on the present input, then keeps that range, as NI-DMM takes it.</summary>
+        private const double AutoRangeOnceKey = -3;
 
         private static readonly double[] Digits = { 3.5, 4.5, 5.5, 6.5 };
 
@@ -171,7 +174,8 @@ namespace SimulatedDmm
                 var metricUnits = UnitsFactory.CreateMetricUnits(units);
                 FixedRanges = ranges.Select(range => RangeFactory.CreateRange(bipolar ? -range : 0, range, metricUnits, Describe(range, metricUnits.UnitsLabel), inputResistances(range), AutoRange.Off)).ToList();
                 var autoRange = RangeFactory.CreateRange(AutoRangeKey, AutoRangeKey, metricUnits, "Auto", inputResistances(ranges.Last()), AutoRange.On);
-                Ranges = autoRanging ? FixedRanges.Prepend(autoRange).ToList() : FixedRanges;
+                var autoRangeOnce = RangeFactory.CreateRange(AutoRangeOnceKey, AutoRangeOnceKey, metricUnits, "Auto Range Once", inputResistances(ranges.Last()), AutoRange.Once);
+                Ranges = autoRanging ? FixedRanges.Prepend(autoRangeOnce).Prepend(autoRange).ToList() : FixedRanges;
                 DefaultRange = FixedRanges.First(range => range.Maximum == defaultRange);
             }
 

@@ -96,9 +96,15 @@ namespace SimulatedDmm
             return _device.MeasurementTypeOf(sourceName);
         }
 
-        /// <summary>A fixed range is coerced up to the device's range that holds it.</summary>
+        /// <summary>A fixed range is coerced up to the device's range that holds it; ranging once fixes the range that holds the present input.</summary>
         public void ConfigureRange(string sourceName, AutoRange autoRange, double range)
         {
+            if (autoRange == AutoRange.Once)
+            {
+                autoRange = AutoRange.Off;
+                range = Math.Abs(Get<double>(sourceName, "Input"));
+            }
+
             Set(sourceName, "AutoRange", autoRange);
             Set(sourceName, "Range", autoRange == AutoRange.Off ? _device.FixedRangeFor(QueryMeasurementType(sourceName), range).Maximum : range);
         }
