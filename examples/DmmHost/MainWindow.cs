@@ -1,8 +1,9 @@
 // The start's window: what InstrumentStudio shows of an instrument, in its plainest layout (the header, the settings panel, the
-// tier twos, the visualization and the notifications), and beside it the simulated device's own inputs.
+// tier twos, the visualization and the notifications), the host's commands, and beside them the simulated device's own inputs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows;
@@ -10,8 +11,14 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Microsoft.Win32;
+using NationalInstruments;
 using NationalInstruments.InstrumentFramework;
 using NationalInstruments.InstrumentFramework.Controls;
+using NationalInstruments.InstrumentFramework.Converters;
+using NationalInstruments.InstrumentFramework.DataCapture;
+using NationalInstruments.InstrumentFramework.Dmm;
+using Newtonsoft.Json.Linq;
 using SimulatedDmm;
 using IDeviceCapabilities = NationalInstruments.InstrumentFramework.Dmm.IDeviceCapabilities;
 using IDriverOperations = NationalInstruments.InstrumentFramework.Dmm.IDriverOperations;
@@ -22,7 +29,7 @@ namespace DmmHost
     /// Shows the view model of an instrument as the host does: its header; its settings panel, made anew through the plug-in's
     /// creators when an attribute causing a layout change changes; a button per tier two, and the plug-in's own tier-two buttons,
     /// each opening the window of its tier two, collected anew when an attribute causing a tier-two clear changes; its
-    /// visualization; its notifications. Attributes may change on the polling thread, so the window makes its panels anew on the
+    /// visualization; its notifications; and the host's commands. Attributes may change on the polling thread, so the window makes its panels anew on the
     /// UI thread, and reads the plug-in's panels under the instrument's lock.
     /// </summary>
     internal sealed class MainWindow : Window
@@ -41,7 +48,7 @@ namespace DmmHost
         private int _settingsPanelRebuildPending;
         private int _tierTwoRebuildPending;
 
-        public MainWindow(IInstrument instrument, SimulatedDmmDriver driver, IEnumerable<string> sources)
+        public MainWindow(IInstrument instrument, SimulatedDmmDevice device, SimulatedDmmDriver driver)
         {
             _instrument = instrument;
 
@@ -61,15 +68,11 @@ namespace DmmHost
             settingsPanel.Children.Add(new ScrollViewer { Content = _settingsPanel, VerticalScrollBarVisibility = ScrollBarVisibility.Auto });
             DockPanel.SetDock(settingsPanel, Dock.Left);
 
-            // The host's commands (adding and removing channels, device presence, modes, save and load, capture, TestStand export)
-            // and the simulated device's further inputs per source go in this panel.
-            var hostCommands = new StackPanel();
-
             var bottom = new StackPanel();
             bottom.Children.Add(_tierTwoButtons);
             bottom.Children.Add(_notifications);
-            bottom.Children.Add(CreateDeviceInputs(driver, sources));
-            bottom.Children.Add(hostCommands);
+            bottom.Children.Add(CreateHostCommands());
+            bottom.Children.Add(CreateDeviceInputs(device, driver));
             DockPanel.SetDock(bottom, Dock.Bottom);
 
             var layout = new DockPanel();
@@ -93,13 +96,26 @@ namespace DmmHost
         }
 
         /// <summary>
-        /// The simulated device's own inputs, not the host's: per source, the value at its terminals, set on Enter or when the box
-        /// loses the focus (a text that is no number sets nothing).
+        /// The simulated device's own inputs, not the host's: whether the device is plugged in, which the host's device discovery
+        /// then learns; per source, the value at its terminals, set on Enter or when the box loses the focus (a text that is no
+        /// number sets nothing), and the measurement type another program sets while the instrument monitors the device.
         /// </summary>
-        private static UIElement CreateDeviceInputs(SimulatedDmmDriver driver, IEnumerable<string> sources)
+        private UIElement CreateDeviceInputs(SimulatedDmmDevice device, SimulatedDmmDriver driver)
         {
             var inputs = new StackPanel();
-            foreach (var source in sources)
+            foreach (var deviceIdentifier in device.DeviceIdentificationInformations)
+            {
+                var present = new CheckBox { Content = deviceIdentifier.DeviceName + " present", IsChecked = true };
+                present.Click += (sender, e) =>
+                {
+                    device.SetPresent(deviceIdentifier.DeviceName, present.IsChecked == true);
+                    _instrument.UpdateDevicePresence(new[] { deviceIdentifier });
+                    RebuildChannels();
+                };
+                inputs.Children.Add(present);
+            }
+
+            foreach (var source in device.Sources)
             {
                 var input = new TextBox { Text = "0", MinWidth = 60 };
                 void SetInput()
@@ -119,13 +135,143 @@ namespace DmmHost
                     }
                 };
 
+                var measurementType = new ComboBox { ItemsSource = Enum.GetValues<MeasurementType>() };
+                measurementType.SelectionChanged += (sender, e) => driver.SetMeasurementType(source, (MeasurementType)measurementType.SelectedItem);
+
                 var row = new StackPanel { Orientation = Orientation.Horizontal };
                 row.Children.Add(new TextBlock { Text = source + " input", Margin = new Thickness(0, 0, 4, 0) });
                 row.Children.Add(input);
+                row.Children.Add(new TextBlock { Text = " measurement type set by another program", Margin = new Thickness(0, 0, 4, 0) });
+                row.Children.Add(measurementType);
                 inputs.Children.Add(row);
             }
 
             return inputs;
+        }
+
+        /// <summary>
+        /// The host's commands, each as InstrumentStudio gives it: add a channel on the next free source and remove the last one;
+        /// switch the instrument between control and monitor mode and between standalone and controller mode, as a panel edit;
+        /// save and load the configuration; capture the data; show what TestStand would get.
+        /// </summary>
+        private UIElement CreateHostCommands()
+        {
+            var memento = (BaseInstrumentMemento)_instrument.Memento;
+            var commands = new WrapPanel();
+            void AddButton(string label, Action execute)
+            {
+                var button = new Button { Content = label, Margin = new Thickness(0, 0, 4, 0) };
+                button.Click += (sender, e) => execute();
+                commands.Children.Add(button);
+            }
+
+            void AddModeSwitch<T>(string label, IEnumAttribute<T> mode, T on, T off)
+            {
+                var modeSwitch = new CheckBox { Content = label, IsChecked = Equals(mode.CurrentValue, on), Margin = new Thickness(0, 0, 4, 0) };
+                modeSwitch.Click += (sender, e) =>
+                {
+                    lock (memento)
+                    {
+                        mode.CurrentValue = modeSwitch.IsChecked == true ? on : off;
+                        _instrument.UpdateAttributes(new IAttribute[] { mode });
+                    }
+
+                    RebuildChannels();
+                };
+                commands.Children.Add(modeSwitch);
+            }
+
+            AddButton("Add channel", () =>
+            {
+                _instrument.AddChannel();
+                RebuildChannels();
+            });
+            AddButton("Remove channel", () =>
+            {
+                var channel = _instrument.Memento.Channels.LastOrDefault();
+                if (channel != null)
+                {
+                    _instrument.RemoveChannel(channel);
+                    RebuildChannels();
+                }
+            });
+            AddModeSwitch("Monitor mode", memento.MonitorMode, MonitorMode.MonitorMode, MonitorMode.ControlMode);
+            AddModeSwitch("Controller", memento.DebugStatus, DebugStatus.ControllerMode, DebugStatus.StandaloneMode);
+            AddButton("Save", () =>
+            {
+                var dialog = new SaveFileDialog { Filter = ConfigurationFileFilter };
+                if (dialog.ShowDialog(this) == true)
+                {
+                    File.WriteAllText(dialog.FileName, _instrument.ExportConfiguration().ToString());
+                }
+            });
+            AddButton("Load", () =>
+            {
+                var dialog = new OpenFileDialog { Filter = ConfigurationFileFilter };
+                if (dialog.ShowDialog(this) == true)
+                {
+                    _instrument.ImportConfiguration(JObject.Parse(File.ReadAllText(dialog.FileName)));
+                    RebuildChannels();
+                }
+            });
+            AddButton("Capture", Capture);
+            AddButton("Export to TestStand", () =>
+            {
+                var testStand = _instrument.TestStandIntegrationOperations;
+                List<string> rows;
+                lock (memento)
+                {
+                    rows = testStand.CollectTestStandSessionExportInformation()
+                        .Select(session => $"{session.Channel} ({session.Source}): {session.DriverName} session{(session.CanExport ? string.Empty : ", not exported: " + session.ExportErrorMessage)}")
+                        .Concat(testStand.CollectAttributesForTestStandExport().Select(attribute => $"{attribute.Channel} {attribute.Name} = {attribute.Value}".Trim()))
+                        .ToList();
+                }
+
+                ShowText("TestStand export", rows);
+            });
+            return commands;
+        }
+
+        private const string ConfigurationFileFilter = "Soft front panel configuration (*.sfp)|*.sfp";
+
+        /// <summary>Captures the data, if the instrument can, and shows each item by name: its rows, or its x values and series.</summary>
+        private void Capture()
+        {
+            if (!_viewModel.CanCapture)
+            {
+                return;
+            }
+
+            var items = new List<IDataItem>();
+            lock (_instrument.Memento)
+            {
+                _instrument.CollectDataForDataCapture(items);
+            }
+
+            ShowText("Capture", items.SelectMany(item => item switch
+            {
+                TableDataItem table => table.Rows.Select(row => $"{table.Name}: {row.Key} = {row.Value}"),
+                XYDataItem<PrecisionDateTime, double> xy => xy.YSeries.Select(series =>
+                    $"{xy.Name}: {xy.XData.Length} {xy.XDataName} values; {series.Name} ({series.Units}): {string.Join(", ", series.Data)}"),
+                _ => new[] { item.Name },
+            }));
+        }
+
+        private void ShowText(string title, IEnumerable<string> lines) =>
+            new Window
+            {
+                Title = title,
+                Owner = this,
+                Width = 600,
+                Height = 400,
+                Content = new TextBox { Text = string.Join(Environment.NewLine, lines), IsReadOnly = true, VerticalScrollBarVisibility = ScrollBarVisibility.Auto },
+            }.Show();
+
+        /// <summary>The channels changed (added, removed, relinked, loaded, or shown for another mode): the panels are made anew.</summary>
+        private void RebuildChannels()
+        {
+            RebuildSettingsPanel();
+            RebuildTierTwo();
         }
 
         /// <summary>Runs <paramref name="rebuild"/> on the UI thread, once for the changes that come before it runs.</summary>

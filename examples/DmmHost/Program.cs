@@ -27,7 +27,7 @@ namespace DmmHost
             var driver = new SimulatedDmmDriver(device);
             var instrument = factory.CreateInstrument(new InstrumentConstructorParameters(device, driver));
 
-            application.Run(new MainWindow(instrument, driver, device.Sources));
+            application.Run(new MainWindow(instrument, device, driver));
             instrument.StopInstrument();
         }
     }
