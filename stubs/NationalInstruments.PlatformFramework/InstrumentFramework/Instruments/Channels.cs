@@ -180,9 +180,6 @@ namespace NationalInstruments.InstrumentFramework
 
         public PinSiteConfiguration PinSiteConfiguration { get; protected set; }
 
-        /// <summary>The attributes the host keeps in step with the device: the channel's settings and readings.</summary>
-        public IEnumerable<IAttribute> SynchronizedAttributes => CollectSynchronizedHardwareChannelAttributes();
-
         protected IPinMapService PinMapService { get; }
 
         protected abstract Predicate<string> ShouldConsiderSource { get; }

@@ -46,21 +46,14 @@ namespace NationalInstruments.InstrumentFramework.DataCapture
     {
         public XYDataItem(string groupName, string name, string xDataName, string xDataLabel, TX[] xData)
         {
-            GroupName = groupName;
             Name = name;
             XDataName = xDataName;
-            XDataLabel = xDataLabel;
             XData = xData;
         }
-
-        public string GroupName { get; }
 
         public string Name { get; }
 
         public string XDataName { get; }
-
-        /// <summary>The label of the x values, e.g. for an axis.</summary>
-        public string XDataLabel { get; }
 
         public TX[] XData { get; }
 
@@ -74,24 +67,20 @@ namespace NationalInstruments.InstrumentFramework.DataCapture
 
         public IList<KeyValuePair<AnnotationKey, string>> Annotations { get; } = new List<KeyValuePair<AnnotationKey, string>>();
 
-        public void AddYData(string name, string units, string label, TY[] data) => YSeries.Add(new YData(name, units, label, data));
+        public void AddYData(string name, string units, string label, TY[] data) => YSeries.Add(new YData(name, units, data));
 
         public sealed class YData
         {
-            public YData(string name, string units, string label, TY[] data)
+            public YData(string name, string units, TY[] data)
             {
                 Name = name;
                 Units = units;
-                Label = label;
                 Data = data;
             }
 
             public string Name { get; }
 
             public string Units { get; }
-
-            /// <summary>The label of the values, e.g. for an axis.</summary>
-            public string Label { get; }
 
             public TY[] Data { get; }
         }

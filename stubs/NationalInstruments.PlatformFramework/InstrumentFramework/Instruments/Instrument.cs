@@ -148,8 +148,6 @@ namespace NationalInstruments.InstrumentFramework
     /// </summary>
     public interface IExceptionTranslator
     {
-        /// <returns>The message, or null if the translator does not know the exception.</returns>
-        string Translate(Exception exception);
     }
 
     public interface IInstrumentErrorStrategy
@@ -587,26 +585,23 @@ namespace NationalInstruments.InstrumentFramework
         string Title { get; }
 
         string Message { get; }
-
-        bool IsWarning { get; }
     }
 
     public static class NotificationFactory
     {
         public static INotification AnnounceMessage(string title, string message, IInstrumentNotificationCollection notificationCollection, NotificationIdentifier identifier) =>
-            new Notification(identifier, title, message, false);
+            new Notification(identifier, title, message);
 
         public static INotification AnnounceFromWarning(string title, string message, IInstrumentNotificationCollection notificationCollection, NotificationIdentifier identifier) =>
-            new Notification(identifier, title, message, true);
+            new Notification(identifier, title, message);
 
         private sealed class Notification : INotification
         {
-            public Notification(NotificationIdentifier identifier, string title, string message, bool isWarning)
+            public Notification(NotificationIdentifier identifier, string title, string message)
             {
                 Identifier = identifier;
                 Title = title;
                 Message = message;
-                IsWarning = isWarning;
             }
 
             public NotificationIdentifier Identifier { get; }
@@ -614,8 +609,6 @@ namespace NationalInstruments.InstrumentFramework
             public string Title { get; }
 
             public string Message { get; }
-
-            public bool IsWarning { get; }
         }
     }
 

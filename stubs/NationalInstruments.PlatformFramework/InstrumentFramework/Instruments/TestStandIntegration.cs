@@ -50,8 +50,6 @@ namespace NationalInstruments.InstrumentFramework.TestStandIntegration
     /// </summary>
     public interface ITestStandSessionExportInformation
     {
-        IDeviceInformation DeviceInformation { get; }
-
         bool CanExport { get; }
 
         string ExportErrorMessage { get; }
@@ -67,15 +65,12 @@ namespace NationalInstruments.InstrumentFramework.TestStandIntegration
     {
         public TestStandSessionExportInformation(IDeviceInformation deviceInformation, bool canExport, string exportErrorMessage, string driverName, string source, string channel)
         {
-            DeviceInformation = deviceInformation;
             CanExport = canExport;
             ExportErrorMessage = exportErrorMessage;
             DriverName = driverName;
             Source = source;
             Channel = channel;
         }
-
-        public IDeviceInformation DeviceInformation { get; }
 
         public bool CanExport { get; }
 
