@@ -1,6 +1,7 @@
 // Stand-in for InstrumentStudio's SDK: the host's WPF controls, dialogs, resources and menus that the panels use.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
@@ -10,6 +11,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using NationalInstruments.Controls;
 using NationalInstruments.InstrumentFramework.Charting;
+using NationalInstruments.InstrumentFramework.Converters;
 
 namespace NationalInstruments.Controls.Shell
 {
@@ -65,19 +67,48 @@ namespace NationalInstruments.InstrumentFramework.Constants
 namespace NationalInstruments.InstrumentFramework.Controls
 {
     /// <summary>
-    /// A binding to the value for the instrument's mode; the stand-in host is always in controller mode.
+    /// A binding to the value for the instrument's mode: the monitor value while monitoring (or waiting for sessions), the
+    /// controller value while a program drives the device, else the standalone value.
     /// </summary>
-    public class MonitorModeBinding : Binding
+    public class MonitorModeBinding : Binding, IValueConverter
     {
-        public object MonitorValue { get; set; }
-
-        public object ControllerValue
+        public MonitorModeBinding()
+            : base(nameof(InstrumentMode.Mode))
         {
-            get => Source;
-            set => Source = value;
+            Source = InstrumentMode.Current;
+            Converter = this;
         }
 
+        public object MonitorValue { get; set; }
+
+        public object ControllerValue { get; set; }
+
         public object StandaloneValue { get; set; }
+
+        object IValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            var (monitorMode, debugStatus) = ((MonitorMode, DebugStatus))value;
+            return monitorMode == MonitorMode.MonitorMode ? MonitorValue : debugStatus == DebugStatus.ControllerMode ? ControllerValue : StandaloneValue;
+        }
+
+        object IValueConverter.ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+
+    /// <summary>The mode of the instrument the host shows, as its mode bindings follow it; the instrument tells it after each update.</summary>
+    public sealed class InstrumentMode : BaseViewModel
+    {
+        internal static InstrumentMode Current { get; } = new InstrumentMode();
+
+        public (MonitorMode, DebugStatus) Mode { get; private set; } = (MonitorMode.ControlMode, DebugStatus.StandaloneMode);
+
+        internal void Update(MonitorMode monitorMode, DebugStatus debugStatus)
+        {
+            if (Mode != (monitorMode, debugStatus))
+            {
+                Mode = (monitorMode, debugStatus);
+                NotifyPropertyChanged(nameof(Mode));
+            }
+        }
     }
 
     /// <summary>The host's resources: sizes and styles the plug-in looks up, and the template that shows a composite chart view model as the host's chart.</summary>

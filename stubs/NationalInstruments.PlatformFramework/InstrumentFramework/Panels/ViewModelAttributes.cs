@@ -273,9 +273,9 @@ namespace NationalInstruments.InstrumentFramework
             }
         }
 
-        /// <summary>The values that are shown to be chosen, with their texts; several values may share a text.</summary>
+        /// <summary>The values that are shown to be chosen (neither hidden nor disabled), with their texts; several values may share a text.</summary>
         public IList<KeyValuePair<T, string>> ShownValues =>
-            ((IEnumAttribute<T>)Attribute).SupportedEnumValueInformationPairs.Where(pair => !pair.Value.Hidden).Select(pair => new KeyValuePair<T, string>(pair.Key, pair.Value.ValueAsString)).ToList();
+            ((IEnumAttribute<T>)Attribute).SupportedEnumValueInformationPairs.Where(pair => !pair.Value.Hidden && pair.Value.Enabled).Select(pair => new KeyValuePair<T, string>(pair.Key, pair.Value.ValueAsString)).ToList();
 
         /// <summary>A combo box of the shown values that chooses by value, not by text.</summary>
         public override FrameworkElement CreateVisual()
@@ -320,13 +320,13 @@ namespace NationalInstruments.InstrumentFramework
         {
         }
 
-        /// <summary>The value; a value set is kept within the attribute's range, and none (an empty text) changes nothing.</summary>
+        /// <summary>The value; a value set is kept within the attribute's range, and none (an empty text or NaN) changes nothing.</summary>
         public double? CurrentValue
         {
             get => Attribute.CurrentValue;
             set
             {
-                if (value.HasValue)
+                if (value.HasValue && !double.IsNaN(value.Value))
                 {
                     var attribute = (IDoubleAttribute)Attribute;
                     Update(Math.Min(Math.Max(value.Value, attribute.Minimum), attribute.Maximum));
