@@ -65,7 +65,11 @@ namespace SimulatedDmm
         public void SetInput(string source, double value) => Keep(source, "Input", value);
 
         /// <summary>Sets what the source measures, as another program using the device would.</summary>
-        public void SetMeasurementType(string source, MeasurementType measurementType) => _device.SetMeasurementType(source, measurementType);
+        public void SetMeasurementType(string source, MeasurementType measurementType)
+        {
+            _device.SetMeasurementType(source, measurementType);
+            Keep(source, "SessionOpen", true);
+        }
 
         public NationalInstruments.InstrumentFramework.IDriverOperations CreateDriverOperations() => this;
 
@@ -129,7 +133,7 @@ namespace SimulatedDmm
 
         /// <summary>
         /// Measures the source's input now. Frequency reads it as it is and period as 1 / frequency, whatever the minimum frequency
-        /// or maximum period; the other types read it on the range in use, over range when its magnitude is past the range and
+        /// or maximum period (an input of no frequency is under range); the other types read it on the range in use, over range when its magnitude is past the range and
         /// under range when it is below a range that starts at 0 (a reading past the range is NaN); capacitance and inductance
         /// readings are corrected by the cable compensation configured.
         /// </summary>
@@ -140,13 +144,11 @@ namespace SimulatedDmm
             var measurementType = QueryMeasurementType(source);
             var overRange = false;
             var underRange = false;
-            if (measurementType == MeasurementType.Frequency)
+            if (measurementType == MeasurementType.Frequency || measurementType == MeasurementType.Period)
             {
-                reading = input;
-            }
-            else if (measurementType == MeasurementType.Period)
-            {
-                reading = 1 / input;
+                // A signal of no frequency has no frequency or period to read.
+                underRange = input <= 0;
+                reading = underRange ? double.NaN : measurementType == MeasurementType.Frequency ? input : 1 / input;
             }
             else
             {
