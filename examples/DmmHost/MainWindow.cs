@@ -41,6 +41,7 @@ namespace DmmHost
         private readonly StackPanel _settingsPanel = new StackPanel();
         private readonly WrapPanel _tierTwoButtons = new WrapPanel();
         private readonly ItemsControl _notifications = new ItemsControl();
+        private readonly FrameworkElement _visualization;
         private readonly Dictionary<string, TierTwoWindow> _openTierTwoWindows = new Dictionary<string, TierTwoWindow>();
         private readonly List<(InstrumentPanelsAuxiliaryTierTwoCommandSource Source, RoutedEventHandler Handler)> _commandSources = new List<(InstrumentPanelsAuxiliaryTierTwoCommandSource, RoutedEventHandler)>();
         private IReadOnlyDictionary<string, InstrumentPanelsTierTwoHostInformation> _tierTwoInformation;
@@ -52,8 +53,10 @@ namespace DmmHost
         {
             _instrument = instrument;
 
-            // The stand-in host has no composition host to give.
+            // The stand-in host has no composition host to give. Once it shows the view model, it brings it up to date with the
+            // instrument, as after any update.
             _viewModel = (BaseInstrumentPanelsInstrumentViewModel)instrument.CreateInstrumentViewModel(null);
+            instrument.UpdateAttributes(Enumerable.Empty<IAttribute>());
             Title = _viewModel.HeaderTitle;
 
             var header = new StackPanel();
@@ -79,7 +82,8 @@ namespace DmmHost
             layout.Children.Add(header);
             layout.Children.Add(settingsPanel);
             layout.Children.Add(bottom);
-            layout.Children.Add((UIElement)_viewModel.CreateVisualizationView());
+            _visualization = (FrameworkElement)_viewModel.CreateVisualizationView();
+            layout.Children.Add(_visualization);
             Content = layout;
 
             foreach (var attribute in _viewModel.GetAttributesCausingTierTwoClear())
@@ -135,7 +139,7 @@ namespace DmmHost
                     }
                 };
 
-                var measurementType = new ComboBox { ItemsSource = Enum.GetValues<MeasurementType>() };
+                var measurementType = new ComboBox { ItemsSource = device.CapabilitiesForMeasurement(new SourceIdentificationInformation(source)).Keys };
                 measurementType.SelectionChanged += (sender, e) => driver.SetMeasurementType(source, (MeasurementType)measurementType.SelectedItem);
 
                 var row = new StackPanel { Orientation = Orientation.Horizontal };
@@ -210,7 +214,16 @@ namespace DmmHost
                 var dialog = new OpenFileDialog { Filter = ConfigurationFileFilter };
                 if (dialog.ShowDialog(this) == true)
                 {
-                    _instrument.ImportConfiguration(JObject.Parse(File.ReadAllText(dialog.FileName)));
+                    try
+                    {
+                        _instrument.ImportConfiguration(JObject.Parse(File.ReadAllText(dialog.FileName)));
+                    }
+                    catch (Exception exception)
+                    {
+                        // A file that is no configuration of this instrument: the host tells why and goes on.
+                        MessageBox.Show(this, exception.Message, dialog.FileName);
+                    }
+
                     RebuildChannels();
                 }
             });
@@ -274,6 +287,9 @@ namespace DmmHost
             RebuildTierTwo();
         }
 
+        private static IEnumerable<ItemsControl> ItemsControls(DependencyObject element) =>
+            LogicalTreeHelper.GetChildren(element).OfType<DependencyObject>().SelectMany(ItemsControls).Prepend(element as ItemsControl).OfType<ItemsControl>();
+
         /// <summary>Runs <paramref name="rebuild"/> on the UI thread, once for the changes that come before it runs.</summary>
         private void RebuildLater(ref int pending, Action rebuild)
         {
@@ -304,6 +320,13 @@ namespace DmmHost
                 _attributesCausingLayoutChange.ForEach(attribute => attribute.Changed += OnAttributeCausingLayoutChangeChanged);
 
                 _headerSubtitle.Text = string.Join(", ", _viewModel.ChannelsForHeaderSubtitle.Select(channel => channel.Name.CurrentValue));
+
+                // The visualization's lists (e.g. of the plots to show) are plain lists that tell of no change: show them anew.
+                foreach (var list in ItemsControls(_visualization))
+                {
+                    list.Items.Refresh();
+                }
+
                 foreach (var item in _viewModel.CreateNonScrollableSettingsPanelViewModelAttributes())
                 {
                     _nonScrollableSettingsPanel.Children.Add(InstrumentPanelsItems.CreateVisual(item));

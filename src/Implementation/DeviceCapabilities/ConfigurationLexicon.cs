@@ -197,7 +197,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
                 foreach (var strategy in measurementStrategyList)
                 {
-                    var json = (JObject)strategies[strategy.MeasurementTypeForInformationExchange.ToString()];
+                    var json = (JObject)strategies?[strategy.MeasurementTypeForInformationExchange.ToString()];
                     strategy.ExchangeChannelConfiguration(this, json, export);
                 }
             }

@@ -301,11 +301,12 @@ namespace NationalInstruments.InstrumentFramework
             {
                 var interval = TimeSpan.FromMilliseconds(polling.GetPollInterval(Memento));
                 var cancellation = _polling = new CancellationTokenSource();
+                var starter = SynchronizationContext.Current;
                 Task.Run(async () =>
                 {
                     while (!cancellation.IsCancellationRequested)
                     {
-                        Poll(triggered, cancellation);
+                        Poll(triggered, cancellation, starter);
                         await Task.Delay(interval);
                     }
                 });
@@ -350,6 +351,7 @@ namespace NationalInstruments.InstrumentFramework
                 }
 
                 Memento.UpdateAttributeAccess(false);
+                Controls.InstrumentMode.Current.Update(Memento.MonitorMode.CurrentValue, Memento.DebugStatus.CurrentValue);
             }
 
             OnNotifyUpdateConfiguration();
@@ -516,9 +518,10 @@ namespace NationalInstruments.InstrumentFramework
             Memento.AddChannel(source, DeviceManager.GetDeviceInformation(source.GetDeviceNameFromChannelSource()).DevicePresence);
 
         /// <summary>
-        /// Takes one set of measurements; on an error, stops polling and tells the user.
+        /// Takes one set of measurements; on an error, stops polling, tells the user, and stops the instrument on the thread that
+        /// started it (the observers of its stop are the views).
         /// </summary>
-        private void Poll(ITriggeredInstrumentOperations<TMemento, TDriverOperations> triggered, CancellationTokenSource cancellation)
+        private void Poll(ITriggeredInstrumentOperations<TMemento, TDriverOperations> triggered, CancellationTokenSource cancellation, SynchronizationContext starter)
         {
             lock (Memento)
             {
@@ -535,6 +538,7 @@ namespace NationalInstruments.InstrumentFramework
                 {
                     cancellation.Cancel();
                     ReportError(e);
+                    starter?.Post(state => StopInstrument(), null);
                 }
             }
         }
@@ -616,11 +620,15 @@ namespace NationalInstruments.InstrumentFramework
     {
         private readonly List<INotification> _notifications = new List<INotification>();
 
+        /// <summary>Adds the notification, unless the same one is shown already (a warning given at each reading shows once).</summary>
         public void Add(INotification notification)
         {
             lock (_notifications)
             {
-                _notifications.Add(notification);
+                if (!_notifications.Any(shown => shown.Identifier == notification.Identifier && shown.Title == notification.Title && shown.Message == notification.Message))
+                {
+                    _notifications.Add(notification);
+                }
             }
         }
 

@@ -150,7 +150,8 @@ namespace NationalInstruments.InstrumentFramework
         /// <summary>Routes each event whose destination changed, or every event if the level behavior changed.</summary>
         public void Configure(SourceIdentificationInformation sourceIdInfo, TDriverOperations driverOperations, IUpdateInformation updateInformation)
         {
-            var levelBehaviorChanged = updateInformation.ChangedDriverAttributes.Contains(ExportEventDestinationLevelBehavior);
+            // A full configuration (no attribute named, e.g. after a load) routes every event.
+            var levelBehaviorChanged = updateInformation.ChangedDriverAttributes.Count == 0 || updateInformation.ChangedDriverAttributes.Contains(ExportEventDestinationLevelBehavior);
             foreach (var pair in EventDestinations.Where(pair => levelBehaviorChanged || updateInformation.ChangedDriverAttributes.Contains(pair.Value)))
             {
                 driverOperations.ConfigureEventDestination(sourceIdInfo, pair.Key, pair.Value.CurrentValue, ExportEventDestinationLevelBehavior.CurrentValue);
