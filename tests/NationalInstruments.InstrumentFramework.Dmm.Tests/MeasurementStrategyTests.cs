@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using NationalInstruments.InstrumentFramework.Dmm.Internal;
+using Newtonsoft.Json.Linq;
 using SimulatedDmm;
 using Xunit;
 
@@ -116,6 +117,19 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Tests
             Assert.False(strategy.ShouldConfigureOpenCompensation.CurrentValue);
             Assert.Equal(-1, strategy.Conductance.CurrentValue);
             Assert.Equal(50e-12, reading, 15);
+        }
+
+        [Theory]
+        [InlineData("{ }")]
+        [InlineData("{ \"Measurements\": { } }")]
+        public void LoadingAChannelWithoutAMeasurementTypesBlockKeepsThatTypesSettings(string channelBlock)
+        {
+            var strategy = CreateStrategy(MeasurementType.DCVoltage);
+            strategy.RequestedRange.CurrentValue = 10;
+
+            new ConfigurationLexicon().ExchangeConfiguration(new List<BaseMeasurementStrategy> { strategy }, "Measurements", JObject.Parse(channelBlock), false);
+
+            Assert.Equal(10, strategy.RequestedRange.CurrentValue);
         }
 
         /// <summary>Creates the strategy the channel creates for the measurement type, on a channel that has only its source.</summary>
