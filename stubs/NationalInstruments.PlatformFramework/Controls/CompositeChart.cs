@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
 using NationalInstruments.Controls.Data;
+using NationalInstruments.Controls.Numerics;
 using NationalInstruments.InstrumentFramework.Axis;
 using NationalInstruments.InstrumentFramework.Charting;
 
@@ -15,7 +16,7 @@ namespace NationalInstruments.Controls
 {
     /// <summary>
     /// Draws the <see cref="BaseCompositeChartViewModel"/> it is given as data context. Each chart is a strip, its Y axis from the
-    /// minimum to the maximum of the Y-axis configuration named by its axis label; the time axis spans the chart length up to the
+    /// minimum to the maximum of the Y-axis configuration named by its axis label (widened to the samples where it fits them); the time axis spans the chart length up to the
     /// latest sample, or from the axis start while the samples fill less. The samples change on the polling thread under the
     /// instrument's lock, so the chart reads them under that lock, on the UI thread, and redraws at an interval while it is shown.
     /// </summary>
@@ -71,7 +72,7 @@ namespace NationalInstruments.Controls
             var chartData = chart.GetType().GetProperty("ChartData")?.GetValue(chart) as IEnumerable<ChartCollection<double, double>>
                 ?? Enumerable.Empty<ChartCollection<double, double>>();
             var yAxis = yAxes.FirstOrDefault(configuration => configuration.Identifier.CurrentValue == chart.AxisLabel);
-            return new ChartReading
+            var reading = new ChartReading
             {
                 AxisLabel = chart.AxisLabel,
                 Minimum = yAxis?.Minimum.CurrentValue ?? 0,
@@ -84,6 +85,25 @@ namespace NationalInstruments.Controls
                     .Select(pair => new PlotReading { Pen = pair.Plot.Renderer, Samples = pair.Samples })
                     .ToList(),
             };
+
+            // Fitting loosely, the range widens to the visible samples that lie outside it.
+            var values = reading.Plots.SelectMany(plot => plot.Samples).Select(sample => sample.Value).Where(double.IsFinite).ToList();
+            if (yAxis?.RangeAdjuster == RangeAdjuster.FitVisibleLoosely && values.Any())
+            {
+                if (values.Min() < reading.Minimum)
+                {
+                    reading.Minimum = values.Min();
+                    reading.MinimumText = reading.Minimum.ToString("G4", CultureInfo.CurrentCulture);
+                }
+
+                if (values.Max() > reading.Maximum)
+                {
+                    reading.Maximum = values.Max();
+                    reading.MaximumText = reading.Maximum.ToString("G4", CultureInfo.CurrentCulture);
+                }
+            }
+
+            return reading;
         }
 
         private void DrawChart(DrawingContext drawingContext, ChartReading chart, Rect area, double timeStart, double chartLength)

@@ -43,9 +43,12 @@ namespace NationalInstruments.InstrumentFramework.Axis
             Index = index;
             Units = units;
             SupportedMetricPrefixes = supportedMetricPrefixes;
+            RangeAdjuster = rangeAdjuster;
         }
 
         public int Index { get; }
+
+        public RangeAdjuster RangeAdjuster { get; }
 
         public Units Units { get; }
 
@@ -93,6 +96,7 @@ namespace NationalInstruments.InstrumentFramework.Axis
             : base(specification.Identifier, specification.Index)
         {
             _units = specification.Units;
+            RangeAdjuster = specification.RangeAdjuster;
             Minimum = AttributeFactory.CreateDoubleAttribute(AttributeAccessBehavior.AlwaysReadWrite, UpdateBehavior.ImmediateOnly, new HelpSource("Axis.Minimum"), UnitsFactory.CreateMetricUnits(_units, specification.SupportedMetricPrefixes.ToList()), double.MinValue, double.MaxValue, 0);
             Maximum = AttributeFactory.CreateDoubleAttribute(AttributeAccessBehavior.AlwaysReadWrite, UpdateBehavior.ImmediateOnly, new HelpSource("Axis.Maximum"), UnitsFactory.CreateMetricUnits(_units, specification.SupportedMetricPrefixes.ToList()), double.MinValue, double.MaxValue, 10);
         }
@@ -100,6 +104,9 @@ namespace NationalInstruments.InstrumentFramework.Axis
         public IDoubleAttribute Minimum { get; }
 
         public IDoubleAttribute Maximum { get; }
+
+        /// <summary>How the chart adjusts the range to the data: fitting loosely, it widens the range to the visible samples.</summary>
+        public RangeAdjuster RangeAdjuster { get; }
 
         /// <summary>Offers the metric prefixes of the measurement now shown on this axis for its range.</summary>
         public void UpdateSupportedMetricPrefixForMinimumAndMaximum(IEnumerable<MetricPrefix> supportedMetricPrefixes)
