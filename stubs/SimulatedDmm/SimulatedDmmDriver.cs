@@ -133,9 +133,9 @@ namespace SimulatedDmm
 
         /// <summary>
         /// Measures the source's input now. Frequency reads it as it is and period as 1 / frequency, whatever the minimum frequency
-        /// or maximum period (an input of no frequency is under range); the other types read it on the range in use, over range when its magnitude is past the range and
-        /// under range when it is below a range that starts at 0 (a reading past the range is NaN); capacitance and inductance
-        /// readings are corrected by the cable compensation configured.
+        /// or maximum period (an input of no frequency is under range); the other types read it on the range in use, over range
+        /// when its magnitude is past the range and under range when it is below a range that starts at 0 (a reading past the
+        /// range is NaN); capacitance and inductance readings are corrected by the cable compensation configured.
         /// </summary>
         public bool TryFetch(SourceIdentificationInformation sourceIdInfo, out double reading, out PrecisionDateTime timestamp)
         {
@@ -144,7 +144,7 @@ namespace SimulatedDmm
             var measurementType = QueryMeasurementType(source);
             var overRange = false;
             var underRange = false;
-            if (measurementType == MeasurementType.Frequency || measurementType == MeasurementType.Period)
+            if (IsFrequencyOrPeriod(measurementType))
             {
                 // A signal of no frequency has no frequency or period to read.
                 underRange = input <= 0;
