@@ -72,6 +72,11 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 channelViewModel.UnregisterAttributeNotificationLists();
                 _channelViewModelList.Remove(channelViewModel);
             }
+
+            if (ShouldBeep != BeepBehavior.Beep)
+            {
+                ContinuityTonePlayer.Instance.StopPlayer(_instrumentViewModel);
+            }
         }
 
         /// <summary>
@@ -111,7 +116,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         public void OnStop()
         {
-            if (ShouldBeep == BeepBehavior.NoBeep)
+            if (ShouldBeep != BeepBehavior.Beep)
             {
                 ContinuityTonePlayer.Instance.StopPlayer(_instrumentViewModel);
             }

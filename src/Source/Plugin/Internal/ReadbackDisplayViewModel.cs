@@ -102,6 +102,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 case BeepBehavior.Beep:
                     ContinuityTonePlayer.Instance.StartPlayer(_instrumentViewModel);
                     break;
+                case BeepBehavior.LeaveUntouched:
                 case BeepBehavior.NoBeep:
                     ContinuityTonePlayer.Instance.StopPlayer(_instrumentViewModel);
                     break;
