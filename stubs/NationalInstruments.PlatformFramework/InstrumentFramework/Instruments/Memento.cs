@@ -102,14 +102,14 @@ namespace NationalInstruments.InstrumentFramework
         public void ExchangeConfiguration(IConfigurationLexicon lexicon, JContainer container, bool export) =>
             ExchangeMementoConfiguration(lexicon, container, export);
 
-        /// <summary>Adds a channel for the source, named after the first position whose name no channel has.</summary>
+        /// <summary>Adds a channel for the source, named after the first position whose name no channel has; its alias is the plug-in's prefix and that number.</summary>
         internal IChannel AddChannel(string source, DevicePresence devicePresence)
         {
             var channelIndex = Enumerable.Range(0, _channels.Count + 1)
                 .First(index => _channels.All(channel => channel.Name.CurrentValue != string.Format(ChannelNameFormat, index + 1)));
             var channel = CreateChannel(
                 string.Format(ChannelNameFormat, channelIndex + 1),
-                string.Format(ChannelAliasFormat, channelIndex + 1),
+                ChannelAliasFormat + (channelIndex + 1),
                 channelIndex,
                 this,
                 new ChannelSpecification(source, devicePresence));
