@@ -147,12 +147,13 @@ namespace NationalInstruments.InstrumentFramework
 
         public EventsConfiguration<TEvent, TDriverOperations> Duplicate() => new EventsConfiguration<TEvent, TDriverOperations>(this);
 
-        /// <summary>Routes each event whose destination changed, or every event if the level behavior changed.</summary>
+        /// <summary>
+        /// Routes every event, each time the channel is configured: a route chosen while the channel was idle, and so not configured,
+        /// reaches the driver with the next configuration.
+        /// </summary>
         public void Configure(SourceIdentificationInformation sourceIdInfo, TDriverOperations driverOperations, IUpdateInformation updateInformation)
         {
-            // A full configuration (no attribute named, e.g. after a load) routes every event.
-            var levelBehaviorChanged = updateInformation.ChangedDriverAttributes.Count == 0 || updateInformation.ChangedDriverAttributes.Contains(ExportEventDestinationLevelBehavior);
-            foreach (var pair in EventDestinations.Where(pair => levelBehaviorChanged || updateInformation.ChangedDriverAttributes.Contains(pair.Value)))
+            foreach (var pair in EventDestinations)
             {
                 driverOperations.ConfigureEventDestination(sourceIdInfo, pair.Key, pair.Value.CurrentValue, ExportEventDestinationLevelBehavior.CurrentValue);
             }
