@@ -17,8 +17,6 @@ namespace NationalInstruments.InstrumentFramework.DataCapture
     public interface IDataItem
     {
         string Name { get; }
-
-        IList<KeyValuePair<AnnotationKey, string>> Annotations { get; }
     }
 
     /// <summary>
@@ -35,8 +33,6 @@ namespace NationalInstruments.InstrumentFramework.DataCapture
         public string Name { get; }
 
         public IList<KeyValuePair<string, string>> Rows { get; }
-
-        public IList<KeyValuePair<AnnotationKey, string>> Annotations { get; } = new List<KeyValuePair<AnnotationKey, string>>();
     }
 
     /// <summary>
@@ -115,7 +111,6 @@ namespace NationalInstruments.InstrumentFramework.DataCapture
                 new KeyValuePair<string, string>(nameof(Statistics.Maximum), nameof(Statistics.Maximum)),
                 new KeyValuePair<string, string>(nameof(Statistics.Count), nameof(Statistics.Count)),
             });
-            item.Annotations.Add(instrumentAnnotation);
             dataItems.Add(item);
         }
 
@@ -129,8 +124,6 @@ namespace NationalInstruments.InstrumentFramework.DataCapture
                 new KeyValuePair<string, string>(nameof(Statistics.Maximum), statistics.Maximum.FormattedValueWithUnits),
                 new KeyValuePair<string, string>(nameof(Statistics.Count), statistics.Count.CurrentValueAsString),
             });
-            item.Annotations.Add(instrumentAnnotation);
-            item.Annotations.Add(new KeyValuePair<AnnotationKey, string>(AnnotationKey.Category, groupByDataFormat));
             dataItems.Add(item);
         }
     }

@@ -26,9 +26,6 @@ namespace NationalInstruments.InstrumentFramework
         void ExchangeConfiguration(JContainer container, string key, IEnumerable<AxisConfiguration> axisConfigurations, IAxisConfigurationManager axisConfigurationManager, bool export);
 
         void ExchangeConfiguration(JContainer container, string key, DisplayContainerAttributes displayContainerAttributes, bool export);
-
-        void ExchangeConfiguration<TEvent, TDriverOperations>(JContainer container, string key, EventsConfiguration<TEvent, TDriverOperations> eventsConfiguration, bool export)
-            where TDriverOperations : IDriverOperations;
     }
 
     public abstract class BaseConfigurationLexicon : IConfigurationLexicon
