@@ -265,6 +265,11 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 UpdatePlotsAndChartViewModels(channel, true);
 
                 // Attribute action list.
+                if (_attributeActionListLookup.TryGetValue(channel, out var existingAttributeActionList))
+                {
+                    _instrumentViewModel.RemoveAttributeActionList(existingAttributeActionList);
+                }
+
                 var attributeActionList = CollectAttributeNotificationListForChannel(channel);
                 _attributeActionListLookup[channel] = attributeActionList;
                 _instrumentViewModel.AddAttributeActionList(attributeActionList);

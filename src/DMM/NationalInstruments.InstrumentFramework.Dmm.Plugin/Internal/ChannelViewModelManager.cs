@@ -126,14 +126,17 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         #region Private methods
 
         /// <summary>
-        /// Adds a view model for each of the given channels
+        /// Adds a view model for each of the given channels that has none yet
         /// </summary>
         /// <param name="channels">the channels list</param>
         private void AddChannelViewModels(IEnumerable<IChannel> channels)
         {
             foreach (Channel channel in channels)
             {
-                _channelViewModelList.Add(new ChannelViewModel(channel, _instrumentViewModel));
+                if (GetChannelViewModelForChannel(channel) == null)
+                {
+                    _channelViewModelList.Add(new ChannelViewModel(channel, _instrumentViewModel));
+                }
             }
         }
         #endregion

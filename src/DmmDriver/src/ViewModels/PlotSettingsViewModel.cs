@@ -128,6 +128,11 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             foreach (var channel in channels.Cast<Channel>())
             {
+                if (_plotVisibilityItemForChannel.ContainsKey(channel))
+                {
+                    continue;
+                }
+
                 var channelViewModel = _instrumentViewModel.ChannelViewModelManager.GetChannelViewModelForChannel(channel);
 
                 PlotVisibilityItemsSource.Add(channelViewModel.PlotVisibilityItem);

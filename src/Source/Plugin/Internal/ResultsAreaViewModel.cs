@@ -80,6 +80,11 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         private void RegisterAttributeActionListsForChannel(Channel channel)
         {
+            if (_attributeActionListLookup.ContainsKey(channel))
+            {
+                return;
+            }
+
             var channelViewModelActionList = AttributeActionListFactory.CreateViewModelAttributeActionList(NotifyPropertyChanged);
             channelViewModelActionList.Add(channel.Statistics.Enabled, () => DisplayedStatistics);
             channelViewModelActionList.Add(channel.MeasurementType, () => DisplayedStatistics);
