@@ -132,6 +132,30 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Tests
             Assert.Equal(10, strategy.RequestedRange.CurrentValue);
         }
 
+        [Fact]
+        public void AChannelConfiguredAgainAfterThePowerLineFrequencyChangedConvertsItsApertureTimesOnce()
+        {
+            var strategy = CreateStrategy(MeasurementType.DCVoltage);
+            var channel = (Channel)typeof(BaseMeasurementStrategy).GetField("_channel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(strategy);
+            void Set(string field, object value) => typeof(Channel).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(channel, value);
+            var powerLineFrequency = Make.Memento().PowerLineFrequency;
+            powerLineFrequency.CurrentValue = PowerLineFrequency.FiftyHertz;
+            var measurementType = AttributeFactory.CreateEnumAttribute(AttributeAccessBehavior.MonitorModeReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Dmm.Channel.MeasurementType"), new Dictionary<MeasurementType, string> { { MeasurementType.DCVoltage, "DC Voltage" } }, MeasurementType.DCVoltage);
+            Set("<PowerLineFrequency>k__BackingField", powerLineFrequency);
+            Set("<MeasurementType>k__BackingField", measurementType);
+            Set("<StrategyForSupportedMeasurementTypes>k__BackingField", new Dictionary<MeasurementType, BaseMeasurementStrategy> { { MeasurementType.DCVoltage, strategy } });
+            // The last query read 60 Hz of the device.
+            Set("_previousPowerLineFrequency", PowerLineFrequency.SixtyHertz);
+            var updateApertureTime = typeof(Channel).GetMethod("UpdateApertureTime", BindingFlags.NonPublic | BindingFlags.Instance);
+            var maximumAt60Hertz = strategy.ApertureTime.Maximum;
+
+            // ConfigureChannel, twice with no query between.
+            updateApertureTime.Invoke(channel, new object[] { new Changes() });
+            updateApertureTime.Invoke(channel, new object[] { new Changes() });
+
+            Assert.Equal(maximumAt60Hertz / 60 * 50, strategy.ApertureTime.Maximum, 12);
+        }
+
         /// <summary>Creates the strategy the channel creates for the measurement type, on a channel that has only its source.</summary>
         private BaseMeasurementStrategy CreateStrategy(MeasurementType measurementType)
         {

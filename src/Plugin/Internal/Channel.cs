@@ -605,6 +605,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 {
                     measurementStrategyKVPair.Value.UpdateApertureTimeOnPowerLineFrequencyChange((int)PowerLineFrequency.CurrentValue, (int)_previousPowerLineFrequency);
                 }
+
+                _previousPowerLineFrequency = PowerLineFrequency.CurrentValue;
             }
 
             if (ActiveMeasurementStrategy.CanUpdateApertureTime(updateInformation.ChangedDriverAttributes))
