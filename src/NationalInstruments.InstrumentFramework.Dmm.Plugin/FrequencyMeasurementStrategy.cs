@@ -45,6 +45,9 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             MinimumFrequencyRange = clone.MinimumFrequencyRange.Duplicate();
             RequestedFrequencyVoltageRange = clone.RequestedFrequencyVoltageRange.Duplicate();
             ActualFrequencyVoltageRange = clone.ActualFrequencyVoltageRange.Duplicate();
+            _metricPrefixBasedOnValue = clone._metricPrefixBasedOnValue;
+            _numberOfDigitsBeforeDecimal = clone._numberOfDigitsBeforeDecimal;
+            _numberOfDigitsAfterDecimal = clone._numberOfDigitsAfterDecimal;
         }
 
         public override string UnitsSuffix => string.Empty;

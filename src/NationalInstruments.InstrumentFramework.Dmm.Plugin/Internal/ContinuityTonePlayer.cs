@@ -50,7 +50,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         public void StartPlayer(IInstrumentViewModel instrumentViewModel)
         {
             // Collection does not allow duplicate items to be added
-            if (_instrumentsPlaying.Add(instrumentViewModel))
+            if (_instrumentsPlaying.Add(instrumentViewModel) && _instrumentsPlaying.Count == 1)
             {
                 _soundPlayer.PlayLooping();
             }

@@ -299,24 +299,28 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         #region Create attribute controls
         private RangeTierOneControl CreateRangeTierOneControl(IViewModelAttributeBuilder builder, BaseMeasurementStrategy measurementStrategy)
         {
+            _tierOneRangeViewModel?.UnregisterAttributeActionLists();
             _tierOneRangeViewModel = measurementStrategy.CreateRangeViewModel(builder, _instrumentViewModel);
             return new RangeTierOneControl(_tierOneRangeViewModel);
         }
 
         private RangeTierTwoControl CreateRangeTierTwoControl(IViewModelAttributeBuilder builder, BaseMeasurementStrategy measurementStrategy)
         {
+            _tierTwoRangeViewModel?.UnregisterAttributeActionLists();
             _tierTwoRangeViewModel = measurementStrategy.CreateRangeViewModel(builder, _instrumentViewModel);
             return new RangeTierTwoControl(_tierTwoRangeViewModel);
         }
 
         private NullOffsetTierOneControl CreateNullOffsetTierOneControl(InstrumentViewModel instrumentViewModel, IDoubleAttribute offsetValue, IBooleanAttribute nullOffset)
         {
+            _tierOneNullOffsetViewModel?.UnregisterAttributeActionLists();
             _tierOneNullOffsetViewModel = new NullOffsetViewModel(instrumentViewModel, offsetValue, nullOffset);
             return new NullOffsetTierOneControl(_tierOneNullOffsetViewModel);
         }
 
         private NullOffsetTierTwoControl CreateNullOffsetTierTwoControl(InstrumentViewModel instrumentViewModel, IDoubleAttribute offsetValue, IBooleanAttribute nullOffset)
         {
+            _tierTwoNullOffsetViewModel?.UnregisterAttributeActionLists();
             _tierTwoNullOffsetViewModel = new NullOffsetViewModel(instrumentViewModel, offsetValue, nullOffset);
             return new NullOffsetTierTwoControl(_tierTwoNullOffsetViewModel);
         }
