@@ -206,7 +206,15 @@ namespace DmmHost
                 var dialog = new SaveFileDialog { Filter = ConfigurationFileFilter };
                 if (dialog.ShowDialog(this) == true)
                 {
-                    File.WriteAllText(dialog.FileName, _instrument.ExportConfiguration().ToString());
+                    try
+                    {
+                        File.WriteAllText(dialog.FileName, _instrument.ExportConfiguration().ToString());
+                    }
+                    catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
+                    {
+                        // A folder or file that can't be written: the host tells why and goes on.
+                        MessageBox.Show(this, exception.Message, dialog.FileName);
+                    }
                 }
             });
             AddButton("Load", () =>
