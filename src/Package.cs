@@ -42,7 +42,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm
     /// <summary>
     /// Instrument factory class for DMM instrument.
     /// </summary>
-    [ExportInstrumentFactory(UnlocalizedInstrumentName, typeof(Strings), "DigitalMultimeter", "DmmDescription", "AnalogInput", typeof(Images), "resources/images/dmm_16x16.png", "resources/ninegridimages/dmm_255x100.xml", true, false, RelativeImportance, PanelPresentation.Full, ExpansionSupportType.FullAndFileBacked, true, true)]
+    [ExportInstrumentFactory(UnlocalizedInstrumentName, typeof(Strings), "DigitalMultimeter", "DmmDescription", "AnalogInput", typeof(Images), Images.dmm_16x16Source, NineGridImages.dmm_255x100Source, true, false, RelativeImportance, PanelPresentation.Full, ExpansionSupportType.FullAndFileBacked, true, true)]
     public sealed class InstrumentFactory : IInstrumentFactory
     {
         /// <summary>

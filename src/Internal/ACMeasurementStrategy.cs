@@ -27,7 +27,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             var minimumFrequencyRange = DeviceCapabilities.InputFrequencyForSource(channel.SourceIdInfo);
             _minimumFrequency = AttributeFactory.CreateDoubleCoercibleAttribute(AttributeAccessBehavior.MonitorModeReadOnly, UpdateBehavior.OnRestart, new HelpSource("Dmm.Channel.MinimumFrequency"),
-                minimumFrequencyRange.Minimum, minimumFrequencyRange.Maximum, 20, Constants.DoubleValueFormatterForFrequencyInputs.Duplicate());
+                minimumFrequencyRange.Minimum, minimumFrequencyRange.Maximum, Constants.DefaultMinimumFrequencyValue, Constants.DoubleValueFormatterForFrequencyInputs.Duplicate());
         }
 
         /// <summary>

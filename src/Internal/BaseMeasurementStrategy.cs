@@ -665,7 +665,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// <returns>Indicates whether the value for the range attribute is set to auto range.</returns>
         public bool IsRangeInAutoRange(double range)
         {
-            return (int)GetAutoRangeValueForRange(range) != 0;
+            return GetAutoRangeValueForRange(range) != AutoRange.Off;
         }
 
         /// <summary>
@@ -913,8 +913,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             Dictionary<double, string> inputResistanceOptions = new Dictionary<double, string>();
             var inputResistanceEnumValuePairs = new Dictionary<double, string>
             {
-                { 1e6, Resources.Strings.OneMOhm },
-                { 10e6, Resources.Strings.TenMOhm }
+                { Constants.OneMOhmInputResistanceValue, Resources.Strings.OneMOhm },
+                { Constants.TenMOhmInputResistanceValue, Resources.Strings.TenMOhm }
             };
 
             foreach (var inputResistanceEnumValuePair in inputResistanceEnumValuePairs)
@@ -1002,7 +1002,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// <returns>Indicates whether the value of the digits of resolution attribute is set to a custom value of -1.</returns>
         protected bool IsInCustomDigitsOfResolutionMode()
         {
-            return EqualityUtility.EqualWithinTolerance(DigitsOfResolution.CurrentValue, -1);
+            return EqualityUtility.EqualWithinTolerance(DigitsOfResolution.CurrentValue, Constants.CustomDigitsOfResolutionValue);
         }
 
         protected static Dictionary<double, IEnumValueInformation> CreateRangeEnumValuePairs(IEnumerable<IRange> ranges)
@@ -1049,7 +1049,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             Dictionary<double, IEnumValueInformation> rangeEnumValuePairs = new Dictionary<double, IEnumValueInformation>()
             {
-                { double.NaN, new EnumValueInformation(Resources.Strings.NotSupported) }
+                { Constants.DefaultValueForUnsupportedAttributes, new EnumValueInformation(Resources.Strings.NotSupported) }
             };
 
             return AttributeFactory.CreateEnumAttribute(
@@ -1205,8 +1205,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 UpdateBehavior.MonitorModeUpdate,
                 new HelpSource("Dmm.Channel.NumberOfAverages"),
                 Constants.NoUnits.Duplicate(),
-                -1,
-                10000,
+                Constants.MinNumberofAverages,
+                Constants.MaxNumberofAverages,
                 maximumNumberOfAverages);
         }
 
@@ -1230,7 +1230,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             DoubleValueFormatter apertureTimeFormatter = NumericValueFormatterFactory.CreateSignificantDigitsDoubleValueFormatter(
                 Constants.UnitsForApertureTimeInSeconds,
-                6,
+                Constants.NumberOfSignificantDigits,
                 MetricValueFormat.CMS);
             double maximumApertureTime = DeviceCapabilities.MaximumApertureTime(SourceIdInfo);
 
@@ -1238,7 +1238,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 AttributeAccessBehavior.MonitorModeReadOnly,
                 UpdateBehavior.MonitorModeUpdate,
                 new HelpSource("Dmm.Channel.ApertureTime"),
-                0,
+                Constants.MinimumValueForApertureTime,
                 maximumApertureTime,
                 0,
                 apertureTimeFormatter);

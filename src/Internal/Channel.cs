@@ -49,11 +49,11 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             _deviceCapabilities = parameters.Capabilities;
             _capabilitiesForMeasurement = parameters.Capabilities.CapabilitiesForMeasurement(SourceIdInfo);
             PowerLineFrequency = powerLineFrequency;
-            ReadbackData = new ChartCollection<double, double>(System.Convert.ToInt32(Math.Ceiling(500.0)));
+            ReadbackData = new ChartCollection<double, double>(System.Convert.ToInt32(Math.Ceiling(Constants.ChartHistoryInSamples)));
             StrategyForSupportedMeasurementTypes = CreateMeasurementStrategyDictionary(parameters.Capabilities);
             MeasurementType = CreateMeasurementTypeAttribute(monitorMode.CurrentValue, debugStatus.CurrentValue);
             MeasurementReadbackValue = CreateMeasurementValueAttribute();
-            PlotThickness.CurrentValue = 3;
+            PlotThickness.CurrentValue = Constants.DefaultPlotThicknessInPixels;
             Timestamp = AttributeFactory.CreateTimestampAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Dmm.Channel.Timestamp"), PrecisionDateTime.MinValue, TimestampFormat.Relative);
             NullOffset = AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.MonitorModeOrInactiveInControllerModeReadOnly, UpdateBehavior.CapabilitiesAndroundtripOrFetch, new HelpSource("Dmm.Channel.NullOffset"), false, Resources.Strings.On, Resources.Strings.Off);
             ContinuityStatus = CreateContinuityStatusAttribute();
@@ -61,7 +61,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             OffsetValue.MarkNotAvailable();
             OverRange = AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Dmm.Channel.OverRange"), false);
             UnderRange = AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Dmm.Channel.UnderRange"), false);
-            var index = parameters.ChannelIndex + 10;
+            var index = parameters.ChannelIndex + Constants.StartingPlotColorOffset;
             PlotColor.CurrentValue = PlotColors.GetPlotColorStringForIndex(index);
             DisplayColor = AttributeFactory.CreateStringAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Dmm.Channel.DisplayColor"), PlotColor.CurrentValue);
             Statistics = new Statistics(ActiveMeasurementStrategy.Units, DoubleFormattingMode.DigitsOfPrecision, 6, true);
@@ -88,7 +88,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             ContinuityStatus = clone.ContinuityStatus.Duplicate();
             Statistics = clone.Statistics.Duplicate();
             PinSiteConfiguration = clone.PinSiteConfiguration.Duplicate();
-            ReadbackData = new ChartCollection<double, double>(System.Convert.ToInt32(Math.Ceiling(500.0)));
+            ReadbackData = new ChartCollection<double, double>(System.Convert.ToInt32(Math.Ceiling(Constants.ChartHistoryInSamples)));
             _capabilitiesForMeasurement = clone._capabilitiesForMeasurement;
             _deviceCapabilities = clone._deviceCapabilities;
             StrategyForSupportedMeasurementTypes = new Dictionary<MeasurementType, BaseMeasurementStrategy>();
@@ -173,7 +173,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         public void ResetMeasurements()
         {
-            MeasurementReadbackValue.CurrentValue = double.NaN;
+            MeasurementReadbackValue.CurrentValue = Constants.DefaultReadbackValue;
             ContinuityStatus.CurrentValue = false;
             OverRange.CurrentValue = false;
             UnderRange.CurrentValue = false;
@@ -300,7 +300,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                     {
                         if (_deviceCapabilities.SupportsConfigurableDigitsDuringAutoRangeForSource(SourceIdInfo))
                         {
-                            selectedMeasurementStrategy.DigitsOfResolution.CurrentValue = -1.0;
+                            selectedMeasurementStrategy.DigitsOfResolution.CurrentValue = Constants.CustomDigitsOfResolutionValue;
                         }
                         else if (selectedMeasurementStrategy.DigitsOfResolution.SupportedEnumValueInformationPairs.ContainsKey(digitsOfResolution))
                         {
@@ -309,7 +309,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                     }
                     else
                     {
-                        selectedMeasurementStrategy.DigitsOfResolution.CurrentValue = -1.0;
+                        selectedMeasurementStrategy.DigitsOfResolution.CurrentValue = Constants.CustomDigitsOfResolutionValue;
                     }
                 }
                 else if (selectedMeasurementStrategy.DigitsOfResolution.SupportedEnumValueInformationPairs.ContainsKey(digitsOfResolution))
@@ -405,7 +405,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                     continue;
                 }
 
-                var newMinimum = 0.0;
+                var newMinimum = Constants.MinimumValueForApertureTime;
                 double newMaximum;
                 if (useActualLimitsFromCapabilities)
                 {
@@ -427,7 +427,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             foreach (var measurementStrategy in StrategyForSupportedMeasurementTypes.Values)
             {
-                measurementStrategy.NumberOfAverages.UpdateRange(-1, maximumValue, Constants.NoUnits.Duplicate());
+                measurementStrategy.NumberOfAverages.UpdateRange(Constants.MinNumberofAverages, maximumValue, Constants.NoUnits.Duplicate());
             }
         }
 
@@ -684,7 +684,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         private IDoubleAttribute CreateMeasurementValueAttribute()
         {
             var valueFormatter = NumericValueFormatterFactory.CreateDigitsOfPrecisionDoubleValueFormatter(UnitsFactory.CreateMetricUnits(Constants.UnitsForMeasurementType[ActiveMeasurementStrategy.MeasurementType]), 6);
-            return AttributeFactory.CreateDoubleAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Dmm.Channel.MeasurementValue"), double.NegativeInfinity, double.PositiveInfinity, double.NaN, valueFormatter);
+            return AttributeFactory.CreateDoubleAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Dmm.Channel.MeasurementValue"), double.NegativeInfinity, double.PositiveInfinity, Constants.DefaultReadbackValue, valueFormatter);
         }
 
         private IDictionary<MeasurementType, BaseMeasurementStrategy> CreateMeasurementStrategyDictionary(IDeviceCapabilities deviceCapabilities)

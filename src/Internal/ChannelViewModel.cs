@@ -105,7 +105,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             get
             {
-                return "OpenCableCompensationIdentifier" + Channel.Name.CurrentValue;
+                return Constants.OpenCableCompensationIdentifier + Channel.Name.CurrentValue;
             }
         }
 
@@ -113,7 +113,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             get
             {
-                return "ShortCableCompensationIdentifier" + Channel.Name.CurrentValue;
+                return Constants.ShortCableCompensationIdentifier + Channel.Name.CurrentValue;
             }
         }
 
@@ -197,7 +197,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             using (builder.AddBlock(showBlockSeparator, Channel.DisplayColor.CurrentValue))
             {
                 var rowLayoutInformation = Channel.MeasurementType.CurrentValue == MeasurementType.Idle ? SettingsPanelCustomRowLayoutInformation.IdleChannelRowLayoutInformation : SettingsPanelCustomRowLayoutInformation.ChannelHeaderRowLayoutInformation;
-                var tierTwoInformation = SettingsPanelGroupTierTwoInformationFactory.CreateSettingsPanelTierTwoInformation(@"ChannelSettingsIdentifier", Channel.Name.CurrentValue,
+                var tierTwoInformation = SettingsPanelGroupTierTwoInformationFactory.CreateSettingsPanelTierTwoInformation(Constants.ChannelSettingsTierTwoWindowIdentifier, Channel.Name.CurrentValue,
                     new HelpSource(@"ChannelSettings"));
                 using (builder.AddRow(rowLayoutInformation, tierTwoInformation))
                 {

@@ -109,7 +109,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// <param name="readbackValue">The latest measured value.</param>
         public override bool IsContinuous(double readbackValue)
         {
-            return readbackValue < (ActualRange.CurrentValue * 10) / 100;
+            return readbackValue < (ActualRange.CurrentValue * Constants.ContinuityThreshholdPercentage) / 100;
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         internal static void GetMeasurementFormat(double rangeValue, double digitsOfResolutionCurrentValue, out MetricPrefix metricPrefix, out int numberOfDigitsBeforeDecimal, out int numberOfDigitsAfterDecimal)
         {
             // subtract 0.5 to handle number such as 5.5 as 5 digits and not 6
-            var numberOfDigitsAfterDecimalUpdated = DefaultDigitsOfResolutionStrategy.NumberOfDigitsFromResolution(digitsOfResolutionCurrentValue - 0.5);
+            var numberOfDigitsAfterDecimalUpdated = DefaultDigitsOfResolutionStrategy.NumberOfDigitsFromResolution(digitsOfResolutionCurrentValue - Constants.DigitsOfResolutionRoundingFactor);
 
             rangeValue = Math.Abs(rangeValue);
 

@@ -160,8 +160,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             var supportedEnumValuePairs = new Dictionary<double, string>
             {
-                { 10e6, Strings.TenMOhm },
-                { 10e9, Strings.TenGOhm }
+                { Constants.TenMOhmInputResistanceValue, Strings.TenMOhm },
+                { Constants.TenGOhmInputResistanceValue, Strings.TenGOhm }
             };
 
             return AttributeFactory.CreateEnumAttribute(
@@ -192,8 +192,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
             Dictionary<double, string> allInputResistanceValues = new()
             {
-                { 10e6, Strings.TenMOhm },
-                { 10e9, Strings.TenGOhm }
+                { Constants.TenMOhmInputResistanceValue, Strings.TenMOhm },
+                { Constants.TenGOhmInputResistanceValue, Strings.TenGOhm }
             };
 
             foreach (var inputResistanceValue in allInputResistanceValues)

@@ -42,13 +42,13 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             supportedEnumValuePairs = new Dictionary<double, string>();
             if (activeMeasurementStrategy.SupportsDigitsOfResolution)
             {
-                supportedEnumValuePairs.Add(-1, Strings.Custom);
+                supportedEnumValuePairs.Add(Constants.CustomDigitsOfResolutionValue, Strings.Custom);
             }
 
             foreach (var digitsOfResolution in supportedDigitsOfResolution)
             {
                 // Displayed digits = no of digits - 0.5
-                string displayLabel = string.Format(Resources.Strings.DigitsOfResolutionValue, NumberOfDigitsFromResolution(digitsOfResolution - 0.5));
+                string displayLabel = string.Format(Resources.Strings.DigitsOfResolutionValue, NumberOfDigitsFromResolution(digitsOfResolution - Constants.DigitsOfResolutionRoundingFactor));
                 supportedEnumValuePairs.Add(digitsOfResolution, displayLabel);
             }
 

@@ -17,12 +17,12 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             desiredValueForDigitsOfResolution = activeMeasurementStrategy.DigitsOfResolution.CurrentValue;
 
             supportedEnumValuePairs = new Dictionary<double, string>();
-            supportedEnumValuePairs.Add(-1, Strings.Custom);
+            supportedEnumValuePairs.Add(Constants.CustomDigitsOfResolutionValue, Strings.Custom);
 
             foreach (var digitsOfResolution in supportedDigitsOfResolution)
             {
                 // Displayed digits = no of digits - 0.5
-                string displayLabel = string.Format(Resources.Strings.DigitsOfResolutionValue, DefaultDigitsOfResolutionStrategy.NumberOfDigitsFromResolution(digitsOfResolution - 0.5));
+                string displayLabel = string.Format(Resources.Strings.DigitsOfResolutionValue, DefaultDigitsOfResolutionStrategy.NumberOfDigitsFromResolution(digitsOfResolution - Constants.DigitsOfResolutionRoundingFactor));
                 supportedEnumValuePairs.Add(digitsOfResolution, displayLabel);
             }
         }

@@ -23,7 +23,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             foreach (var digitsOfResolution in supportedDigitsOfResolution)
             {
                 // Displayed digits = no of digits - 0.5
-                string displayLabel = string.Format(Resources.Strings.DigitsOfResolutionValue, DefaultDigitsOfResolutionStrategy.NumberOfDigitsFromResolution(digitsOfResolution - 0.5));
+                string displayLabel = string.Format(Resources.Strings.DigitsOfResolutionValue, DefaultDigitsOfResolutionStrategy.NumberOfDigitsFromResolution(digitsOfResolution - Constants.DigitsOfResolutionRoundingFactor));
                 supportedEnumValuePairs.Add(digitsOfResolution, displayLabel);
             }
         }

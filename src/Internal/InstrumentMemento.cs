@@ -62,12 +62,12 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             get
             {
-                return PreferencesHelper.GetPreference(typeof(PowerLineFrequency), "DmmPowerLineFrequency", NationalInstruments.InstrumentFramework.Dmm.PowerLineFrequency.SixtyHertz);
+                return PreferencesHelper.GetPreference(typeof(PowerLineFrequency), Constants.DmmPowerLineFrequency, NationalInstruments.InstrumentFramework.Dmm.PowerLineFrequency.SixtyHertz);
             }
 
             set
             {
-                PreferencesHelper.SetPreference(typeof(PowerLineFrequency), "DmmPowerLineFrequency", value);
+                PreferencesHelper.SetPreference(typeof(PowerLineFrequency), Constants.DmmPowerLineFrequency, value);
             }
         }
 

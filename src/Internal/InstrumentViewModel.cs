@@ -69,7 +69,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         public override string UnlocalizedInstrumentName
         {
-            get { return "NationalInstruments.InstrumentFramework.Dmm"; }
+            get { return InstrumentFactory.UnlocalizedInstrumentName; }
         }
 
         public override InstrumentNotificationPresentationType InstrumentNotificationPresentationType
@@ -210,9 +210,9 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
             var results = new Dictionary<string, InstrumentPanelsTierTwoHostInformation>
             {
-                { "ChannelSettingsIdentifier", new InstrumentPanelsTierTwoHostInformation(channelListItems, InstrumentPanelsTierTwoMode.Primary, windowTitle: windowTitle) },
-                { "XAxisConfigurationIdentifier", new InstrumentPanelsTierTwoHostInformation(xAxisConfigurationListItems) },
-                { "YAxisConfigurationIdentifier", new InstrumentPanelsTierTwoHostInformation(yAxisConfigurationListItems) }
+                { Constants.ChannelSettingsTierTwoWindowIdentifier, new InstrumentPanelsTierTwoHostInformation(channelListItems, InstrumentPanelsTierTwoMode.Primary, windowTitle: windowTitle) },
+                { Constants.XAxisConfigurationTierTwoIdentifier, new InstrumentPanelsTierTwoHostInformation(xAxisConfigurationListItems) },
+                { Constants.YAxisConfigurationTierTwoIdentifier, new InstrumentPanelsTierTwoHostInformation(yAxisConfigurationListItems) }
             };
 
             foreach (var channelViewModel in channelViewModelsInTierTwo)

@@ -327,12 +327,12 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// </summary>
         public void UpdateCompensationControlStatus()
         {
-            if (Conductance.CurrentValue == -1)
+            if (Conductance.CurrentValue == Constants.InvalidCableCompensationValue)
             {
                 DisableCompensationControl(CableCompensationType.Open);
             }
 
-            if (Resistance.CurrentValue == -1)
+            if (Resistance.CurrentValue == Constants.InvalidCableCompensationValue)
             {
                 DisableCompensationControl(CableCompensationType.Short);
             }
@@ -392,10 +392,10 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             ShouldConfigureOpenCompensation.CurrentValue = false;
             ShouldConfigureShortCompensation.CurrentValue = false;
 
-            Conductance.CurrentValue = -1;
-            Susceptance.CurrentValue = -1;
-            Resistance.CurrentValue = -1;
-            Reactance.CurrentValue = -1;
+            Conductance.CurrentValue = Constants.InvalidCableCompensationValue;
+            Susceptance.CurrentValue = Constants.InvalidCableCompensationValue;
+            Resistance.CurrentValue = Constants.InvalidCableCompensationValue;
+            Reactance.CurrentValue = Constants.InvalidCableCompensationValue;
 
             OpenCableCompensationDate.CurrentValue = NationalInstruments.InstrumentFramework.Resources.Strings.NotAvailable;
             ShortCableCompensationDate.CurrentValue = NationalInstruments.InstrumentFramework.Resources.Strings.NotAvailable;
@@ -409,15 +409,15 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 UpdateBehavior.ConfigureOnSet,
                 new HelpSource("Dmm.Channel.NumberOfLcMeasurementsToAverage"),
                 UnitsFactory.CreateIntegerUnits(Converters.Units.None),
-                minimumValue: -1,
-                maximumValue: 10000,
+                minimumValue: Constants.MinNumberOfLcMeasurementstoAverage,
+                maximumValue: Constants.MaxNumberOfLcMeasurementstoAverage,
                 defaultValue: defaultNumberOfMeasurements);
         }
 
         private void PerformOpenCableCompensation(IDriverOperations driverOperations, string sourceName)
         {
-            double conductance = -1;
-            double susceptance = -1;
+            double conductance = Constants.InvalidCableCompensationValue;
+            double susceptance = Constants.InvalidCableCompensationValue;
             try
             {
                 driverOperations.PerformOpenCableCompensation(sourceName, out conductance, out susceptance);
@@ -442,8 +442,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         private void PerformShortCableCompensation(IDriverOperations driverOperations, string sourceName)
         {
-            double resistance = -1;
-            double reactance = -1;
+            double resistance = Constants.InvalidCableCompensationValue;
+            double reactance = Constants.InvalidCableCompensationValue;
             try
             {
                 driverOperations.PerformShortCableCompensation(sourceName, out resistance, out reactance);
@@ -533,7 +533,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 UnitsFactory.CreateMetricUnits(Converters.Units.None),
                 minimumValue: double.MinValue,
                 maximumValue: double.MaxValue,
-                defaultValue: -1);
+                defaultValue: Constants.InvalidCableCompensationValue);
         }
 
         private IStringAttribute CreateCableCompensationDateAttribute(string helpIdentifier)

@@ -130,7 +130,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             attributeSetter.AddAction(
                 () => UpdateMeasurementRange(
                     RequestedFrequencyVoltageRange,
-                    voltageRange, (AutoRange)(isFrequencyVoltageInAutoRange ? 1 : 0)),
+                    voltageRange, isFrequencyVoltageInAutoRange ? AutoRange.On : AutoRange.Off),
                 true);
 
             driverOperations.QueryRange(

@@ -53,7 +53,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 channel.ResetNullOffset();
                 channel.NullOffset.UpdateReadWriteAccess();
                 channel.UpdateMeasurementTypeAttribute(instrumentMemento.MonitorMode.CurrentValue, instrumentMemento.DebugStatus.CurrentValue);
-                channel.UpdateNumberOfAveragesAttributeOnInstrumentModeChange(10000);
+                channel.UpdateNumberOfAveragesAttributeOnInstrumentModeChange(Constants.MaxNumberofAverages);
                 channel.UpdateApertureTimeAttributeOnInstrumentModeChange(true);
             }
         }

@@ -132,7 +132,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             return new List<IInstrumentPanelsTierTwoListItem>
             {
-                InstrumentPanelsTierTwoListItemFactory.CreateInstrumentPanelsTierTwoListItem("XAxisConfigurationIdentifier", XAxisSettingsDelegate())
+                InstrumentPanelsTierTwoListItemFactory.CreateInstrumentPanelsTierTwoListItem(Constants.XAxisConfigurationTierTwoIdentifier, XAxisSettingsDelegate())
             };
         }
 
@@ -144,7 +144,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             return new List<IInstrumentPanelsTierTwoListItem>
             {
-                InstrumentPanelsTierTwoListItemFactory.CreateInstrumentPanelsTierTwoListItem("YAxisConfigurationIdentifier", YAxisSettingsDelegate())
+                InstrumentPanelsTierTwoListItemFactory.CreateInstrumentPanelsTierTwoListItem(Constants.YAxisConfigurationTierTwoIdentifier, YAxisSettingsDelegate())
             };
         }
 
@@ -156,8 +156,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             var commandSources = new List<InstrumentPanelsAuxiliaryTierTwoCommandSource>
             {
-                new InstrumentPanelsAuxiliaryTierTwoCommandSource(XAxisSettingsButton, "XAxisConfigurationIdentifier", "XAxisConfigurationIdentifier"),
-                new InstrumentPanelsAuxiliaryTierTwoCommandSource(YAxisSettingsButton, "YAxisConfigurationIdentifier", "YAxisConfigurationIdentifier")
+                new InstrumentPanelsAuxiliaryTierTwoCommandSource(XAxisSettingsButton, Constants.XAxisConfigurationTierTwoIdentifier, Constants.XAxisConfigurationTierTwoIdentifier),
+                new InstrumentPanelsAuxiliaryTierTwoCommandSource(YAxisSettingsButton, Constants.YAxisConfigurationTierTwoIdentifier, Constants.YAxisConfigurationTierTwoIdentifier)
             };
 
             foreach (ChannelViewModel channelViewModel in _instrumentViewModel.ChannelViewModelManager.ChannelViewModelList)
