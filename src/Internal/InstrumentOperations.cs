@@ -103,23 +103,15 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// <summary>
         /// Implements <see cref="IPollingInstrumentOperations{T, D}.GetPollInterval(T)"/>.
         /// </summary>
-        /// <remarks>
-        /// @override
-        /// </remarks>
         public double GetPollInterval(InstrumentMemento instrumentMemento)
         {
-            // @poll
-            return 40;
+            return Constants.PollIntervalInMilliSeconds;
         }
 
         /// <summary>
         /// Overriden to query the configuration of the instrument.
         /// </summary>
         /// <param name="instrumentMemento">The instrument memento.</param>
-        /// <remarks>
-        /// @override
-        /// @abstract
-        /// </remarks>
         public override void QueryConfiguration(InstrumentMemento instrumentMemento)
         {
             if(!this.Validated)
@@ -149,9 +141,6 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// If instrument state change does not apply to this instrument for some reason this method can ignore the invocation and just call the base implementation.
         /// </summary>
         /// <param name="instrumentMemento">Information about the instrument.</param>
-        /// <remarks>
-        /// @override
-        /// </remarks>
         public override void Start(InstrumentMemento instrumentMemento)
         {
             foreach (Channel channel in instrumentMemento.Channels)
@@ -171,9 +160,6 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// If instrument state change does not apply to this instrument for some reason this method can ignore the invocation and just call the base implementation.
         /// </summary>
         /// <param name="instrumentMemento">Information about the instrument.</param>
-        /// <remarks>
-        /// @override
-        /// </remarks>
         public override void Stop(InstrumentMemento instrumentMemento)
         {
             instrumentMemento.RunStopContent.CurrentValue = RunStopContent.Run;
@@ -184,7 +170,6 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// Implements <see cref="ITriggeredInstrumentOperations{TInstrumentMemento,TDriverOperations}.Execute(TInstrumentMemento)"/> to perform non-attribute-based operation described abstractly by this object.
         /// </summary>
         /// <remarks>
-        /// @override
         /// Delegates to the operation strategy of the current monitor mode and debug status.
         /// </remarks>
         public void Execute(InstrumentMemento instrumentMemento)
