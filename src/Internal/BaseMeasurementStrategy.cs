@@ -603,20 +603,20 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             if (ApertureTimeUnit.CurrentValue == Dmm.ApertureTimeUnit.Seconds)
             {
-                double currentApertureTimeInPowerLineCycles = ApertureTime.CurrentValue / powerLineFrequency;
+                double apertureTimeInSeconds = ApertureTime.CurrentValue / powerLineFrequency;
 
-                ApertureTime.CurrentValue = currentApertureTimeInPowerLineCycles;
+                ApertureTime.CurrentValue = apertureTimeInSeconds;
                 ApertureTime.UpdateRangeAndValue(
-                    currentApertureTimeInPowerLineCycles,
+                    apertureTimeInSeconds,
                     ApertureTime.Minimum,
                     ApertureTime.Maximum / powerLineFrequency,
                     Constants.UnitsForApertureTimeInSeconds);
             }
             else if (ApertureTimeUnit.CurrentValue == Dmm.ApertureTimeUnit.PowerLineCycles)
             {
-                double currentApertureTimeInSeconds = ApertureTime.CurrentValue * powerLineFrequency;
+                double apertureTimeInPowerLineCycles = ApertureTime.CurrentValue * powerLineFrequency;
                 ApertureTime.UpdateRangeAndValue(
-                    currentApertureTimeInSeconds,
+                    apertureTimeInPowerLineCycles,
                     ApertureTime.Minimum,
                     ApertureTime.Maximum * powerLineFrequency,
                     Constants.UnitsForApertureTimeInPowerLineCycles);
@@ -637,14 +637,14 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
             if (ApertureTimeUnit.CurrentValue == Dmm.ApertureTimeUnit.PowerLineCycles)
             {
-                double value = (ApertureTime.Maximum / previousPowerLineFrequency) * currentPowerLineFrequency;
-                ApertureTime.UpdateRange(ApertureTime.Minimum, value, ApertureTime.Units);
+                double newMaximum = (ApertureTime.Maximum / previousPowerLineFrequency) * currentPowerLineFrequency;
+                ApertureTime.UpdateRange(ApertureTime.Minimum, newMaximum, ApertureTime.Units);
                 ApertureTime.CoerceAndUpdateValue(ApertureTime.CurrentValue);
             }
             else if (ApertureTimeUnit.CurrentValue == Dmm.ApertureTimeUnit.Seconds)
             {
-                double apertureTimeInSeconds = (ApertureTime.Maximum / previousPowerLineFrequency) * currentPowerLineFrequency;
-                ApertureTime.UpdateRangeAndValue(ApertureTime.CurrentValue, ApertureTime.Minimum, apertureTimeInSeconds, ApertureTime.Units);
+                double newMaximum = (ApertureTime.Maximum / previousPowerLineFrequency) * currentPowerLineFrequency;
+                ApertureTime.UpdateRangeAndValue(ApertureTime.CurrentValue, ApertureTime.Minimum, newMaximum, ApertureTime.Units);
             }
         }
 
@@ -945,18 +945,18 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         protected void UpdateMeasurementRange(IEnumAttribute<double> measurementRange, double value, AutoRange autoRange = AutoRange.Off)
         {
             ReadOnlyDictionary<double, IEnumValueInformation>.KeyCollection measurementRangeValues = measurementRange.SupportedEnumValueInformationPairs.Keys;
-            double rangeOffAutorange = measurementRangeValues.FirstOrDefault();
+            double matchingRange = measurementRangeValues.FirstOrDefault();
 
             foreach (double range in measurementRangeValues)
             {
                 if (EqualityUtility.EqualWithinTolerance(range, value))
                 {
-                    rangeOffAutorange = range;
+                    matchingRange = range;
                     break;
                 }
             }
 
-            measurementRange.CurrentValue = rangeOffAutorange;
+            measurementRange.CurrentValue = matchingRange;
         }
 
         /// <summary>
@@ -1198,7 +1198,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         private IIntegerAttribute CreateNumberOfAveragesAttribute()
         {
-            int maximumNumberOfAverages = DeviceCapabilities.NumberOfAveragesForSource(SourceIdInfo);
+            int defaultNumberOfAverages = DeviceCapabilities.NumberOfAveragesForSource(SourceIdInfo);
 
             return AttributeFactory.CreateIntegerAttribute(
                 AttributeAccessBehavior.MonitorModeReadOnly,
@@ -1207,7 +1207,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 Constants.NoUnits.Duplicate(),
                 Constants.MinNumberofAverages,
                 Constants.MaxNumberofAverages,
-                maximumNumberOfAverages);
+                defaultNumberOfAverages);
         }
 
         private IEnumAttribute<ApertureTimeUnit> CreateApertureTimeUnitAttribute()

@@ -715,8 +715,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         private void UpdateReadbackFormat()
         {
-            ActiveMeasurementStrategy.GetMeasurementDisplayFormat(out MetricPrefix metricPrefix, out int actualDigitsOfPrecision, out int totalDigitsOfPrecision);
-            MeasurementReadbackValue.UpdateDigitsOfPrecisionFormat(metricPrefix, totalDigitsOfPrecision, actualDigitsOfPrecision);
+            ActiveMeasurementStrategy.GetMeasurementDisplayFormat(out MetricPrefix metricPrefix, out int numberOfDigitsBeforeDecimal, out int numberOfDigitsAfterDecimal);
+            MeasurementReadbackValue.UpdateDigitsOfPrecisionFormat(metricPrefix, numberOfDigitsAfterDecimal, numberOfDigitsBeforeDecimal);
         }
 
         private IBooleanAttribute CreateContinuityStatusAttribute()

@@ -435,14 +435,14 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         private ShellButton GetRenewCableCompensationButton(CableCompensationType compensationType, IAttributeUpdateStrategy updateStrategy, string helpIdentifier, double buttonWidth)
         {
-            var deviceInformation = Channel.DeviceIdInfo;
+            var deviceIdentifier = Channel.DeviceIdInfo;
             var deviceManager = _instrumentViewModel.Instrument.DeviceManager; 
-            var simulationInformation = deviceManager.GetDeviceInformation(deviceInformation);
-            var isSimulated = simulationInformation.IsSimulated;
+            var deviceInformation = deviceManager.GetDeviceInformation(deviceIdentifier);
+            var isSimulated = deviceInformation.IsSimulated;
             var command = new RelayCommand(o =>
             {
-                var cableCompensationDialogModel = new ProcessDialogView(new CableCompensationViewModel(compensationType, _instrumentViewModel, (LCMeasurementStrategy)Channel.ActiveMeasurementStrategy, updateStrategy));
-                cableCompensationDialogModel.ShowDialog();
+                var cableCompensationDialog = new ProcessDialogView(new CableCompensationViewModel(compensationType, _instrumentViewModel, (LCMeasurementStrategy)Channel.ActiveMeasurementStrategy, updateStrategy));
+                cableCompensationDialog.ShowDialog();
             }, o => !isSimulated);
 
             var shellButton = new ShellButton

@@ -44,13 +44,13 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             if (_activeChannels.Any())
             {
                 // Find the position of the matching channel in the collection.
-                int chartViewModelIndex =
+                int channelIndex =
                     _activeChannels.FindIndex(c => c.Channel.Equals(channel));
 
-                if (chartViewModelIndex > -1)
+                if (channelIndex > -1)
                 {
-                    ChartData.RemoveAt(chartViewModelIndex);
-                    _activeChannels.RemoveAt(chartViewModelIndex);
+                    ChartData.RemoveAt(channelIndex);
+                    _activeChannels.RemoveAt(channelIndex);
                 }
             }
 

@@ -9,7 +9,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         internal static void GetMeasurementFormat(double rangeValue, double digitsOfResolutionCurrentValue, out MetricPrefix metricPrefix, out int numberOfDigitsBeforeDecimal, out int numberOfDigitsAfterDecimal)
         {
             // subtract 0.5 to handle number such as 5.5 as 5 digits and not 6
-            var numberOfDigitsAfterDecimalUpdated = DefaultDigitsOfResolutionStrategy.NumberOfDigitsFromResolution(digitsOfResolutionCurrentValue - Constants.DigitsOfResolutionRoundingFactor);
+            var totalNumberOfDigits = DefaultDigitsOfResolutionStrategy.NumberOfDigitsFromResolution(digitsOfResolutionCurrentValue - Constants.DigitsOfResolutionRoundingFactor);
 
             rangeValue = Math.Abs(rangeValue);
 
@@ -29,11 +29,11 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             // can also be represented as 7
             if (GetFirstDigit(scaledRangeValue) == 1)
             {
-                numberOfDigitsAfterDecimalUpdated++;
+                totalNumberOfDigits++;
             }
 
             numberOfDigitsBeforeDecimal = GetNumberOfDigitsBeforeDecimal((int)scaledRangeValue);
-            numberOfDigitsAfterDecimal = numberOfDigitsAfterDecimalUpdated - numberOfDigitsBeforeDecimal;
+            numberOfDigitsAfterDecimal = totalNumberOfDigits - numberOfDigitsBeforeDecimal;
         }
 
         private static int GetNumberOfDigitsBeforeDecimal(int number) => number == 0 ? 1 : ((int)Math.Log10(number) + 1);

@@ -96,8 +96,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         public override void Query(IDriverOperations driverOperations, string sourceName, BatchedAttributeSetter attributeSetter)
         {
             driverOperations.QueryFrequencyVoltageRange(sourceName, out var voltageRange, out var isAutoRange);
-            var isFrequencyVoltageInAutoRange = isAutoRange ? AutoRange.On : AutoRange.Off;
-            attributeSetter.AddAction(() => UpdateMeasurementRange(RequestedFrequencyVoltageRange, voltageRange, isFrequencyVoltageInAutoRange), true);
+            var frequencyVoltageAutoRange = isAutoRange ? AutoRange.On : AutoRange.Off;
+            attributeSetter.AddAction(() => UpdateMeasurementRange(RequestedFrequencyVoltageRange, voltageRange, frequencyVoltageAutoRange), true);
             driverOperations.QueryRange(sourceName, out var minimumFrequency, out var _);
             attributeSetter.AddSetter(minimumFrequency, MinimumFrequencyRange, true);
             attributeSetter.AddAction(() => MinimumFrequencyRange.UpdateIntervalBasedOnCurrentValue(), true);

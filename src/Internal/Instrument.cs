@@ -14,7 +14,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         BaseInstrument<InstrumentMemento, IDriverOperations, IDeviceCapabilities>, IAxisConfigurationProvider
     {
         private readonly CompositeAxisConfigurationObserver _compositeAxisConfigurationObserver;
-        private readonly string _dmmMetaDatHeaderGroupId = "DmmMetaData";
+        private readonly string _dmmMetaDataHeaderGroupId = "DmmMetaData";
         private static readonly IEnumerable<DeviceIdentifier> EmptyGetUpdateBehaviorArgs = Enumerable.Empty<DeviceIdentifier>();
 
         public Instrument(InstrumentConstructorParameters parameters)
@@ -274,7 +274,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             // Creating annotations to categorize the data items.
             var instrumentAnnotation = new KeyValuePair<AnnotationKey, string>(AnnotationKey.InstrumentName, Strings.DigitalMultimeter + InstrumentFramework.Resources.Strings.DataCaptureGroupNameSeparator + Strings.XYData);
             var groupByXYDataChartAnnotation = new KeyValuePair<AnnotationKey, string>(AnnotationKey.Category, Strings.XYData);
-            var headerDataItemAnnotation = new KeyValuePair<AnnotationKey, string>(AnnotationKey.HeaderGroupId, _dmmMetaDatHeaderGroupId);
+            var headerDataItemAnnotation = new KeyValuePair<AnnotationKey, string>(AnnotationKey.HeaderGroupId, _dmmMetaDataHeaderGroupId);
 
             // Creating XY data item name and constructing names for the timestamp and measurement data items
             var uniqueChannelName = DataCaptureUtilities.CreateUniqueChannelSourceName(channel.Alias.CurrentValue, channel.Source.CurrentValue);

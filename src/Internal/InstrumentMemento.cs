@@ -273,7 +273,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         private static IEnumAttribute<PowerLineFrequency> CreatePowerLineFrequencyAttribute()
         {
-            var powerLineBandOptions = new Dictionary<PowerLineFrequency, string>
+            var powerLineFrequencyOptions = new Dictionary<PowerLineFrequency, string>
             {
                 { NationalInstruments.InstrumentFramework.Dmm.PowerLineFrequency.FiftyHertz, Strings.FiftyHertz },
                 { NationalInstruments.InstrumentFramework.Dmm.PowerLineFrequency.SixtyHertz, Strings.SixtyHertz }
@@ -283,7 +283,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                 AttributeAccessBehavior.MonitorModeReadOnly,
                 UpdateBehavior.ImmediateDuringIdleOnly,
                 new HelpSource("Dmm.PowerLineFrequency"),
-                powerLineBandOptions,
+                powerLineFrequencyOptions,
                 DefaultPowerLineFrequency);
         }
 

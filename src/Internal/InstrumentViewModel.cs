@@ -294,7 +294,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             var attributeActionList = AttributeActionListFactory.CreateModelAttributeActionList(NotifyPropertyChanged);
             attributeActionList.Add(InstrumentMemento.RunStopContent, OnRunStopContentChanged);
-            attributeActionList.Add(InstrumentMemento.DebugConfiguration.InstrumentDebugState, OnInstrumentDebugStatusChanged);
+            attributeActionList.Add(InstrumentMemento.DebugConfiguration.InstrumentDebugState, OnInstrumentDebugStateChanged);
             return attributeActionList;
         }
 
@@ -331,7 +331,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             _runButtonViewModel.RunStopContent = InstrumentMemento.RunStopContent.CurrentValueAsString;
         }
 
-        private void OnInstrumentDebugStatusChanged()
+        private void OnInstrumentDebugStateChanged()
         {
             UpdateMeasurementTypesBasedOnInstrumentMode();
         }

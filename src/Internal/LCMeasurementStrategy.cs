@@ -217,10 +217,10 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                     return element;
                 }));
 
-                var cableCompensationAttribute = cableCompensationType == CableCompensationType.Open
+                var cableCompensationDateAttribute = cableCompensationType == CableCompensationType.Open
                     ? OpenCableCompensationDate
                     : ShortCableCompensationDate;
-                builder.AddItem(cableCompensationAttribute.CreateReadOnlyStringViewModelAttribute(builder.AttributeUpdater, builder.Parent, Strings.LastPerformed));
+                builder.AddItem(cableCompensationDateAttribute.CreateReadOnlyStringViewModelAttribute(builder.AttributeUpdater, builder.Parent, Strings.LastPerformed));
                 builder.AddCustomItem(cableCompensationButtonFactory, GridLength.Auto);
             }
         }
@@ -258,10 +258,10 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
                 return stackPanel;
             }));
-            var cableCompensationAttribute = cableCompensationType == CableCompensationType.Open
+            var cableCompensationDateAttribute = cableCompensationType == CableCompensationType.Open
                     ? OpenCableCompensationDate
                     : ShortCableCompensationDate;
-            builder.AddItem(cableCompensationAttribute.CreateReadOnlyStringViewModelAttribute(builder.AttributeUpdater, builder.Parent, Strings.LastPerformed));
+            builder.AddItem(cableCompensationDateAttribute.CreateReadOnlyStringViewModelAttribute(builder.AttributeUpdater, builder.Parent, Strings.LastPerformed));
             builder.AddCustomItem(cableCompensationButtonFactory, GridLength.Auto);
         }
 

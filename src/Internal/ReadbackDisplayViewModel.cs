@@ -65,14 +65,14 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             _viewModelAttributeActionLists = new List<IViewModelAttributeActionList>();
 
-            var readbackValueLists = AttributeActionListFactory.CreateViewModelAttributeActionList(NotifyPropertyChanged);
-            readbackValueLists.Add(_channel.MeasurementReadbackValue, ReadbackMeasurementChanged);
-            readbackValueLists.Add(_channel.OverRange, ReadbackMeasurementChanged);
-            readbackValueLists.Add(_channel.UnderRange, ReadbackMeasurementChanged);
-            readbackValueLists.Add(_channel.ContinuityStatus, ContinuityStatusChanged);
-            readbackValueLists.Add(_channel.MeasurementType, ReadbackMeasurementChanged);
+            var readbackActionList = AttributeActionListFactory.CreateViewModelAttributeActionList(NotifyPropertyChanged);
+            readbackActionList.Add(_channel.MeasurementReadbackValue, ReadbackMeasurementChanged);
+            readbackActionList.Add(_channel.OverRange, ReadbackMeasurementChanged);
+            readbackActionList.Add(_channel.UnderRange, ReadbackMeasurementChanged);
+            readbackActionList.Add(_channel.ContinuityStatus, ContinuityStatusChanged);
+            readbackActionList.Add(_channel.MeasurementType, ReadbackMeasurementChanged);
 
-            _viewModelAttributeActionLists.Add(readbackValueLists);
+            _viewModelAttributeActionLists.Add(readbackActionList);
         }
 
         private void ReadbackMeasurementChanged()

@@ -105,7 +105,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             }
         }
 
-        private void CreateStatisticsViewModelsForChannels(Channel channel)
+        private void CreateStatisticsViewModelForChannel(Channel channel)
         {
             if (_statisticsViewModelForChannel.ContainsKey(channel))
             {
@@ -126,7 +126,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             foreach (var channel in channels.Cast<Channel>())
             {
-                CreateStatisticsViewModelsForChannels(channel);
+                CreateStatisticsViewModelForChannel(channel);
                 RegisterAttributeActionListsForChannel(channel);
             }
 

@@ -30,8 +30,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             var testStandSessionExportInformation = new List<ITestStandSessionExportInformation>();
             foreach (var channel in Memento.Channels.Where(c => c.Enabled.CurrentValue))
             {
-                string modelName = channel.Source.CurrentValue.GetDeviceNameFromChannelSource();
-                IDeviceInformation deviceInformation = DeviceManager.GetDeviceInformation(modelName);
+                string deviceName = channel.Source.CurrentValue.GetDeviceNameFromChannelSource();
+                IDeviceInformation deviceInformation = DeviceManager.GetDeviceInformation(deviceName);
 
                 // For the NI-DMM, sessions are not retrieved on a per-channel basis, so we leave the channel argument empty
                 string channelName = "";
