@@ -48,16 +48,16 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         {
             DeviceCapabilities = clone.DeviceCapabilities;
             _channel = clone._channel;
-            RequestedRange = (IEnumAttribute<double>)clone.RequestedRange.Duplicate();
-            ActualRange = (IEnumAttribute<double>)clone.ActualRange.Duplicate();
-            DigitsOfResolution = (IEnumAttribute<double>)clone.DigitsOfResolution.Duplicate();
+            RequestedRange = clone.RequestedRange.Duplicate();
+            ActualRange = clone.ActualRange.Duplicate();
+            DigitsOfResolution = clone.DigitsOfResolution.Duplicate();
             DigitsOfResolutionUpdateStrategy = clone.DigitsOfResolutionUpdateStrategy;
-            DcNoiseRejectionMode = (IEnumAttribute<DCNoiseRejectionMode>)clone.DcNoiseRejectionMode.Duplicate();
-            ADCCalibrationMode = (IEnumAttribute<ADCCalibrationMode>)clone.ADCCalibrationMode.Duplicate();
-            AutoZeroMode = (IEnumAttribute<AutoZeroMode>)clone.AutoZeroMode.Duplicate();
-            ApertureTime = (IDoubleAttribute)clone.ApertureTime.Duplicate();
-            ApertureTimeUnit = (IEnumAttribute<ApertureTimeUnit>)clone.ApertureTimeUnit.Duplicate();
-            NumberOfAverages = (IIntegerAttribute)clone.NumberOfAverages.Duplicate();
+            DcNoiseRejectionMode = clone.DcNoiseRejectionMode.Duplicate();
+            ADCCalibrationMode = clone.ADCCalibrationMode.Duplicate();
+            AutoZeroMode = clone.AutoZeroMode.Duplicate();
+            ApertureTime = clone.ApertureTime.Duplicate();
+            ApertureTimeUnit = clone.ApertureTimeUnit.Duplicate();
+            NumberOfAverages = clone.NumberOfAverages.Duplicate();
             StrategyForDigitsOfResolution = clone.StrategyForDigitsOfResolution;
         }
 
@@ -543,9 +543,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// <returns>A collection of attributes that require the UI to rebuild when changed.</returns>
         public IEnumerable<IAttribute> GetAttributesCausingLayoutChange()
         {
-            List<IAttribute> attributes = new List<IAttribute> { DigitsOfResolution };
-
-            return attributes;
+            return new List<IAttribute> { DigitsOfResolution };
         }
 
         /// <summary>

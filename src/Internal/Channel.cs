@@ -61,8 +61,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             OffsetValue.MarkNotAvailable();
             OverRange = AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Dmm.Channel.OverRange"), false);
             UnderRange = AttributeFactory.CreateBooleanAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Dmm.Channel.UnderRange"), false);
-            var index = parameters.ChannelIndex + Constants.StartingPlotColorOffset;
-            PlotColor.CurrentValue = PlotColors.GetPlotColorStringForIndex(index);
+            PlotColor.CurrentValue = PlotColors.GetPlotColorStringForIndex(parameters.ChannelIndex + Constants.StartingPlotColorOffset);
             DisplayColor = AttributeFactory.CreateStringAttribute(AttributeAccessBehavior.AlwaysReadOnly, UpdateBehavior.ImmediateOnly, new HelpSource("Dmm.Channel.DisplayColor"), PlotColor.CurrentValue);
             Statistics = new Statistics(ActiveMeasurementStrategy.Units, DoubleFormattingMode.DigitsOfPrecision, 6, true);
             PinSiteConfiguration = new PinSiteConfiguration(this, PinMapService, chosenSite);
@@ -348,8 +347,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                     ResetStatistics();
                     if (NullOffset.CurrentValue)
                     {
-                        var offsetValue = MeasurementReadbackValue.CurrentValue;
-                        UpdateOffsetValue(offsetValue);
+                        UpdateOffsetValue(MeasurementReadbackValue.CurrentValue);
                     }
                     else
                     {
@@ -521,8 +519,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
             selectedMeasurementStrategy.Query(driverOperations, source, attributeSetter);
             attributeSetter.AddAction(() =>
             {
-                var units = selectedMeasurementStrategy.Units;
-                MeasurementReadbackValue.UpdateRangeAndValue(MeasurementReadbackValue.CurrentValue, double.NegativeInfinity, double.PositiveInfinity, units.Duplicate());
+                MeasurementReadbackValue.UpdateRangeAndValue(MeasurementReadbackValue.CurrentValue, double.NegativeInfinity, double.PositiveInfinity, selectedMeasurementStrategy.Units.Duplicate());
 
                 // Update aperture time units and range
                 var apertureTime = selectedMeasurementStrategy.ApertureTime;

@@ -78,8 +78,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// <param name="updateInformation">The update information.</param>
         public override void Configure(IDriverOperations driverOperations, string sourceName, IUpdateInformation updateInformation)
         {
-            List<double> supportedDigitsOfResolution = DeviceCapabilities.CapabilitiesForMeasurement(SourceIdInfo)[MeasurementType].DigitsOfResolution.ToList();
-            DigitsOfResolution.CurrentValue = supportedDigitsOfResolution.FirstOrDefault();
+            DigitsOfResolution.CurrentValue = DeviceCapabilities.CapabilitiesForMeasurement(SourceIdInfo)[MeasurementType].DigitsOfResolution.FirstOrDefault();
 
             driverOperations.ConfigureMeasurement(sourceName,
                                                   MeasurementType,

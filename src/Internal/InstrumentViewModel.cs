@@ -252,15 +252,12 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
 
         public override double GetLargePanelMinimumHeight()
         {
-            var minimumHeight = 0.0;
             var memento = InstrumentMemento;
 
-            minimumHeight += InstrumentPanels.DocumentBorderThickness +
-                             memento.ChartAreaDisplayContainerAttributes.GetMinimumHeight(300.0) +
-                             InstrumentPanels.DisplayContainerSplitterHeight +
-                             memento.StatisticsAreaDisplayContainerAttributes.GetMinimumHeight(75.0);
-
-            return minimumHeight;
+            return InstrumentPanels.DocumentBorderThickness +
+                   memento.ChartAreaDisplayContainerAttributes.GetMinimumHeight(300.0) +
+                   InstrumentPanels.DisplayContainerSplitterHeight +
+                   memento.StatisticsAreaDisplayContainerAttributes.GetMinimumHeight(75.0);
         }
 
         public override IEnumerable<IAttribute> GetAttributesCausingMinimumHeightChange()
