@@ -21,7 +21,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// <summary>
         /// Initializes a new instance of the <see cref="ACMeasurementStrategy"/> class.
         /// </summary>
-        /// <param name="deviceCapabilities">I-O logic out channel range values based on model number.</param>
+        /// <param name="deviceCapabilities">An <see cref="IDeviceCapabilities"/> interface that represents device capabilities.</param>
         /// <param name="channel">measurement channel.</param>
         public ACMeasurementStrategy(IDeviceCapabilities deviceCapabilities, Channel channel) : base(deviceCapabilities, channel)
         {

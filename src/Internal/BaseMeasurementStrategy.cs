@@ -325,7 +325,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// Updates the attributes to represent the range returned from the device.
         /// </summary>
         /// <param name="readbackValue">The readback value queried from the instrument.</param>
-        /// <param name="actualRange">The range used by the instrument when taking a measurement as an integer index.</param>
+        /// <param name="actualRange">The range used by the instrument when taking a measurement.</param>
         /// <param name="actualVoltageRangeForFrequency">The actual voltage range for frequency.</param>
         public virtual void UpdateActualRange(double readbackValue, double actualRange, double actualVoltageRangeForFrequency)
         {

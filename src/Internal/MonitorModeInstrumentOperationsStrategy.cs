@@ -13,7 +13,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         public override void UpdateInstrumentConfiguration(InstrumentOperations instrumentOperations, InstrumentMemento instrumentMemento, IUpdateInformation updateInformation, SessionType preferredSessionType)
         {
             // In monitor mode, we can expect that any configuration made via IVI in another process
-            // will be reflected via the attributes through hardware storytelling.
+            // will be reflected via the attributes through hardware monitoring.
         }
 
         /// <inheritdoc />

@@ -272,7 +272,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
                     out _numberOfDigitsAfterDecimal);
         }
 
-		// format state catchers
+        // cached display format
         private MetricPrefix _metricPrefixBasedOnValue = MetricPrefix.None;
         private int _numberOfDigitsBeforeDecimal = 3;
         private int _numberOfDigitsAfterDecimal = 4;

@@ -184,7 +184,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// Configures advanced options on driver operations.
         /// </summary>
         /// <param name="driverOperations">A <see cref="IDriverOperations"/> instance to configure.</param>
-        /// <param name="sourceName">Net mode source IDs</param>
+        /// <param name="sourceName">The source name.</param>
         /// <param name="updateInformation"><see cref="IUpdateInformation"/> used to decide what to configure.</param>
         protected override void ConfigureAdvancedOptions(IDriverOperations driverOperations, string sourceName, IUpdateInformation updateInformation)
         {

@@ -117,7 +117,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         }
 
         /// <summary>
-        /// Resets the waveform graph and waveform intensity graph plots.
+        /// Clears the chart history of all channels.
         /// </summary>
         public void ClearCharts()
         {

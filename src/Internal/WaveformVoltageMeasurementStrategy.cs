@@ -116,7 +116,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// <summary>
         /// Update the actual range of the measurement.
         /// </summary>
-        /// <param name="readbackValue">Readback value requested by the user.</param>
+        /// <param name="readbackValue">The readback value queried from the instrument.</param>
         /// <param name="actualRange">Current actual range.</param>
         /// <param name="actualVoltageRangeForFrequency">Actual voltage range at the current frequency.</param>
         public override void UpdateActualRange(double readbackValue, double actualRange, double actualVoltageRangeForFrequency)
@@ -127,8 +127,8 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// Query configuration for the specified measurement strategy.
         /// </summary>
         /// <param name="driverOperations">A <see cref="IDriverOperations"/> instance to query.</param>
-        /// <param name="sourceName">Net mode source IDs</param>
-        /// <param name="attributeSetter">The <see cref="BatchedAttributeSetter"/> to batch this approach.</param>
+        /// <param name="sourceName">The source name.</param>
+        /// <param name="attributeSetter">The <see cref="BatchedAttributeSetter"/> that applies the queried values.</param>
         public override void Query(IDriverOperations driverOperations, string sourceName, BatchedAttributeSetter attributeSetter)
         {
         }
@@ -137,7 +137,7 @@ namespace NationalInstruments.InstrumentFramework.Dmm.Internal
         /// Configures the specified measurement strategy.
         /// </summary>
         /// <param name="driverOperations">A <see cref="IDriverOperations"/> instance to configure.</param>
-        /// <param name="sourceName">Net mode source IDs</param>
+        /// <param name="sourceName">The source name.</param>
         /// <param name="updateInformation"><see cref="IUpdateInformation"/> used to decide what to configure.</param>
         public override void Configure(IDriverOperations driverOperations, string sourceName, IUpdateInformation updateInformation)
         {
